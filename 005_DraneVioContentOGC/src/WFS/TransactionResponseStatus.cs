@@ -1,0 +1,14 @@
+namespace DraneVio.Content.OGC.WFS
+{
+    /// <summary>
+    /// Outcome of a transaction; NONE is the default value.
+    /// </summary>
+    public enum TransactionResponseStatus
+    {
+        NONE,
+        SUCCESS,
+        FAILED,
+        PARTIAL
+    }
+
+}

@@ -1,0 +1,13 @@
+namespace DraneVio.Drawing
+{
+	/// <summary>
+	/// Represents class that contains other symbols.
+	/// </summary>
+	public interface ISymbolsCountable
+	{
+		/// <summary>
+		/// Gets number of symbols.
+		/// </summary>
+		int Count { get; }
+	}
+}

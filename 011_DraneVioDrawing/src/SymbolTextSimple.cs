@@ -1,0 +1,101 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+using DraneVio.Geometries;
+
+namespace DraneVio.Drawing
+{
+    /// <summary>
+    /// Represents simple text symbol.
+    /// </summary>
+    [Serializable]
+    public class SymbolTextSimple : SymbolText
+    {
+        /// <summary>
+        /// A single shared static font used as the default.
+        /// </summary>
+        private static readonly Font defaultFont = new Font(FontFamily.GenericSansSerif, 12.0f,
+            FontStyle.Regular);
+
+        private bool lineToCenter = false;
+        private SerializablePen serialiazableLineToCenterPen = new SerializablePen(
+            new Pen(Color.Black, 1.0f));
+        /// <summary>
+        /// StringFormat is not serializable, so it is excluded and is null after deserialization.
+        /// </summary>
+        [NonSerialized]
+        private StringFormat stringFormat;
+
+        public SymbolTextSimple()
+        {
+        }
+
+        /// <summary>
+        /// Gets or sets whether to draw line from point to center of text.
+        /// </summary>
+        public bool LineToCenter
+        {
+            get { return lineToCenter; }
+            set { lineToCenter = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets pen for drawing line from point to center of text.
+        /// </summary>
+        public Pen LineToCenterPen
+        {
+            get { return serialiazableLineToCenterPen.Pen; }
+            set { serialiazableLineToCenterPen.Pen = value; }
+        }
+
+        /// <summary>
+        /// Returns whether specified point is in symbol.
+        /// </summary>
+        /// <param name="point">Geometry.</param>
+        /// <param name="ct">Coordinates transformation.</param>
+        /// <param name="x">X coordinate.</param>
+        /// <param name="y">Y coordinate.</param>
+        /// <returns>True if point is in symbol and false if it is outside the symbol.</returns>
+        public override bool IsPointInSymbol(DraneVio.Geometries.IGeometry point, CoordinatesTransform ct, int x, int y)
+        {
+            // Only Point geometries can be hit-tested; any other geometry type throws.
+            DraneVio.Geometries.Point tmpPoint = point as DraneVio.Geometries.Point;
+            if (tmpPoint == null)
+                throw new DraneVioException("point must be of Point type");
+
+            int tmpX = ct.TransformToImageX(tmpPoint.X);
+            int tmpY = ct.TransformToImageY(tmpPoint.Y);
+
+            // A hit is a 5×5 pixel box around the anchor, up to 2 pixels off in each axis. For
+            // example, anchor (100,100) accepts x 98–102, y 98–102. The text extent is not tested.
+            return Math.Abs(tmpX - x) > 2 ? false : Math.Abs(tmpY - y) > 2 ? false : true;
+        }
+
+        /// <summary>
+        /// Clones symbol.
+        /// </summary>
+        /// <returns>Clone of the symbol.</returns>
+        public override object Clone()
+        {
+            SymbolTextSimple symbol = this.MemberwiseClone() as SymbolTextSimple;
+            symbol.serializableBrush = serializableBrush.Clone() as SerializableBrush;
+            // The pen is cloned as well as the brush, so the clone can be disposed without
+            // affecting the original.
+            symbol.serialiazableLineToCenterPen = serialiazableLineToCenterPen.Clone() as SerializablePen;
+            if (symbol.Font != null)
+                symbol.Font = Font.Clone() as Font;
+            return symbol;
+        }
+
+        /// <summary>
+        /// Releases resources.
+        /// </summary>
+        public override void Dispose()
+        {
+            // Base disposal releases the brush and font; the line pen is released afterwards.
+            base.Dispose();
+            serialiazableLineToCenterPen.Dispose();
+        }
+    }
+}

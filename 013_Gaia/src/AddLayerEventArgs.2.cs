@@ -1,0 +1,4 @@
+namespace Gaia
+{
+    public delegate void AddLayerEventHandler(object sender, AddLayerEventArgs e);
+}
