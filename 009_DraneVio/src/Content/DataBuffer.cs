@@ -4,13 +4,13 @@ using System.IO;
 namespace DraneVio.Content
 {
     /// <summary>
-    /// Helpers over ThreadStates. A state counts as working until it is OPTIMISED or FAILED.
+    /// Helpers over ThreadStates. A state counts as working until it is READY or FAILED.
     /// </summary>
     public class TestState
     {
         public static bool IsWorking(ThreadStates state)
         {
-            return (state != ThreadStates.OPTIMISED) && (state != ThreadStates.FAILED);
+            return (state != ThreadStates.READY) && (state != ThreadStates.FAILED);
         }
         public static bool IsError(ThreadStates state)
         {

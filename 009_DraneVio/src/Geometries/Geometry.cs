@@ -80,6 +80,16 @@ namespace DraneVio.Geometries
             set { crs = value; }
         }
 
+        /// <summary>
+        /// Gets the angle in degrees, within 0 to 360, by which a shape drawn about
+        /// <paramref name="center"/> is turned for the given rotation.
+        /// </summary>
+        public static double Angle2D(System.Drawing.Point center, double rotation)
+        {
+            double angle = rotation % 360.0;
+            return angle < 0 ? angle + 360.0 : angle;
+        }
+
         #endregion
 
         public string Id
