@@ -7,16 +7,10 @@ using System.Reflection;
 using System.Windows.Forms;
 using DraneVio;
 using DraneVio.Content;
-using DraneVio.Content.AutoCAD;
-using DraneVio.Content.AutoCAD.DXF;
-using DraneVio.Content.ESRI.ASCII;
 using DraneVio.Content.ESRI.Shape;
 using DraneVio.Content.Features;
-using DraneVio.Content.GDAL;
 using DraneVio.Content.GoogleEarth;
 using DraneVio.Content.MapInfo;
-using DraneVio.Content.Microsoft.Grid;
-using DraneVio.Content.Microsoft.Virtual;
 using DraneVio.Content.OGC.Capabilities;
 using DraneVio.Content.OGC.GML;
 using DraneVio.Content.OGC.WCS;
@@ -28,7 +22,6 @@ using DraneVio.Content.Yahoo;
 using DraneVio.Data;
 using DraneVio.Drawing;
 using DraneVio.Windows.Forms;
-using DraneVio.Windows.Forms.OGC;
 using Gaia.ExtenderHelper;
 using Gaia.Properties;
 
@@ -360,7 +353,7 @@ namespace Gaia
                 int cacheSize = 1000;
                 h = new HandlerWMTS(s as SourceWMTS,
                     cacheSize,
-                    DynamicCacheExpiryStrategy.SizeThreshold,
+                    DynamicCacheExpiryStrategy.LRU,
                     0.1f);
             }
             else if (li is LayerItemWCS)
@@ -409,7 +402,7 @@ namespace Gaia
                 // request to service
 
                 (s as SourceWFS).Layers.Add(new WFSLayerType(wfs.Name));
-                (s as SourceWFS).Format = d.Version == "1.0.0" ? GmlVersions.v2_0_0 : GmlVersions.v3_1_0;
+                (s as SourceWFS).Format = d.Version == "1.0.0" ? GmlVersions.GML2 : GmlVersions.GML3;
                 (s as SourceWFS).Version = d.Version;
                 (s as SourceWFS).Namespaces = wfs.Namespace;
                 (s as SourceWFS).UseBoundingBoxFilter = false;
@@ -599,17 +592,17 @@ namespace Gaia
 
         private void toolStripButtonZoomIn_Click(object sender, EventArgs e)
         {
-            multiMap1.MapTool = MapTools.Zoom;
+            multiMap1.MapTool = MapTools.ZOOMIN;
         }
 
         private void toolStripButtonZoomOut_Click(object sender, EventArgs e)
         {
-            multiMap1.MapTool = MapTools.ZoomOut;
+            multiMap1.MapTool = MapTools.ZOOMOUT;
         }
 
         private void toolStripButtonPan_Click(object sender, EventArgs e)
         {
-            multiMap1.MapTool = MapTools.Pan;
+            multiMap1.MapTool = MapTools.PAN;
         }
 
         private void toolStripButtonPrevBBox_Click(object sender, EventArgs e)
@@ -624,7 +617,7 @@ namespace Gaia
 
         private void toolStripButtonInfo_Click(object sender, EventArgs e)
         {
-            multiMap1.MapTool = MapTools.InfoFeatures;
+            multiMap1.MapTool = MapTools.INFO;
         }
 
         private void toolStripButtonFullView_Click(object sender, EventArgs e)
@@ -667,22 +660,22 @@ namespace Gaia
             // Menu items and toolbar buttons are kept in step, so exactly the active tool is
             // checked in both.
             panToolStripMenuItem.Checked =
-                toolStripButtonPan.Checked = multiMap1.MapTool == MapTools.Pan;
+                toolStripButtonPan.Checked = multiMap1.MapTool == MapTools.PAN;
             zoomInToolStripMenuItem.Checked =
-                toolStripButtonZoomIn.Checked = multiMap1.MapTool == MapTools.Zoom;
+                toolStripButtonZoomIn.Checked = multiMap1.MapTool == MapTools.ZOOMIN;
             zoomOutToolStripMenuItem.Checked =
-                toolStripButtonZoomOut.Checked = multiMap1.MapTool == MapTools.ZoomOut;
+                toolStripButtonZoomOut.Checked = multiMap1.MapTool == MapTools.ZOOMOUT;
             itemInfoToolStripMenuItem.Checked =
-                toolStripButtonInfo.Checked = multiMap1.MapTool == MapTools.InfoFeatures;
+                toolStripButtonInfo.Checked = multiMap1.MapTool == MapTools.INFO;
 
             dragNoteToolStripMenuItem.Checked =
-                toolStripButtonDragNote.Checked = multiMap1.MapTool == MapTools.MoveObject;
+                toolStripButtonDragNote.Checked = multiMap1.MapTool == MapTools.DRAGNOTE;
             addNoteToolStripMenuItem.Checked =
-                toolStripButtonAddNote.Checked = multiMap1.MapTool == MapTools.Note;
+                toolStripButtonAddNote.Checked = multiMap1.MapTool == MapTools.ADDNOTE;
             deleteNoteToolStripMenuItem.Checked =
-                toolStripButtonDelNote.Checked = multiMap1.MapTool == MapTools.NoteRemove;
+                toolStripButtonDelNote.Checked = multiMap1.MapTool == MapTools.DELETENOTE;
             editNoteToolStripMenuItem.Checked =
-                toolStripButtonEditNote.Checked = multiMap1.MapTool == MapTools.NoteEdit;
+                toolStripButtonEditNote.Checked = multiMap1.MapTool == MapTools.EDITNOTE;
         }
 
         #endregion
@@ -708,7 +701,7 @@ namespace Gaia
             SymbolPointSimple sp = new SymbolPointSimple();
             sp.DrawBrush = Brushes.Transparent;
             sp.DrawPen = new Pen(Color.Blue, 2.0f);
-            sp.Style = GenericPointStyles.Square;
+            sp.Style = GenericPointStyles.SQUARE;
             selectedNoteSymbol.PointSymbol = sp;
         }
 
@@ -719,9 +712,9 @@ namespace Gaia
         private void UpdateOverlayInMap()
         {
             int n = multiMap1.Layers.IndexOf(goOverlay);
-            if (multiMap1.MapTool != MapTools.MoveObject &&
-                multiMap1.MapTool != MapTools.NoteRemove &&
-                multiMap1.MapTool != MapTools.NoteEdit)
+            if (multiMap1.MapTool != MapTools.DRAGNOTE &&
+                multiMap1.MapTool != MapTools.DELETENOTE &&
+                multiMap1.MapTool != MapTools.EDITNOTE)
             {
                 if (n >= 0)
                     multiMap1.RemoveLayer(goOverlay);
