@@ -113,7 +113,14 @@ namespace Gaia
                 }
                 foreach (string link in GSS.Links)
                 {
-                    formAddLayer_AddLayer(this, new AddLayerEventArgs(FormAddLayer.CreateLayerFromFile(link)));
+                    try
+                    {
+                        formAddLayer_AddLayer(this, new AddLayerEventArgs(FormAddLayer.CreateLayerFromFile(link)));
+                    }
+                    catch (Exception ex)
+                    {
+                        MessagesLog.Add(ex);
+                    }
                 }
             }
         }
