@@ -10,7 +10,8 @@ namespace DraneVio.Content.OGC
         WFS,
         WCS,
         CSW,
-        WMTS
+        WMTS,
+        WMSC
     };
 }
 
@@ -24,6 +25,7 @@ namespace DraneVio.Content.OGC.GML
         /// </summary>
         GML2,
         GML3,
-        GML3_2
+        GML3_2,
+        GML_Undefined
     }
 }

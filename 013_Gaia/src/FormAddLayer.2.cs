@@ -361,7 +361,7 @@ namespace Gaia
                     // Only when a GML version is selected is the XY reversal preset; it is checked
                     // when the layer supports a urn form of EPSG 4326 or 4269, since those
                     // identifiers use latitude/longitude axis order.
-                    if ((GmlVersions)comboBoxGMLVersion.SelectedItem != GmlVersions.None)
+                    if ((GmlVersions)comboBoxGMLVersion.SelectedItem != GmlVersions.GML_Undefined)
                     {
                         this.checkBoxReverseGmlXY.Checked = layerSelected.SupportsSRS("urn:", 4326) || layerSelected.SupportsSRS("urn:", 4269);
                     }

@@ -199,11 +199,11 @@ namespace Gaia
                     // through the one-argument overload.
                     if (ext == ".gml3")
                     {
-                        src.Format = GmlVersions.GML_v31;
+                        src.Format = GmlVersions.GML3;
                     }
                     else if (ext == ".gml3_2")
                     {
-                        src.Format = GmlVersions.GML_v32;
+                        src.Format = GmlVersions.GML3_2;
                     }
                     else
                     {

@@ -134,8 +134,8 @@ namespace Gaia
 			}
 			// Both GML selectors start at 2.0.0; WFS services newer than 1.0.0 are moved to 3.1.1
 			// once their capabilities load.
-			comboBoxGMLVersion.SelectedItem = GmlVersions.v2_0_0;
-			comboBoxFileGMLVersion.SelectedItem = GmlVersions.v2_0_0;
+			comboBoxGMLVersion.SelectedItem = GmlVersions.GML2;
+			comboBoxFileGMLVersion.SelectedItem = GmlVersions.GML2;
 			
 			// The renderer is static, so every instance of the form shares the one created last.
 			featuresPreviewRenderer = CreateSimpleRenderer() as RendererSimple;
@@ -416,9 +416,9 @@ namespace Gaia
 			if (source != null &&
 				source.ServiceType == OGCServiceTypes.WFS &&
 				source.Version != "1.0.0" &&
-				(GmlVersions)comboBoxGMLVersion.SelectedItem == GmlVersions.v2_0_0)
+				(GmlVersions)comboBoxGMLVersion.SelectedItem == GmlVersions.GML2)
 			{
-				comboBoxGMLVersion.SelectedItem = GmlVersions.v3_1_1;
+				comboBoxGMLVersion.SelectedItem = GmlVersions.GML3;
 			}
 		}
 

@@ -409,7 +409,7 @@ namespace Gaia
                 // request to service
 
                 (s as SourceWFS).Layers.Add(new WFSLayerType(wfs.Name));
-                (s as SourceWFS).Format = d.Version == "1.0.0" ? GmlVersions.v2_0_0 : GmlVersions.v3_1_0;
+                (s as SourceWFS).Format = d.Version == "1.0.0" ? GmlVersions.GML2 : GmlVersions.GML3;
                 (s as SourceWFS).Version = d.Version;
                 (s as SourceWFS).Namespaces = wfs.Namespace;
                 (s as SourceWFS).UseBoundingBoxFilter = false;

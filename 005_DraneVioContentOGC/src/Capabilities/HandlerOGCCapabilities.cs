@@ -78,7 +78,7 @@ namespace DraneVio.Content.OGC.Capabilities
             this.requestState = null;
             // Clearing requestState makes State fall back to the base value, which is set to Free
             // here.
-            this.state = ThreadStates.Free;
+            this.state = ThreadStates.READY;
         }
 
 
@@ -101,7 +101,7 @@ namespace DraneVio.Content.OGC.Capabilities
             // next starts.
             if (TestState.IsWorking(this.State))
                 this.Abort();
-            this.state = ThreadStates.Initialized;
+            this.state = ThreadStates.READY;
             if (this.allDone == null)
                 this.allDone = new ManualResetEvent(false);
             // Reset before sending so a synchronous caller blocks until this request's callback
@@ -132,7 +132,7 @@ namespace DraneVio.Content.OGC.Capabilities
                 this.requestState.request = this.httpRequest;
                 this.requestState.data = data;
                 this.requestState.targetXml = targetXml;
-                this.requestState.state = ThreadStates.OperationInProgress;
+                this.requestState.state = ThreadStates.WORKING;
                 
                 this.Progress++;
                 this.httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), this.requestState);
@@ -144,7 +144,7 @@ namespace DraneVio.Content.OGC.Capabilities
             catch (Exception e)
             {   this.Abort();
                 MessagesLog.Add(e, this);
-                this.state = ThreadStates.Failed;
+                this.state = ThreadStates.FAILED;
                 throw new DraneVio.DraneVioException("Error during GetCapabilities()", e);
             }
         }
@@ -214,10 +214,10 @@ namespace DraneVio.Content.OGC.Capabilities
                 // parsing.
                 lock (request = (RequestState)result.AsyncState)
                 {   if (request.signalAbort)
-                    {   request.state = ThreadStates.Failed;
+                    {   request.state = ThreadStates.FAILED;
                         return;
                     }
-                    request.state = ThreadStates.OperationInProgress;
+                    request.state = ThreadStates.WORKING;
                     this.Progress++;
                 }
                 WebRequest webrequest = request.request;
@@ -233,11 +233,11 @@ namespace DraneVio.Content.OGC.Capabilities
 
                 lock (request)
                 {   if (request.signalAbort)
-                    {   request.state = ThreadStates.Failed;
+                    {   request.state = ThreadStates.FAILED;
                         return;
                     }
                     respStream = request.httpResponse.GetResponseStream();
-                    request.state = ThreadStates.AnalyzingData;
+                    request.state = ThreadStates.PROCESSING;
                     this.Progress++; 
                 }
                 if (request.mode == Mode.ReadParseData)
@@ -262,7 +262,7 @@ namespace DraneVio.Content.OGC.Capabilities
                         MessagesLog.Add(respStream, this);
                 }
                 finally
-                {   request.state = ThreadStates.Failed; }
+                {   request.state = ThreadStates.FAILED; }
             }
             finally
             {   // close the stream object
@@ -278,8 +278,8 @@ namespace DraneVio.Content.OGC.Capabilities
                 {   try
                     {   // we don't want to overload state of pocessing and let other thread think that object is Free
                         // A failed request keeps Failed; only a successful one is marked Free.
-                        if (request.state != ThreadStates.Failed)
-                            request.state = ThreadStates.Free;
+                        if (request.state != ThreadStates.FAILED)
+                            request.state = ThreadStates.READY;
                         this.Progress = this.ProgressMax;
                         // No done event is raised after an abort, but allDone is still set so
                         // waiters are released.

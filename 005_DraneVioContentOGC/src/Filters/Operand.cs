@@ -83,6 +83,29 @@ namespace DraneVio.Content.OGC.Filters
 
     #endregion
 
+    #region class PropertyOperand
+
+    /// <summary>
+    /// Class that represents a <see cref="IOperand"/> that names a property of the features.
+    /// </summary>
+    [Serializable()]
+    public class PropertyOperand : IOperand
+    {
+        private string propertyName;
+
+        public PropertyOperand(string propertyName)
+        {
+            this.propertyName = propertyName;
+        }
+
+        public string GetXml()
+        {
+            return "<ogc:PropertyName>" + propertyName + "</ogc:PropertyName>";
+        }
+    }
+
+    #endregion
+
     #region class SimpleArithmeticOperand
 
     /// <summary>

@@ -126,7 +126,7 @@ namespace DraneVio.Content.OGC.GML
 
             try
             {
-                this.state = ThreadStates.Working;
+                this.state = ThreadStates.WORKING;
                 this.ProgressMax = 4;
                 this.Progress = 1;
 
@@ -134,7 +134,7 @@ namespace DraneVio.Content.OGC.GML
                 // therefore keeps the previous result while a read runs.
                 this.readData = new DataFeatures();
 
-                this.state = ThreadStates.Reading;
+                this.state = ThreadStates.READING;
 
                 if (this.Synchronous)
                 {
@@ -240,7 +240,7 @@ namespace DraneVio.Content.OGC.GML
                 // On failure, the abort flag is cleared and the state becomes Error. The error
                 // event is raised, and the wrapped exception is logged and rethrown.
                 this.abortFlag = false;
-                this.state = ThreadStates.Error;
+                this.state = ThreadStates.FAILED;
                 this.OnOperationError(new EventArgs());
                 DraneVioException ce = new DraneVioException("Failed to read GML File.", e);
                 MessagesLog.Add(ce);
@@ -253,7 +253,7 @@ namespace DraneVio.Content.OGC.GML
                 if (this.Synchronous)
                 {
                     base.OnOperationDone(new EventArgs());
-                    this.state = (this.state == ThreadStates.Error) ? ThreadStates.Error : ThreadStates.Ready;
+                    this.state = (this.state == ThreadStates.FAILED) ? ThreadStates.FAILED : ThreadStates.READY;
                 }
             }
         }
@@ -346,12 +346,12 @@ namespace DraneVio.Content.OGC.GML
                 // EndInvoke rethrows any exception the parser raised on the worker thread.
                 d.EndInvoke(asyncResult);
 
-                this.state = ThreadStates.Ready;
+                this.state = ThreadStates.READY;
             }
             catch (Exception e)
             {
                 MessagesLog.Add(e, this, 0);
-                this.state = ThreadStates.Error;
+                this.state = ThreadStates.FAILED;
                 this.OnOperationError(new EventArgs());
             }
             finally

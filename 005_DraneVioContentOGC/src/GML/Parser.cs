@@ -92,6 +92,7 @@ namespace DraneVio.Content.OGC.GML
                                 break;
 
                             case "featuremember":
+                            case "member":
                             case "queryresult":
                             case "relatedfeature":
                                 ParseFeatures(reader, data, reverseCoords);
@@ -343,7 +344,7 @@ namespace DraneVio.Content.OGC.GML
 			while (continueNext || reader.Read());
 		}
 
-		private static DraneVio.Content.Features.Item ParseGeometry(XmlTextReader reader, bool reverseCoords)
+		internal static DraneVio.Content.Features.Item ParseGeometry(XmlTextReader reader, bool reverseCoords)
 		{
 			DraneVio.Content.Features.ItemGeometry geom = null;
 			// Polygon state: -1 not in a polygon, 0 inside a polygon, 1 inside its exterior
@@ -406,6 +407,7 @@ namespace DraneVio.Content.OGC.GML
 							break;
 
                         case "multilinestring":
+                        case "multicurve":
 							geom = new DraneVio.Content.Features.ItemGeometry(new LineStringCollection());
 							break;
 
@@ -432,6 +434,7 @@ namespace DraneVio.Content.OGC.GML
 							break;
 
                         case "multipolygon":
+                        case "multisurface":
 							geom = new DraneVio.Content.Features.ItemGeometry(new PolygonCollection());
 							break;
 						

@@ -151,7 +151,7 @@ namespace DraneVio.Content.OGC.WCS
             // here.
             httpRequest = null;
             requestState = null;
-            state = ThreadStates.Ready;
+            state = ThreadStates.READY;
         }
         #endregion ACCESSORS
         #region PUBLIC API
@@ -318,7 +318,7 @@ namespace DraneVio.Content.OGC.WCS
                 // A request still running is aborted before a new one starts.
                 if (TestState.IsWorking(this.State))
                     Abort();
-                state = ThreadStates.Working;
+                state = ThreadStates.WORKING;
 
                 // Created lazily because it is not serialized and no constructor creates it. It is
                 // reset so the wait below covers only this request.
@@ -376,7 +376,7 @@ namespace DraneVio.Content.OGC.WCS
                     httpRequest.Timeout = Timeout;
                     requestState.request = httpRequest;
                     requestState.exceptionFormat = source.ExceptionFormat;
-                    requestState.state = ThreadStates.Reading;
+                    requestState.state = ThreadStates.READING;
                     Progress++;
                     // The callback runs on a pool thread, and a synchronous call blocks until it
                     // sets allDone.
@@ -389,7 +389,7 @@ namespace DraneVio.Content.OGC.WCS
                     Abort();
                     httpRequest = null;
                     MessagesLog.Add(e, this, 0);
-                    state = ThreadStates.Error;
+                    state = ThreadStates.FAILED;
                     string s = "Error during HandlerWCS:DescribeCoverage";
                     if (source != null)
                     {
@@ -424,11 +424,11 @@ namespace DraneVio.Content.OGC.WCS
                 {
                     if (requestState.signalAbort)
                     {
-                        requestState.state = ThreadStates.Error;
+                        requestState.state = ThreadStates.FAILED;
                         return;
                     }
 
-                    requestState.state = ThreadStates.Reading;
+                    requestState.state = ThreadStates.READING;
                     Progress++;
                 }
 
@@ -449,12 +449,12 @@ namespace DraneVio.Content.OGC.WCS
                 {
                     if (requestState.signalAbort)
                     {
-                        requestState.state = ThreadStates.Error;
+                        requestState.state = ThreadStates.FAILED;
                         return;
                     }
 
                     streamResponse = requestState.httpResponse.GetResponseStream();
-                    requestState.state = ThreadStates.Responding;
+                    requestState.state = ThreadStates.PROCESSING;
                     Progress++;
                 }
 
@@ -565,7 +565,7 @@ namespace DraneVio.Content.OGC.WCS
                 finally
                 {
                     // This sits in a finally so the state is still marked Error if logging fails.
-                    requestState.state = ThreadStates.Error;
+                    requestState.state = ThreadStates.FAILED;
                 }
             }
             finally
@@ -590,9 +590,9 @@ namespace DraneVio.Content.OGC.WCS
                     // Initiate signaling if satisfactory
                     try
                     {
-                        if (requestState.state != ThreadStates.Error)
+                        if (requestState.state != ThreadStates.FAILED)
                         {
-                            requestState.state = ThreadStates.Ready;
+                            requestState.state = ThreadStates.READY;
                         }
                         Progress = ProgressMax;
                         if (!requestState.signalAbort)

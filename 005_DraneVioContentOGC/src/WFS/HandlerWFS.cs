@@ -136,7 +136,7 @@ namespace DraneVio.Content.OGC.WFS
 			}
 		}
 
-		public override DataTypes.IData Data
+		public override IData Data
 		{
 			get
 			{
@@ -144,7 +144,7 @@ namespace DraneVio.Content.OGC.WFS
 			}
 		}
 
-		public override DataTypes.ISource Source
+		public override ISource Source
 		{
 			get
 			{
@@ -229,7 +229,7 @@ namespace DraneVio.Content.OGC.WFS
 
 			httpRequest = null;
 			requestState = null;
-			state = ThreadStates.None;
+			state = ThreadStates.READY;
 		}
 
 		public override void Refresh()
@@ -281,7 +281,7 @@ namespace DraneVio.Content.OGC.WFS
 				if (TestState.IsWorking(State))
 					this.Abort();
 
-				this.state = ThreadStates.Downloading;
+				this.state = ThreadStates.READING;
 
 				if (allDone == null)
 					allDone = new ManualResetEvent(false);
@@ -388,7 +388,7 @@ namespace DraneVio.Content.OGC.WFS
 					requestState.data = data;
 					requestState.qc = qc;
 					requestState.query = query;
-					requestState.state = ThreadStates.Connecting;
+					requestState.state = ThreadStates.WORKING;
 					requestState.schemas = source.Schemas;
 
 					// Start the asynchronous operation (essentially, connect to WFS)
@@ -407,7 +407,7 @@ namespace DraneVio.Content.OGC.WFS
 					Abort();
 					httpRequest = null;
 					MessagesLog.Add(e, this, 0);
-					state = ThreadStates.Error;
+					state = ThreadStates.FAILED;
 					this.OnOperationError(EventArgs.Empty);
 
 					Progress = ProgressMax; // Just in case
@@ -929,10 +929,10 @@ namespace DraneVio.Content.OGC.WFS
 					// without writing the query.
 					if (state.signalAbort)
 					{
-						state.state = ThreadStates.Error;
+						state.state = ThreadStates.FAILED;
 						return;
 					}
-					state.state = ThreadStates.Writing;
+					state.state = ThreadStates.WRITING;
 					Progress++;
 				}
 
@@ -976,7 +976,7 @@ namespace DraneVio.Content.OGC.WFS
 
 					try
 					{
-						state.state = ThreadStates.Error;
+						state.state = ThreadStates.FAILED;
 						this.Progress = this.ProgressMax; // Just in case
 						if (!state.signalAbort)
 						{
@@ -1018,10 +1018,10 @@ namespace DraneVio.Content.OGC.WFS
 				{
 					if (state.signalAbort)
 					{
-						state.state = ThreadStates.Error;
+						state.state = ThreadStates.FAILED;
 						return;
 					}
-					state.state = ThreadStates.Connecting;
+					state.state = ThreadStates.WORKING;
 					Progress++;
 				}
 
@@ -1047,12 +1047,12 @@ namespace DraneVio.Content.OGC.WFS
 				{
 					if (state.signalAbort)
 					{
-						state.state = ThreadStates.Error;
+						state.state = ThreadStates.FAILED;
 						return;
 					}
 
 					httpStream = state.httpResponse.GetResponseStream();
-					state.state = ThreadStates.Parsing;
+					state.state = ThreadStates.PROCESSING;
 					Progress++;
 				}
 
@@ -1149,7 +1149,7 @@ namespace DraneVio.Content.OGC.WFS
 				}
 				finally
 				{
-					state.state = ThreadStates.Error;
+					state.state = ThreadStates.FAILED;
 				}
 			}
 			finally
@@ -1173,9 +1173,9 @@ namespace DraneVio.Content.OGC.WFS
 					try
 					{
 
-						if (state.state != ThreadStates.Error)
+						if (state.state != ThreadStates.FAILED)
 						{
-							state.state = ThreadStates.None;
+							state.state = ThreadStates.READY;
 						}
 						else
 						{

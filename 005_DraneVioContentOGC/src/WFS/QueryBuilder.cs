@@ -43,7 +43,7 @@ namespace DraneVio.Content.OGC.WFS
             if (source.Version == "1.0.0") {
                  sb.AppendFormat("outputFormat=\"{0}\" ", source.Format.ToString());
             } else {
-                 if (source.Format == GmlVersions.GML2_1_2) sb.Append("outputFormat=\"text/xml; subtype=gml/2.1.2\" ");
+                 if (source.Format == GmlVersions.GML2) sb.Append("outputFormat=\"text/xml; subtype=gml/2.1.2\" ");
                  else if (source.Format == GmlVersions.GML3) sb.Append("outputFormat=\"text/xml; subtype=gml/3.1.1\" ");
                  else if (source.Format == GmlVersions.GML3_2) sb.Append("outputFormat=\"text/xml; subtype=gml/3.2.1\" ");
             }
@@ -91,7 +91,7 @@ namespace DraneVio.Content.OGC.WFS
             if (source.Version == "1.0.0") {
                  sb.AppendFormat("outputFormat=\"{0}\" ", source.Format.ToString());
             } else {
-                 if (source.Format == GmlVersions.GML2_1_2) sb.Append("outputFormat=\"text/xml; subtype=gml/2.1.2\" ");
+                 if (source.Format == GmlVersions.GML2) sb.Append("outputFormat=\"text/xml; subtype=gml/2.1.2\" ");
                  else if (source.Format == GmlVersions.GML3) sb.Append("outputFormat=\"text/xml; subtype=gml/3.1.1\" ");
                  else if (source.Format == GmlVersions.GML3_2) sb.Append("outputFormat=\"text/xml; subtype=gml/3.2.1\" ");
             }
@@ -130,7 +130,7 @@ namespace DraneVio.Content.OGC.WFS
             if (source.Version == "1.0.0") {
                  sb.AppendFormat("outputFormat=\"{0}\" ", source.Format.ToString());
             } else {
-                 if (source.Format == GmlVersions.GML2_1_2) sb.Append("outputFormat=\"text/xml; subtype=gml/2.1.2\" ");
+                 if (source.Format == GmlVersions.GML2) sb.Append("outputFormat=\"text/xml; subtype=gml/2.1.2\" ");
                  else if (source.Format == GmlVersions.GML3) sb.Append("outputFormat=\"text/xml; subtype=gml/3.1.1\" ");
                  else if (source.Format == GmlVersions.GML3_2) sb.Append("outputFormat=\"text/xml; subtype=gml/3.2.1\" ");
             }
@@ -341,7 +341,7 @@ namespace DraneVio.Content.OGC.WFS
             // For WFS 1.0.0 the format stays null, and the overload then leaves out outputFormat.
             // Every format other than GML 2.1.2 asks for GML 3.1.1, including GML 3.2.
             if (source.Version != "1.0.0") {
-                if (source.Format == GmlVersions.GML2_1_2) {
+                if (source.Format == GmlVersions.GML2) {
                     outputFormat = "XMLSCHEMA";
                 } else {
                     outputFormat = "text/xml; subtype=gml/3.1.1";

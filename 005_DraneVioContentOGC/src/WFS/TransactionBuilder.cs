@@ -13,7 +13,7 @@ namespace DraneVio.Content.OGC.WFS {
         /// field, a change affects all callers in the process, including builds already in
         /// progress.
         /// </summary>
-        public static OGC.GML.GmlVersions TransactionsGmlVersion = OGC.GML.GmlVersions.v2;
+        public static OGC.GML.GmlVersions TransactionsGmlVersion = OGC.GML.GmlVersions.GML2;
 
         /// <summary>
         /// Overloaded. Builds the transaction document placing managing the transaction elements.
@@ -142,7 +142,7 @@ namespace DraneVio.Content.OGC.WFS {
             foreach (Content.Features.Item feature in features) {
                 // The GML version is read once per feature, so all features in a normal call share
                 // one encoding.
-                if (TransactionsGmlVersion == GML.GmlVersions.v2) {
+                if (TransactionsGmlVersion == GML.GmlVersions.GML2) {
                     // The feature's GML is appended unescaped as child markup, not as text.
                     xml.Append(OGC.GML.FeaturesToGML.GetGML(feature).OuterXml);
                 } else {
@@ -300,7 +300,7 @@ namespace DraneVio.Content.OGC.WFS {
                         xml.Append("<Property>");
 
                         string value;
-                        if (TransactionsGmlVersion == GML.GmlVersions.v2) {
+                        if (TransactionsGmlVersion == GML.GmlVersions.GML2) {
                             // Geometry GML goes into Value as markup, so it is not escaped, unlike
                             // plain element values.
                             value = OGC.GML.FeaturesToGML.GetGML(geometry.GeometryObject).OuterXml;
@@ -420,7 +420,7 @@ namespace DraneVio.Content.OGC.WFS {
                                 xml.Append("<Property>");
 
                                 string value;
-                                if (TransactionsGmlVersion == GML.GmlVersions.v2) {
+                                if (TransactionsGmlVersion == GML.GmlVersions.GML2) {
                                     value = OGC.GML.FeaturesToGML.GetGML(geometry.GeometryObject).OuterXml;
                                 } else {
                                     value = OGC.GML.FeaturesToGML.GetGML3(geometry.GeometryObject).OuterXml;

@@ -111,7 +111,7 @@ namespace DraneVio.Content.OGC.WMS
             }
         }
 
-        public override DraneVio.IData Data
+        public override DraneVio.Content.IData Data
         {
             get
             {
@@ -157,7 +157,7 @@ namespace DraneVio.Content.OGC.WMS
             }
             httpRequest = null;
             requestState = null;
-            state = ThreadStates.NoOperation;
+            state = ThreadStates.READY;
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace DraneVio.Content.OGC.WMS
                 // starts.
                 if (TestState.IsWorking(State))
                     Abort();
-                state = ThreadStates.Setup;
+                state = ThreadStates.WORKING;
                 // The event is created lazily and reset before sending, so a Synchronous wait
                 // blocks until this request's callback sets it.
                 if (allDone == null)
@@ -247,7 +247,7 @@ namespace DraneVio.Content.OGC.WMS
                     requestState.srcBBox = source.BBox.Clone() as BoundingBox;
                     requestState.data = data;
                     requestState.info = null;
-                    requestState.state = ThreadStates.getWebResponse;
+                    requestState.state = ThreadStates.READING;
                     Progress++;
                     // AsyncReader runs on another thread. In Synchronous mode this thread blocks
                     // on allDone, which the reader's finally block always sets, on error too.
@@ -264,7 +264,7 @@ namespace DraneVio.Content.OGC.WMS
                     Abort();
                     httpRequest = null;
                     MessagesLog.Add(ee, this);
-                    state = ThreadStates.Error;
+                    state = ThreadStates.FAILED;
                     string err = "Error during HandlerWMS:GetMapByMode";
                     if (source != null)
                     {
@@ -307,7 +307,7 @@ namespace DraneVio.Content.OGC.WMS
                 }
                 if (TestState.IsWorking(State))
                     Abort();
-                state = ThreadStates.Setup;
+                state = ThreadStates.WORKING;
                 if (allDone == null)
                     allDone = new System.Threading.ManualResetEvent(false);
                 allDone.Reset();
@@ -343,7 +343,7 @@ namespace DraneVio.Content.OGC.WMS
                     // With data null, the reader never touches the map image for this request.
                     requestState.data = null;
                     requestState.info = featureInfoData;
-                    requestState.state = ThreadStates.getWebResponse;
+                    requestState.state = ThreadStates.READING;
                     Progress++;
                     httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), requestState);
                     if (Synchronous)
@@ -357,7 +357,7 @@ namespace DraneVio.Content.OGC.WMS
                     featureInfoData = null;
                     httpRequest = null;
                     MessagesLog.Add(ee, this);
-                    state = ThreadStates.Error;
+                    state = ThreadStates.FAILED;
                     string err = "Error during HandlerWMS:GetFeatureInfo";
                     if (source != null)
                     {
@@ -390,7 +390,7 @@ namespace DraneVio.Content.OGC.WMS
                     Abort();
                 if (!useCaching)
                     data.ClearData();
-                state = ThreadStates.Setup;
+                state = ThreadStates.WORKING;
                 if (allDone == null)
                     allDone = new System.Threading.ManualResetEvent(false);
                 allDone.Reset();
@@ -433,7 +433,7 @@ namespace DraneVio.Content.OGC.WMS
                     requestState.exceptionFormat = source.ExceptionFormat;
                     requestState.data = data;
                     requestState.info = null;
-                    requestState.state = ThreadStates.getWebResponse;
+                    requestState.state = ThreadStates.READING;
                     Progress++;
                     // The body is sent first: AsyncWriter writes the XML, then starts
                     // BeginGetResponse with the same state.
@@ -450,7 +450,7 @@ namespace DraneVio.Content.OGC.WMS
                         data.ClearData();
                     httpRequest = null;
                     MessagesLog.Add(ee, this);
-                    state = ThreadStates.Error;
+                    state = ThreadStates.FAILED;
                     // Unlike GetMap and GetFeatureInfo, this path also raises OperationError and
                     // sets progress to its maximum before throwing.
                     OnOperationError(EventArgs.Empty);
@@ -504,10 +504,10 @@ namespace DraneVio.Content.OGC.WMS
                     // without raising any events.
                     if (request.signalAbort)
                     {
-                        request.state = ThreadStates.Error;
+                        request.state = ThreadStates.FAILED;
                         return;
                     }
-                    request.state = ThreadStates.WriteToWebResponse;
+                    request.state = ThreadStates.WRITING;
                     Progress++;
                 }
                 WebRequest webRequest = request.request;
@@ -538,7 +538,7 @@ namespace DraneVio.Content.OGC.WMS
                     }
                     try
                     {
-                        request.state = ThreadStates.Error;
+                        request.state = ThreadStates.FAILED;
                         Progress = ProgressMax;
                         if (!request.signalAbort)
                         {
@@ -586,10 +586,10 @@ namespace DraneVio.Content.OGC.WMS
                     // without raising events.
                     if (request.signalAbort)
                     {
-                        request.state = ThreadStates.Error;
+                        request.state = ThreadStates.FAILED;
                         return;
                     }
-                    request.state = ThreadStates.getWebResponse;
+                    request.state = ThreadStates.READING;
                     Progress++;
                 }
                 WebRequest webRequest = request.request;
@@ -609,11 +609,11 @@ namespace DraneVio.Content.OGC.WMS
                 {
                     if (request.signalAbort)
                     {
-                        request.state = ThreadStates.Error;
+                        request.state = ThreadStates.FAILED;
                         return;
                     }
                     responseStream = request.httpResponse.GetResponseStream();
-                    request.state = ThreadStates.processRead;
+                    request.state = ThreadStates.READING;
                     Progress++;
                 }
                 // A reply counts as an error when its content type contains the exception format,
@@ -691,7 +691,7 @@ namespace DraneVio.Content.OGC.WMS
                 }
                 finally
                 {
-                    request.state = ThreadStates.Error;
+                    request.state = ThreadStates.FAILED;
                 }
             }
             finally
@@ -712,8 +712,8 @@ namespace DraneVio.Content.OGC.WMS
                 {
                     try
                     {
-                        if (request.state != ThreadStates.Error)
-                            request.state = ThreadStates.NoOperation;
+                        if (request.state != ThreadStates.FAILED)
+                            request.state = ThreadStates.READY;
                         else OnOperationError(EventArgs.Empty);
                         Progress = ProgressMax;
                         if (!request.signalAbort)

@@ -64,7 +64,7 @@ namespace DraneVio.Content.OGC.WMTS
 			this.InitHandlerWMTS();
 		}
 
-		public HandlerWMTS(SourceWMTS source) : this(source, 1000, DynamicCacheExpiryStrategy.ExpireMostDistantFirst, 0.10f)
+		public HandlerWMTS(SourceWMTS source) : this(source, 1000, DynamicCacheExpiryStrategy.LRU, 0.10f)
 		{
 		}
 
@@ -204,7 +204,7 @@ namespace DraneVio.Content.OGC.WMTS
 		public void GetTiledMap()
 		{
 			if (this._AllDone == null) { this._AllDone = new ManualResetEvent(false); }
-			this.state = ThreadStates.Running;
+			this.state = ThreadStates.WORKING;
 			GetTiledMapDelegate getTiledMapDelegate = new GetTiledMapDelegate(this.GetTiledMapAsync);
 			if (this.Synchronous)
 			{
@@ -212,7 +212,7 @@ namespace DraneVio.Content.OGC.WMTS
 				// time limit.
 				getTiledMapDelegate(); this._AllDone.WaitOne();
 				this.Progress = this.ProgressMax;
-				this.state = ThreadStates.Ready;
+				this.state = ThreadStates.READY;
 				this.OnOperationDone(EventArgs.Empty);
 				this.OnContentReady(EventArgs.Empty);
 			}
@@ -343,7 +343,7 @@ namespace DraneVio.Content.OGC.WMTS
 				// Tiles not done within Timeout milliseconds turn this pass into a fault.
 				if (this._AllDone.WaitOne(this.Timeout, true))
 				{
-					this.state = ThreadStates.Ready;
+					this.state = ThreadStates.READY;
 					this.OnOperationDone(EventArgs.Empty);
 					this.OnContentReady(EventArgs.Empty);
 				}
@@ -351,7 +351,7 @@ namespace DraneVio.Content.OGC.WMTS
 				{
 					//_AllDone allowed to cease waiting signaled 
 					//after the Timeout milliseconds elapsed!
-					this.state = ThreadStates.Faulted;
+					this.state = ThreadStates.FAILED;
 					this.OnOperationError(EventArgs.Empty);
 					// The event is set so that later waits on it do not block.
 					this._AllDone.Set();

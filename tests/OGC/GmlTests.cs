@@ -1,0 +1,138 @@
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using DraneVio.Content.Features;
+using DraneVio.Content.OGC.Filters;
+using DraneVio.Content.OGC.GML;
+using DraneVio.Geometries;
+using Xunit;
+
+namespace DraneVio.Tests.OGC
+{
+    public class GmlTests
+    {
+        private const string Gml2 =
+            "<wfs:FeatureCollection xmlns:wfs='http://www.opengis.net/wfs' xmlns:gml='http://www.opengis.net/gml' xmlns:app='http://example.org/app'>" +
+            "<gml:featureMember><app:roads fid='r1'><app:name>Main</app:name><app:geom><gml:LineString srsName='EPSG:4326'>" +
+            "<gml:coordinates>0,0 5,5 10,0</gml:coordinates></gml:LineString></app:geom></app:roads></gml:featureMember>" +
+            "<gml:featureMember><app:parks fid='p1'><app:name>Green</app:name><app:geom><gml:Polygon><gml:outerBoundaryIs><gml:LinearRing>" +
+            "<gml:coordinates>0,0 10,0 10,10 0,0</gml:coordinates></gml:LinearRing></gml:outerBoundaryIs><gml:innerBoundaryIs><gml:LinearRing>" +
+            "<gml:coordinates>2,1 4,1 4,3 2,1</gml:coordinates></gml:LinearRing></gml:innerBoundaryIs></gml:Polygon></app:geom></app:parks></gml:featureMember>" +
+            "<gml:featureMember><app:poi><app:geom><gml:MultiPoint><gml:pointMember><gml:Point><gml:coordinates>1,2</gml:coordinates></gml:Point>" +
+            "</gml:pointMember><gml:pointMember><gml:Point><gml:coordinates>3,4</gml:coordinates></gml:Point></gml:pointMember></gml:MultiPoint>" +
+            "</app:geom></app:poi></gml:featureMember></wfs:FeatureCollection>";
+
+        internal const string Gml32 =
+            "<wfs:FeatureCollection xmlns:wfs='http://www.opengis.net/wfs/2.0' xmlns:gml='http://www.opengis.net/gml/3.2' xmlns:app='http://example.org/app'>" +
+            "<wfs:member><app:roads gml:id='r1'><app:name>Main</app:name><app:geom><gml:MultiCurve><gml:curveMember><gml:LineString>" +
+            "<gml:posList>0 0 5 5</gml:posList></gml:LineString></gml:curveMember><gml:curveMember><gml:LineString><gml:posList>6 6 7 8</gml:posList>" +
+            "</gml:LineString></gml:curveMember></gml:MultiCurve></app:geom></app:roads></wfs:member>" +
+            "<wfs:member><app:parks gml:id='p1'><app:geom><gml:MultiSurface><gml:surfaceMember><gml:Polygon><gml:exterior><gml:LinearRing>" +
+            "<gml:posList>0 0 10 0 10 10 0 0</gml:posList></gml:LinearRing></gml:exterior></gml:Polygon></gml:surfaceMember></gml:MultiSurface>" +
+            "</app:geom></app:parks></wfs:member>" +
+            "<wfs:member><app:poi gml:id='x1'><app:geom><gml:Point><gml:pos>1.5 2</gml:pos></gml:Point></app:geom></app:poi></wfs:member>" +
+            "</wfs:FeatureCollection>";
+
+        internal static string Describe(ItemList items)
+        {
+            return string.Join(";", items.Select(Describe));
+        }
+
+        private static string Describe(Item item)
+        {
+            ItemGeometry geometry = item as ItemGeometry;
+            if (geometry != null)
+                return Describe(geometry.GeometryObject);
+            ItemElement element = item as ItemElement;
+            if (element != null)
+                return item.Name + "=" + element.Value;
+            Item fid = item.Attributes.Find(a => a.Name == "id" || a.Name == "fid");
+            string id = fid == null ? "" : "#" + ((ItemElement)fid).Value;
+            return item.Name + id + "(" + Describe(((ItemMember)item).Items) + ")";
+        }
+
+        private static string Describe(IGeometryBase geometry)
+        {
+            Point point = geometry as Point;
+            if (point != null)
+                return point.X + " " + point.Y;
+            LineString line = geometry as LineString;
+            if (line != null)
+                return geometry.GetType().Name + "[" + string.Join(",", line.Points.Select(Describe)) + "]";
+            Polygon polygon = geometry as Polygon;
+            if (polygon != null)
+                return "Polygon" + Describe(polygon.Exterior) + string.Concat(polygon.Interior.Select(Describe));
+            return geometry.GetType().Name + "{" + string.Join("|", ((IEnumerable)geometry).Cast<IGeometryBase>().Select(Describe)) + "}";
+        }
+
+        private static DataFeatures ReadFile(string gml, GmlVersions format)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "drane-ogc-test.gml");
+            File.WriteAllText(file, gml);
+            SourceGMLFile source = new SourceGMLFile();
+            source.FileName = file;
+            source.Format = format;
+            HandlerGMLFile handler = new HandlerGMLFile(source);
+            handler.UseSchema = false;
+            handler.Synchronous = true;
+            handler.ReadFile();
+            File.Delete(file);
+            Assert.False(handler.IsError);
+            return (DataFeatures)handler.Data;
+        }
+
+        private static DataFeatures Reparse(XmlDocument doc, bool gml3)
+        {
+            MemoryStream stream = new MemoryStream();
+            doc.Save(stream);
+            stream.Position = 0;
+            DataFeatures data = new DataFeatures();
+            if (gml3)
+                Parse3_2.Parse(stream, data, false);
+            else
+                Parser.Parse(stream, data, false);
+            return data;
+        }
+
+        [Fact]
+        public void Gml2FileParsesIntoFeaturesAndWritesBackToTheSame()
+        {
+            DataFeatures data = ReadFile(Gml2, GmlVersions.GML2);
+            string expected =
+                "featureMember(roads#r1(name=Main;geom(LineString[0 0,5 5,10 0])));" +
+                "featureMember(parks#p1(name=Green;geom(PolygonLinearRing[0 0,10 0,10 10,0 0]LinearRing[2 1,4 1,4 3,2 1])));" +
+                "featureMember(poi(geom(PointCollection{1 2|3 4})))";
+            Assert.Equal(expected, Describe(data.Features));
+            Assert.Equal(expected, Describe(Reparse(FeaturesToGML.GetGML(data, null), false).Features));
+        }
+
+        [Fact]
+        public void Gml32FileParsesCurvesAndSurfacesAndWritesBackAsGml3ToTheSame()
+        {
+            DataFeatures data = ReadFile(Gml32, GmlVersions.GML3_2);
+            string expected =
+                "member(roads#r1(name=Main;geom(LineStringCollection{LineString[0 0,5 5]|LineString[6 6,7 8]})));" +
+                "member(parks#p1(geom(PolygonCollection{PolygonLinearRing[0 0,10 0,10 10,0 0]})));" +
+                "member(poi#x1(geom(1.5 2)))";
+            Assert.Equal(expected, Describe(data.Features));
+            Assert.Equal(expected, Describe(Reparse(FeaturesToGML.GetGML3(data, null), true).Features));
+        }
+
+        [Fact]
+        public void Fe2SpatialFilterReadsItsGml32GeometryAndWritesAPropertyName()
+        {
+            string fes =
+                "<fes:Filter xmlns:fes='http://www.opengis.net/fes/2.0' xmlns:gml='http://www.opengis.net/gml/3.2'>" +
+                "<fes:Intersects><fes:ValueReference>app:geom</fes:ValueReference>" +
+                "<gml:Point srsName='EPSG:4326'><gml:pos>10 20</gml:pos></gml:Point></fes:Intersects></fes:Filter>";
+            SpatialFilter filter = (SpatialFilter)FilterParser.Parse(fes, GmlVersions.GML3_2);
+            Assert.Equal(SpatialOperators.Intersect, filter.Operator);
+            Assert.Equal(new Point(10, 20), filter.Geometry);
+            string xml = filter.GetXml(GmlVersions.GML3);
+            Assert.StartsWith("<ogc:Intersects><ogc:PropertyName>app:geom</ogc:PropertyName><gml:Point", xml);
+            Assert.Contains(">10 20</gml:pos>", xml);
+        }
+    }
+}

@@ -1,0 +1,151 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using DraneVio.Content;
+using DraneVio.Content.Features;
+using DraneVio.Content.OGC;
+using DraneVio.Content.OGC.Capabilities;
+using DraneVio.Content.OGC.Filters;
+using DraneVio.Content.OGC.GML;
+using DraneVio.Content.OGC.WFS;
+using DraneVio.Content.OGC.WMS;
+using Xunit;
+
+namespace DraneVio.Tests.OGC
+{
+    public class RequestTests
+    {
+        private static byte[] Png()
+        {
+            MemoryStream stream = new MemoryStream();
+            new Bitmap(4, 2).Save(stream, ImageFormat.Png);
+            return stream.ToArray();
+        }
+
+        private static HandlerWMS WmsFromCapabilities(LocalServer server, string version)
+        {
+            // The layer's source is set up the way the Add Layer dialog does it.
+            DataOGCCapabilities caps = CapabilitiesTests.FromFile(CapabilitiesTests.Wms130.Replace("$ADDR", server.Address.AbsoluteUri));
+            LayerItemWMS item = (LayerItemWMS)caps.LayerItems.Find(l => l.Name == "roads");
+            SourceWMS source = new SourceWMS();
+            source.Address = new System.Uri(caps.RequestItems.Find("GetMap").GetDCPOnlineResource("HTTP", "GET"));
+            source.BBox = item.LLBoundingBox.Clone() as BoundingBox;
+            source.Layers.Add(new WMSLayerType(item.Name, item.GetStyles()[0].Name));
+            source.Format = "image/png";
+            source.Version = version;
+            source.QueryAnnex = "TIME=2020";
+            source.Width = 4;
+            source.Height = 2;
+            HandlerWMS handler = new HandlerWMS(source);
+            handler.Synchronous = true;
+            return handler;
+        }
+
+        private static HandlerWFS Wfs(LocalServer server, string version)
+        {
+            SourceWFS source = new SourceWFS();
+            source.Address = server.Address;
+            source.Version = version;
+            source.Format = GmlVersions.GML3_2;
+            source.Layers.Add(new WFSLayerType("app:roads"));
+            source.Namespaces = "xmlns:app=\"http://example.org/app\"";
+            source.BBox = new BoundingBox(1, 2, 3, 4, "EPSG:4326");
+            source.UseBoundingBoxFilter = true;
+            source.FilterProperty = "app:geom";
+            source.BoundingBoxSpatialOperator = SpatialOperators.BBox;
+            source.MaxFeatures = 50;
+            HandlerWFS handler = new HandlerWFS(source);
+            handler.UseSchema = false;
+            handler.Synchronous = true;
+            return handler;
+        }
+
+        [Theory]
+        [InlineData("1.3.0", "&CRS=EPSG:4326&BBOX=40,-10,50,5&")]
+        [InlineData("1.1.1", "&SRS=EPSG:4326&BBOX=-10,40,5,50&")]
+        public void GetMapCarriesTheSourceParametersAndReadsTheImage(string version, string extent)
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                HandlerWMS handler = WmsFromCapabilities(server, version);
+                server.Reply("image/png", Png());
+                handler.GetMap();
+
+                Assert.False(handler.IsError);
+                Assert.StartsWith("/ows?map=demo&REQUEST=GetMap&SERVICE=WMS&VERSION=" + version + "&LAYERS=roads&STYLES=thin&FORMAT=image/png&", server.LastUrl);
+                Assert.Contains(extent, server.LastUrl);
+                Assert.EndsWith("&WIDTH=4&HEIGHT=2&TIME=2020", server.LastUrl);
+                Assert.Equal(4, ((DataRaster)handler.Data).Map.Width);
+            }
+        }
+
+        [Fact]
+        public void GetFeatureSendsTheBoundingBoxFilterAndReadsTheGml32Answer()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                HandlerWFS handler = Wfs(server, "1.1.0");
+                server.Reply("text/xml; subtype=gml/3.2.1", GmlTests.Gml32);
+                handler.GetFeature();
+
+                Assert.False(handler.IsError);
+                string body = server.LastBody;
+                Assert.Contains("xmlns:app=\"http://example.org/app\"", body);
+                Assert.Contains("xmlns:gml=\"http://www.opengis.net/gml/3.2\"", body);
+                Assert.Contains("outputFormat=\"text/xml; subtype=gml/3.2.1\" maxFeatures=\"50\"", body);
+                Assert.Contains("<Query typeName=\"app:roads\" srsName=\"EPSG:4326\"", body);
+                Assert.Contains("<ogc:Filter><ogc:BBOX><ogc:PropertyName>app:geom</ogc:PropertyName><gml:Envelope", body);
+                Assert.Contains("<gml:lowerCorner>1 2</gml:lowerCorner><gml:upperCorner>3 4</gml:upperCorner>", body);
+                Assert.Equal(3, ((DataFeatures)handler.Data).Features.Count);
+            }
+        }
+
+        [Fact]
+        public void Wfs100BoundingBoxFilterIsAGmlBox()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                string query = DraneVio.Content.OGC.WFS.QueryBuilder.BuildGetFeature((SourceWFS)Wfs(server, "1.0.0").Source);
+                Assert.Contains("outputFormat=\"GML3_2\"", query);
+                Assert.Contains("<ogc:Filter><ogc:BBOX><ogc:PropertyName>app:geom</ogc:PropertyName><gml:Box srsName=\"EPSG:4326\"><gml:coordinates>1,2 3,4</gml:coordinates>", query);
+            }
+        }
+
+        [Fact]
+        public void ServiceExceptionReportsEndInTheHandlersErrorPath()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                string report = "<ServiceExceptionReport><ServiceException code='LayerNotDefined'>No layer roads</ServiceException></ServiceExceptionReport>";
+                int errors = 0;
+
+                HandlerWMS wms = WmsFromCapabilities(server, "1.1.1");
+                wms.OperationError += delegate { errors++; };
+                server.Reply("application/vnd.ogc.se_xml", report);
+                wms.GetMap();
+                Assert.True(wms.IsError);
+                Assert.False(wms.Data.HasData());
+
+                HandlerWFS wfs = Wfs(server, "1.1.0");
+                wfs.OperationError += delegate { errors++; };
+                server.Reply("text/xml", "<ows:ExceptionReport xmlns:ows='http://www.opengis.net/ows'><ows:Exception exceptionCode='x'>"
+                    + "<ows:ExceptionText>Bad filter</ows:ExceptionText></ows:Exception></ows:ExceptionReport>");
+                wfs.GetFeature();
+                Assert.True(wfs.IsError);
+                Assert.Equal(2, errors);
+
+                SourceOGCCapabilities source = new SourceOGCCapabilities();
+                source.Address = server.Address;
+                source.Version = "1.3.0";
+                HandlerOGCCapabilities caps = new HandlerOGCCapabilities(source);
+                caps.Synchronous = true;
+                server.Reply("text/xml", report);
+                int logged = MessagesLog.Count;
+                caps.GetCapabilities();
+                Assert.True(caps.IsError);
+                Assert.Contains(Enumerable.Range(logged, MessagesLog.Count - logged), i => MessagesLog.GetMessage(i).Contains("No layer roads"));
+            }
+        }
+    }
+}
