@@ -96,7 +96,7 @@ namespace DraneVio.Content.Autodesk.DXF
                     m_data.ClearData();
 
                 Progress++;
-                state = (ThreadStates.BUSY);
+                state = (ThreadStates.WORKING);
 
                 if (Synchronous)
                 {
@@ -113,7 +113,7 @@ namespace DraneVio.Content.Autodesk.DXF
             }
             catch (Exception ex)
             {
-                state = (ThreadStates.ERROR);
+                state = (ThreadStates.FAILED);
                 DraneVioException ex2 = new DraneVioException("Failed to read Dxf File.", ex);
                 MessagesLog.Add(ex2);
                 throw ex2;
@@ -126,7 +126,7 @@ namespace DraneVio.Content.Autodesk.DXF
                 {
                     Close();
                     OnOperationDone(new EventArgs());
-                    state = (state == ThreadStates.ERROR) ? (ThreadStates.ERROR) : (ThreadStates.READY);
+                    state = (state == ThreadStates.FAILED) ? (ThreadStates.FAILED) : (ThreadStates.READY);
                     if (state == ThreadStates.READY)
                         Progress = ProgressMax;
                 }
@@ -191,7 +191,7 @@ namespace DraneVio.Content.Autodesk.DXF
             }
             catch
             {
-                state = (ThreadStates.ERROR);
+                state = (ThreadStates.FAILED);
                 OnOperationError(System.EventArgs.Empty);
             }
             finally
