@@ -388,8 +388,8 @@ namespace Gaia
                                    y.ToString("F04", Gaia.FormGaiaMain.nfiStatus);
 
       bool redraw = false;
-      if (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.DELETENOTE ||
-        multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.EDITNOTE ||
+      if (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.EDITNOTE ||
+        multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.DELETENOTE ||
         (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.DRAGNOTE && e.Button != MouseButtons.Left))
       {
         if (myNotesShowNotes < 2)
