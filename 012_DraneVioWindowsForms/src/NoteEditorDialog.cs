@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DraneVio.Drawing;
 using DraneVio.Content.Features;
-using DraneVio.Core;
+using DraneVio;
 
 namespace DraneVio.Windows.Forms
 {

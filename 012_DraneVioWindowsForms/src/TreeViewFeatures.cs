@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using DraneVio.Content.Features;
 using DraneVio.Geometries;
+using Point = DraneVio.Geometries.Point;
 using System.Collections;
 using System.Drawing.Design;
 using DraneVio.Content.OGC;

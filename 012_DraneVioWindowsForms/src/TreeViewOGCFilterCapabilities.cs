@@ -12,7 +12,7 @@ using DraneVio.Drawing;
 using DraneVio.Content.OGC.Capabilities.Filtering;
 using DraneVio.Content.OGC.Capabilities;
 using DraneVio.Content.OGC;
-using DraneVio.Content.OGC.WMSService;
+using DraneVio.Content.OGC.WMS;
 
 namespace DraneVio.Windows.Forms
 {		

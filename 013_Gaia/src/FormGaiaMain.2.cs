@@ -47,40 +47,40 @@ namespace Gaia
 
         private void toolStripButtonDragNote_Click(object sender, EventArgs e)
         {
-            if (multiMap1.MapTool == MapTools.DraggableNoteMapTool)
+            if (multiMap1.MapTool == MapTools.DRAGNOTE)
             {
-                multiMap1.MapTool = MapTools.Pan;
+                multiMap1.MapTool = MapTools.PAN;
             }
             else
             {
-                multiMap1.MapTool = MapTools.DraggableNoteMapTool;
+                multiMap1.MapTool = MapTools.DRAGNOTE;
             }
             UpdateMapToolsUI();
         }
 
         private void toolStripButtonAddNote_Click(object sender, EventArgs e)
         {
-            if (multiMap1.MapTool == MapTools.AddNoteTool)
+            if (multiMap1.MapTool == MapTools.ADDNOTE)
             {
-                multiMap1.MapTool = MapTools.Pan;
+                multiMap1.MapTool = MapTools.PAN;
             }
             else
             {
-                multiMap1.MapTool = MapTools.AddNoteTool;
+                multiMap1.MapTool = MapTools.ADDNOTE;
             }
             UpdateMapToolsUI();
         }   
 
         private void toolStripButtonDelNote_Click(object sender, EventArgs e)
         {
-            if (multiMap1.MapTool == MapTools.DeleteNoteTool)
+            if (multiMap1.MapTool == MapTools.DELETENOTE)
             {
-                multiMap1.MapTool = MapTools.Pan;
+                multiMap1.MapTool = MapTools.PAN;
                 currentlySelectedNote = null;
             }
             else
             {
-                multiMap1.MapTool = MapTools.DeleteNoteTool;
+                multiMap1.MapTool = MapTools.DELETENOTE;
                 currentlySelectedNote = null;
             }
             UpdateMapToolsUI();
@@ -90,14 +90,14 @@ namespace Gaia
 
         private void toolStripButtonEditNote_Click(object sender, EventArgs e)
         {
-            if (multiMap1.MapTool == MapTools.EditNoteTool)
+            if (multiMap1.MapTool == MapTools.EDITNOTE)
             {
-                multiMap1.MapTool = MapTools.Pan;
+                multiMap1.MapTool = MapTools.PAN;
                 currentlySelectedNote = null;
             }
             else
             {
-                multiMap1.MapTool = MapTools.EditNoteTool;
+                multiMap1.MapTool = MapTools.EDITNOTE;
                 currentlySelectedNote = null;
             }
             UpdateMapToolsUI();
@@ -242,7 +242,7 @@ namespace Gaia
             {
                 // Runs on success, cancel and error alike, so adding a note is always a one-shot
                 // tool that returns to Pan.
-                multiMap1.MapTool = MapTools.Pan;
+                multiMap1.MapTool = MapTools.PAN;
                 UpdateMapToolsUI();
             }
         }

@@ -335,8 +335,8 @@ namespace Gaia
     // for mapnotes tool, show or hide image (ItemElement) for ItemNote
     private void multiMap1_MouseDoubleClick(object sender, MouseEventArgs e)
     {
-      if (multiMap1.MapTool != DraneVio.Windows.Forms.MapTools.Measure &&
-          multiMap1.MapTool != DraneVio.Windows.Forms.MapTools.InfoTool)
+      if (multiMap1.MapTool != DraneVio.Windows.Forms.MapTools.DRAGNOTE &&
+          multiMap1.MapTool != DraneVio.Windows.Forms.MapTools.INFO)
         return;
       CoordinatesTransform ct = new CoordinatesTransform(multiMap1.BBox, multiMap1.Width, multiMap1.Height);
       ItemNote thisNote = GetNoteFromLocation(ct, e.X, e.Y);
@@ -389,9 +389,9 @@ namespace Gaia
                                    y.ToString("F04", Gaia.FormGaiaMain.nfiStatus);
 
       bool redraw = false;
-      if (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.MapNotesShow ||
-        multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.MapNotesHide ||
-        (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.Measure && e.Button != MouseButtons.Left))
+      if (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.EDITNOTE ||
+        multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.DELETENOTE ||
+        (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.DRAGNOTE && e.Button != MouseButtons.Left))
       {
         if (myNotesShowNotes < 2)
         {
@@ -417,7 +417,7 @@ namespace Gaia
           }
         }
       }
-      else if (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.Measure &&
+      else if (multiMap1.MapTool == DraneVio.Windows.Forms.MapTools.DRAGNOTE &&
               e.Button == MouseButtons.Left &&
               currentlySelectedNote != null)
       {

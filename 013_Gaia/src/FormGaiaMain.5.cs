@@ -1116,7 +1116,7 @@ namespace Gaia
 			this.multiMap1.GeometryEditContinueOnMapToolSelection = false;
 			this.multiMap1.GeometryEditEnableUserStop = false;
 			this.multiMap1.Location = new System.Drawing.Point(0, 0);
-			this.multiMap1.MapTool = DraneVio.Windows.Forms.MapTools.ZoomIn;
+			this.multiMap1.MapTool = DraneVio.Windows.Forms.MapTools.ZOOMIN;
 			this.multiMap1.MaxX = 278.33865814696486;
 			this.multiMap1.MaxY = 139.16932907348243;
 			this.multiMap1.MinX = -278.33865814696486;

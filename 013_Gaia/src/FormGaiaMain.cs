@@ -599,17 +599,17 @@ namespace Gaia
 
         private void toolStripButtonZoomIn_Click(object sender, EventArgs e)
         {
-            multiMap1.MapTool = MapTools.Zoom;
+            multiMap1.MapTool = MapTools.ZOOMIN;
         }
 
         private void toolStripButtonZoomOut_Click(object sender, EventArgs e)
         {
-            multiMap1.MapTool = MapTools.ZoomOut;
+            multiMap1.MapTool = MapTools.ZOOMOUT;
         }
 
         private void toolStripButtonPan_Click(object sender, EventArgs e)
         {
-            multiMap1.MapTool = MapTools.Pan;
+            multiMap1.MapTool = MapTools.PAN;
         }
 
         private void toolStripButtonPrevBBox_Click(object sender, EventArgs e)
@@ -624,7 +624,7 @@ namespace Gaia
 
         private void toolStripButtonInfo_Click(object sender, EventArgs e)
         {
-            multiMap1.MapTool = MapTools.InfoFeatures;
+            multiMap1.MapTool = MapTools.INFO;
         }
 
         private void toolStripButtonFullView_Click(object sender, EventArgs e)
@@ -667,22 +667,22 @@ namespace Gaia
             // Menu items and toolbar buttons are kept in step, so exactly the active tool is
             // checked in both.
             panToolStripMenuItem.Checked =
-                toolStripButtonPan.Checked = multiMap1.MapTool == MapTools.Pan;
+                toolStripButtonPan.Checked = multiMap1.MapTool == MapTools.PAN;
             zoomInToolStripMenuItem.Checked =
-                toolStripButtonZoomIn.Checked = multiMap1.MapTool == MapTools.Zoom;
+                toolStripButtonZoomIn.Checked = multiMap1.MapTool == MapTools.ZOOMIN;
             zoomOutToolStripMenuItem.Checked =
-                toolStripButtonZoomOut.Checked = multiMap1.MapTool == MapTools.ZoomOut;
+                toolStripButtonZoomOut.Checked = multiMap1.MapTool == MapTools.ZOOMOUT;
             itemInfoToolStripMenuItem.Checked =
-                toolStripButtonInfo.Checked = multiMap1.MapTool == MapTools.InfoFeatures;
+                toolStripButtonInfo.Checked = multiMap1.MapTool == MapTools.INFO;
 
             dragNoteToolStripMenuItem.Checked =
-                toolStripButtonDragNote.Checked = multiMap1.MapTool == MapTools.MoveObject;
+                toolStripButtonDragNote.Checked = multiMap1.MapTool == MapTools.DRAGNOTE;
             addNoteToolStripMenuItem.Checked =
-                toolStripButtonAddNote.Checked = multiMap1.MapTool == MapTools.Note;
+                toolStripButtonAddNote.Checked = multiMap1.MapTool == MapTools.ADDNOTE;
             deleteNoteToolStripMenuItem.Checked =
-                toolStripButtonDelNote.Checked = multiMap1.MapTool == MapTools.NoteRemove;
+                toolStripButtonDelNote.Checked = multiMap1.MapTool == MapTools.DELETENOTE;
             editNoteToolStripMenuItem.Checked =
-                toolStripButtonEditNote.Checked = multiMap1.MapTool == MapTools.NoteEdit;
+                toolStripButtonEditNote.Checked = multiMap1.MapTool == MapTools.EDITNOTE;
         }
 
         #endregion
@@ -719,9 +719,9 @@ namespace Gaia
         private void UpdateOverlayInMap()
         {
             int n = multiMap1.Layers.IndexOf(goOverlay);
-            if (multiMap1.MapTool != MapTools.MoveObject &&
-                multiMap1.MapTool != MapTools.NoteRemove &&
-                multiMap1.MapTool != MapTools.NoteEdit)
+            if (multiMap1.MapTool != MapTools.DRAGNOTE &&
+                multiMap1.MapTool != MapTools.DELETENOTE &&
+                multiMap1.MapTool != MapTools.EDITNOTE)
             {
                 if (n >= 0)
                     multiMap1.RemoveLayer(goOverlay);
