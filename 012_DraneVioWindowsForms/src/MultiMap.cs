@@ -427,7 +427,7 @@ namespace DraneVio.Windows.Forms
 		{
 			if (this.IsDisposed)
 				return;
-			if (this.InvokeRequired)
+			if (this.IsHandleCreated && this.InvokeRequired)
 			{
 				this.BeginInvoke(new EventHandler(this.handler_Done), sender, e);
 				return;
@@ -442,7 +442,7 @@ namespace DraneVio.Windows.Forms
 		{
 			if (this.IsDisposed)
 				return;
-			if (this.InvokeRequired)
+			if (this.IsHandleCreated && this.InvokeRequired)
 			{
 				this.BeginInvoke(new ProgressChangedEventHandler(this.handler_ProgressChanged), sender, e);
 				return;
@@ -452,7 +452,7 @@ namespace DraneVio.Windows.Forms
 
 		private void renderer_NeedsRedraw(object sender, EventArgs e)
 		{
-			if (this.InvokeRequired)
+			if (this.IsHandleCreated && this.InvokeRequired)
 				this.BeginInvoke(new MethodInvoker(this.DrawMap));
 			else
 				this.DrawMap();
