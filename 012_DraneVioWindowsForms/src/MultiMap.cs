@@ -198,8 +198,19 @@ namespace DraneVio.Windows.Forms
 		/// </summary>
 		public void FixRatio()
 		{
-			if (this.Width > 0 && this.Height > 0 && this.bbox.Width > 0 && this.bbox.Height > 0)
-				this.bbox.Adjust(this.Width, this.Height);
+			this.Fit(this.bbox);
+		}
+
+		/// <summary>
+		/// A box already in proportion is left as it is, so a view taken back from the map and set
+		/// again compares equal.
+		/// </summary>
+		private void Fit(BoundingBox box)
+		{
+			if (this.Width <= 0 || this.Height <= 0 || box.Width <= 0 || box.Height <= 0)
+				return;
+			if (Math.Abs(box.Width * this.Height / (box.Height * this.Width) - 1) > 1e-9)
+				box.Adjust(this.Width, this.Height);
 		}
 
 		/// <summary>
@@ -209,8 +220,7 @@ namespace DraneVio.Windows.Forms
 		{
 			this.actions.BBoxSource = this.bbox.Clone() as BoundingBox;
 			this.actions.BBoxTarget = bbox.Clone() as BoundingBox;
-			if (this.Width > 0 && this.Height > 0)
-				this.actions.BBoxTarget.Adjust(this.Width, this.Height);
+			this.Fit(this.actions.BBoxTarget);
 			if (this.effectsTime <= 0 || !this.IsHandleCreated)
 			{
 				this.BBox = this.actions.BBoxTarget;
