@@ -339,8 +339,17 @@ namespace DraneVio.Windows.Forms
 		public void Redraw()
 		{
 			this.DrawMap();
+			this.DoneIfIdle(null);
+		}
+
+		/// <summary>
+		/// Raises MapDoneRendering unless a layer is still at work; the handler that has just
+		/// reported done counts as done, whatever state it tells.
+		/// </summary>
+		private void DoneIfIdle(object finished)
+		{
 			foreach (GeoObject layer in this.layers.ToArray())
-				if (layer.IsWorking)
+				if (layer.IsWorking && layer.Handler != finished)
 					return;
 			this.OnMapDoneRendering(EventArgs.Empty);
 		}
@@ -445,7 +454,8 @@ namespace DraneVio.Windows.Forms
 			foreach (GeoObject layer in this.layers.ToArray())
 				if (layer.Handler == sender)
 					this.OnLayerUpdated(new LayerUpdatedEventArgs(layer));
-			this.Redraw();
+			this.DrawMap();
+			this.DoneIfIdle(sender);
 		}
 
 		private void handler_ProgressChanged(object sender, ProgressChangedEventArgs e)
