@@ -98,6 +98,27 @@ namespace DraneVio.Drawing
       return TransformToRegion(point.X, point.Y);
     }
     /// <summary>
+    /// Spatial extent of the image
+    /// </summary>
+    public BoundingBox RegionTransform
+    {
+      get { return sourceRegion; }
+    }
+    /// <summary>
+    /// Transforms a spatial width to image pixels
+    /// </summary>
+    public virtual double ToImageWidth(double regionWidth)
+    {
+      return CoordToImageXa * regionWidth;
+    }
+    /// <summary>
+    /// Transforms a spatial height to image pixels
+    /// </summary>
+    public virtual double ToImageHeight(double regionHeight)
+    {
+      return CoordToImageYa * regionHeight;
+    }
+    /// <summary>
     /// Returns the instance of CoordinatesTransform that provides direct transformations (using width and height as a source), actually the same as constructor
     /// </summary>
     /// <param name="width">Image width</param>

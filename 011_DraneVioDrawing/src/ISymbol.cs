@@ -7,7 +7,7 @@ namespace DraneVio.Drawing
 	/// <summary>
 	/// Represents basic interface class for all symbols.
 	/// </summary>
-	public interface ISymbol
+	public interface ISymbol : System.ICloneable
 	{
 		/// <summary>
 		/// Draws symbol.

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using DraneVio.Geometries;
+using DraneVio.Content.Features;
 using Point = System.Drawing.Point;
 
 namespace DraneVio.Drawing
@@ -269,10 +270,23 @@ namespace DraneVio.Drawing
             return graphicsPoints;
         }
         /// <summary>
+        /// The graphics transform kept by <see cref="SaveTransform"/> while an ellipse is drawn rotated.
+        /// </summary>
+        [NonSerialized]
+        private Matrix savedTransform;
+        private void SaveTransform(Graphics graphics)
+        {
+            this.savedTransform = graphics.Transform;
+        }
+        private Matrix RestoreTransform(Graphics graphics)
+        {
+            return this.savedTransform;
+        }
+        /// <summary>
         /// Draws the symbol to a specified <see cref="Graphics"/> object. Implements <see cref="ISymbol.Draw"/> interface method.
         /// </summary>
         /// <param name="graphics">A <see cref="Graphics"/> object to which the symbol must be draw.</param>
-        /// <param name="geometry">The area geometry as a <see cref="LinearRing"/>, a <see cref="Polygon"/> or a <see cref="Ellipse"/>.</param>
+        /// <param name="geometry">The area geometry as a <see cref="LinearRing"/>, a <see cref="Polygon"/> or a <see cref="Ellipse"/>, or an <see cref="ItemGeometry"/> holding one.</param>
         /// <param name="ct">A <see cref="CoordinatesTransform"/> object used to project geometry on the target <see cref="Graphics"/>.</param>
         /// <exception cref="ArgumentNullException"><paramref name="graphics"/>, <paramref name="geometry"/> or <paramref name="ct"/> is null.</exception>
         /// <exception cref="ArgumentException"><paramref name="geometry"/> is not an instance of <see cref="LinearRing"/>, <see cref="Polygon"/> or <see cref="Ellipse"/>.</exception>
@@ -283,6 +297,7 @@ namespace DraneVio.Drawing
             if (graphics == null) throw new ArgumentNullException("graphics");
             if (geometry == null) throw new ArgumentNullException("geometry");
             if (ct == null) throw new ArgumentNullException("ct");
+            if (geometry is ItemGeometry) geometry = ((ItemGeometry)geometry).GeometryObject;
             Point[] graphicsPoints;
             if (geometry is LinearRing)
             {
@@ -314,9 +329,9 @@ namespace DraneVio.Drawing
                 Rectangle rect = new Rectangle(new Point(0, 0), new Size(Convert.ToInt32(ct.ToImageWidth(ct.RegionTransform.Width)), Convert.ToInt32(ct.ToImageHeight(ct.RegionTransform.Height))));
                 Region r = new Region(rect);
 
-                // After Xor, the region keeps what lies in exactly one of the image rectangle and
-                // the path.
-                r.Xor(g);
+                // After Intersect, the region keeps the part of the path that lies in the image
+                // rectangle.
+                r.Intersect(g);
                 graphics.FillRegion(this.serializableBrush.Brush, r);
                 if (this.serializablePen.Pen != null) graphics.DrawPath(this.serializablePen.Pen, g);
                 // The region and the path are created in this method, so they are disposed here;
@@ -329,10 +344,10 @@ namespace DraneVio.Drawing
             {
                 Ellipse ellipse = geometry as Ellipse;
                 Point pt1 = ct.TransformToImage(ellipse.Center);
-                // The axis lengths are used directly as pixel sizes and are not passed through ct.
-                PointF pt2 = new PointF((float)ellipse.SemiMajorAxis, (float)ellipse.SemiMinorAxis);
+                // The axis lengths are turned into pixels through ct.
+                PointF pt2 = new PointF((float)ct.ToImageWidth(ellipse.SemiMajorAxis), (float)ct.ToImageHeight(ellipse.SemiMinorAxis));
 
-                double angle = Geometry.Angle2D(pt1, ellipse.Xrotation);
+                double angle = Geometry.Angle2D(pt1, ellipse.Rotation);
                 // The current transform is saved before it is replaced with the rotation, and it
                 // is restored after drawing so that later symbols are not drawn rotated.
                 this.SaveTransform(graphics);
@@ -340,8 +355,8 @@ namespace DraneVio.Drawing
                 // The rotation is made about the projected center, so the ellipse turns in place.
                 matrix.RotateAt((float)angle, new PointF(pt1.X, pt1.Y));
                 graphics.Transform = matrix;
-                graphics.FillEllipse(this.serializableBrush.Brush, pt1.X - pt2.X, pt1.Y - pt2.Y, pt2.Y * 2, pt2.X * 2);
-                if (this.serializablePen.Pen != null) graphics.DrawEllipse(this.serializablePen.Pen, pt1.X - pt2.X, pt1.Y - pt2.Y, pt2.Y * 2, pt2.X * 2);
+                graphics.FillEllipse(this.serializableBrush.Brush, pt1.X - pt2.X, pt1.Y - pt2.Y, pt2.X * 2, pt2.Y * 2);
+                if (this.serializablePen.Pen != null) graphics.DrawEllipse(this.serializablePen.Pen, pt1.X - pt2.X, pt1.Y - pt2.Y, pt2.X * 2, pt2.Y * 2);
                 graphics.Transform = this.RestoreTransform(graphics);
                 return;
             }

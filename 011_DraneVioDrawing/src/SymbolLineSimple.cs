@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using DraneVio.Geometries;
+using DraneVio.Content.Features;
 using System.Diagnostics.Contracts;
 using Point = System.Drawing.Point;
 
@@ -40,6 +41,38 @@ namespace DraneVio.Drawing
                 arrPoints[i++] = ct.TransformToImage(p);
 
             return arrPoints;
+        }
+
+        /// <summary>
+        /// Draws the line with the symbol's pen
+        /// </summary>
+        /// <param name="graphics">Graphics object to draw the line onto</param>
+        /// <param name="geometry">A <see cref="LineString"/> or <see cref="LineStringCollection"/>, or an <see cref="ItemGeometry"/> holding one</param>
+        /// <param name="ct">Coordinates transform object for converting real world to representative image base</param>
+        /// <exception cref="DraneVioException">When geometry is of another type</exception>
+        public override void Draw(Graphics graphics, object geometry, CoordinatesTransform ct)
+        {
+            if (geometry is ItemGeometry)
+                geometry = ((ItemGeometry)geometry).GeometryObject;
+
+            // Folds the symbol's alpha into the pen colour, as the point symbols do with their brush.
+            Color currentColour = PenColor;
+            if (!currentColour.IsEmpty && Alpha != currentColour.A && currentColour != Color.Transparent)
+                PenColor = Color.FromArgb(Alpha, currentColour.R, currentColour.G, currentColour.B);
+
+            if (geometry is LineString)
+            {
+                Point[] points = getGraphicsPointsCollection((LineString)geometry, ct);
+                if (points.Length > 1)
+                    graphics.DrawLines(DrawPen, points);
+            }
+            else if (geometry is LineStringCollection)
+            {
+                foreach (LineString line in (LineStringCollection)geometry)
+                    Draw(graphics, line, ct);
+            }
+            else
+                throw new DraneVioException("geometry parameter must be LineString or LineStringCollection");
         }
 
         /// <summary>

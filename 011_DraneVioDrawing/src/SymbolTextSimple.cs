@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using DraneVio.Geometries;
+using DraneVio.Content.Features;
 
 namespace DraneVio.Drawing
 {
@@ -47,6 +48,45 @@ namespace DraneVio.Drawing
         {
             get { return serialiazableLineToCenterPen.Pen; }
             set { serialiazableLineToCenterPen.Pen = value; }
+        }
+
+        /// <summary>
+        /// Draws the text centred on the point moved by the offsets.
+        /// </summary>
+        /// <param name="graphics">Graphics.</param>
+        /// <param name="geometry">A point, a point collection or an item geometry holding one.</param>
+        /// <param name="ct">Coordinates transformation.</param>
+        public override void Draw(Graphics graphics, object geometry, CoordinatesTransform ct)
+        {
+            if (geometry is ItemGeometry)
+                geometry = ((ItemGeometry)geometry).GeometryObject;
+            if (geometry is PointCollection)
+            {
+                foreach (DraneVio.Geometries.Point p in (PointCollection)geometry)
+                    Draw(graphics, p, ct);
+                return;
+            }
+            DraneVio.Geometries.Point tmpPoint = geometry as DraneVio.Geometries.Point;
+            if (tmpPoint == null)
+                throw new DraneVioException("geometry must be of Point or PointCollection type");
+            if (string.IsNullOrEmpty(Text))
+                return;
+
+            Color currentColour = BrushColor;
+            if (!currentColour.IsEmpty && Alpha != currentColour.A && currentColour != Color.Transparent)
+                BrushColor = Color.FromArgb(Alpha, currentColour.R, currentColour.G, currentColour.B);
+
+            if (stringFormat == null)
+            {
+                stringFormat = new StringFormat();
+                stringFormat.Alignment = StringAlignment.Center;
+                stringFormat.LineAlignment = StringAlignment.Center;
+            }
+            float x = ct.TransformToImageX(tmpPoint.X);
+            float y = ct.TransformToImageY(tmpPoint.Y);
+            if (lineToCenter && LineToCenterPen != null)
+                graphics.DrawLine(LineToCenterPen, x, y, x + OffsetX, y + OffsetY);
+            graphics.DrawString(Text, Font == null ? defaultFont : Font, DrawBrush, x + OffsetX, y + OffsetY, stringFormat);
         }
 
         /// <summary>

@@ -322,7 +322,7 @@ namespace DraneVio.Windows.Forms
 					case PictureLayout.Center:
 						g.DrawImage(picture, srcRegion, image.Width / 2 - srcRegion.Width / 2, image.Height / 2 - srcRegion.Height / 2, srcRegion.Width, srcRegion.Height, GraphicsUnit.Pixel);
 						break;
-					case PictureLayout.Clip:
+					case PictureLayout.None:
 						g.DrawImage(picture, srcRegion, 0, 0, srcRegion.Width, srcRegion.Height, GraphicsUnit.Pixel);
 						break;
 				}

@@ -1038,7 +1038,7 @@ namespace DraneVio.Windows.Forms
                 SymbolPointSimple symbolpoint = new SymbolPointSimple();
                 symbolpoint.DrawBrush = new SolidBrush(buttonFillColor.BackColor);
                 symbolpoint.DrawPen = new Pen(buttonLineColor.BackColor);
-                symbolpoint.Style = GenericPointStyles.Cross;
+                symbolpoint.Style = GenericPointStyles.CROSS;
                 AddPartToList(symbolpoint);
                 // Selecting the new part loads its properties and panels through
                 // SelectedIndexChanged.

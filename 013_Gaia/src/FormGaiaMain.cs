@@ -708,7 +708,7 @@ namespace Gaia
             SymbolPointSimple sp = new SymbolPointSimple();
             sp.DrawBrush = Brushes.Transparent;
             sp.DrawPen = new Pen(Color.Blue, 2.0f);
-            sp.Style = GenericPointStyles.Square;
+            sp.Style = GenericPointStyles.SQUARE;
             selectedNoteSymbol.PointSymbol = sp;
         }
 

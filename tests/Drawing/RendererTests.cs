@@ -1,0 +1,192 @@
+using System.Drawing;
+using DraneVio.Content.Features;
+using DraneVio.Drawing;
+using DraneVio.Geometries;
+using Xunit;
+using Point = DraneVio.Geometries.Point;
+
+namespace DraneVio.Tests.Drawing
+{
+    public class RendererTests
+    {
+        // A 200 x 200 image over the region 0..100, so one map unit is two pixels.
+        private static readonly CoordinatesTransform Ct = new CoordinatesTransform(new BoundingBox(0, 0, 100, 100), 200, 200);
+
+        private static ItemMember Feature(IGeometryBase geometry, ItemMember style)
+        {
+            ItemMember member = new ItemMember();
+            member.Items.Add(new ItemGeometry(geometry));
+            if (style != null)
+                member.Items.Add(style);
+            return member;
+        }
+
+        private static ItemMember Member(string name, params Item[] items)
+        {
+            ItemMember member = new ItemMember();
+            member.Name = name;
+            member.Items.AddRange(items);
+            return member;
+        }
+
+        private static ItemElement Element(string name, object value)
+        {
+            ItemElement element = new ItemElement();
+            element.Name = name;
+            element.Value = value;
+            return element;
+        }
+
+        private static LineString Line()
+        {
+            LineString line = new LineString();
+            line.AddCoord(10, 10);
+            line.AddCoord(90, 10);
+            return line;
+        }
+
+        private static Polygon Square()
+        {
+            Polygon polygon = new Polygon();
+            polygon.AddCoord(50, 50);
+            polygon.AddCoord(90, 50);
+            polygon.AddCoord(90, 90);
+            polygon.AddCoord(50, 90);
+            polygon.Complete();
+            return polygon;
+        }
+
+        private static DataFeatures Layer(params ItemMember[] features)
+        {
+            DataFeatures data = new DataFeatures();
+            data.Features = new ItemList();
+            data.Features.AddRange(features);
+            return data;
+        }
+
+        private static Bitmap Draw(IRenderer renderer, DataFeatures data)
+        {
+            Bitmap image = new Bitmap(200, 200);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                renderer.Draw(g, data, Ct);
+            }
+            return image;
+        }
+
+        private static void AssertColour(Color expected, Bitmap image, double x, double y)
+        {
+            System.Drawing.Point p = Ct.TransformToImage(x, y);
+            Assert.Equal(expected.ToArgb(), image.GetPixel(p.X, p.Y).ToArgb());
+        }
+
+        [Fact]
+        public void SimpleRendererDrawsPointsLinesAndAreasWhereTheyFall()
+        {
+            Ellipse ellipse = new Ellipse();
+            ellipse.AddCoord(10, 60);
+            ellipse.AddCoord(40, 80);
+            RendererSimple renderer = new RendererSimple();
+            renderer.SymbolPoints.DrawBrush = new SolidBrush(Color.Red);
+            renderer.SymbolPoints.DrawPen = new Pen(Color.Red);
+            renderer.SymbolLines.DrawPen = new Pen(Color.Blue, 3);
+            renderer.SymbolPolygons.DrawBrush = new SolidBrush(Color.Lime);
+            renderer.SymbolPolygons.DrawPen = new Pen(Color.Lime);
+            Bitmap image = Draw(renderer, Layer(Feature(new Point(20, 40), null), Feature(Line(), null), Feature(Square(), null), Feature(ellipse, null)));
+
+            AssertColour(Color.Red, image, 20, 40);
+            AssertColour(Color.Red, image, 21, 41);
+            AssertColour(Color.Blue, image, 50, 10);
+            AssertColour(Color.Lime, image, 70, 70);
+            AssertColour(Color.Lime, image, 12, 70);
+            AssertColour(Color.Lime, image, 25, 78);
+            foreach (double[] outside in new[] { new[] { 30.0, 30 }, new[] { 95.0, 95 }, new[] { 45.0, 70 }, new[] { 70, 45.0 }, new[] { 50.0, 20 }, new[] { 11.0, 61 } })
+                AssertColour(Color.White, image, outside[0], outside[1]);
+        }
+
+        [Fact]
+        public void StyledRendererDrawsEachFeatureWithItsStyle()
+        {
+            ItemMember pointStyle = Member("Style", Member("Symbol", Element("Shape", 4)));
+            ItemMember lineStyle = Member("Style", Member("Pen", Element("Pattern", 10002), Element("Color", Color.Blue.ToArgb())));
+            ItemMember areaStyle = Member("Style", Member("Brush", Element("Pattern", 20000), Element("Forecolor", Color.Lime.ToArgb())));
+            RendererStyledFeatures renderer = new RendererStyledFeatures();
+            renderer.SymbolPoints.DrawBrush = new SolidBrush(Color.Red);
+            Bitmap image = Draw(renderer, Layer(Feature(new Point(80, 20), null), Feature(new Point(20, 40), pointStyle), Feature(Line(), lineStyle), Feature(Square(), areaStyle)));
+
+            AssertColour(Color.LightBlue, image, 20, 40);
+            AssertColour(Color.Blue, image, 50, 10);
+            AssertColour(Color.Lime, image, 70, 70);
+            AssertColour(Color.Red, image, 80, 20);
+            AssertColour(Color.White, image, 30, 30);
+            AssertColour(Color.White, image, 45, 70);
+        }
+
+        private static int BluePixels(Bitmap image, int x0, int y0, int x1, int y1)
+        {
+            int count = 0;
+            for (int x = x0; x < x1; x++)
+                for (int y = y0; y < y1; y++)
+                    if (image.GetPixel(x, y).ToArgb() == Color.Blue.ToArgb())
+                        count++;
+            return count;
+        }
+
+        [Fact]
+        public void LabelsShowEachFeaturesOwnTextAboveIt()
+        {
+            RendererSimple renderer = new RendererSimple();
+            renderer.LabelsTextProperties.Add("name");
+            SymbolTextSimple label = new SymbolTextSimple();
+            label.DrawBrush = new SolidBrush(Color.Blue);
+            label.Font = new Font(FontFamily.GenericSansSerif, 20, FontStyle.Bold, GraphicsUnit.Pixel);
+            label.OffsetY = -30;
+            renderer.SymbolLabels.Symbols.Add(label);
+            ItemMember named = Feature(new Point(25, 50), null);
+            named.Items.Add(Element("name", "WWW"));
+            Bitmap image = Draw(renderer, Layer(named, Feature(new Point(75, 50), null)));
+
+            // (25, 50) is pixel (50, 100): the text is centred 30 pixels above it.
+            Assert.True(BluePixels(image, 20, 55, 80, 85) > 20);
+            Assert.Equal(0, BluePixels(image, 0, 90, 200, 200));
+            Assert.Equal(0, BluePixels(image, 100, 0, 200, 200));
+        }
+
+        [Fact]
+        public void PointShapesFollowStyleRotationAndOffset()
+        {
+            SymbolPointSimple symbol = new SymbolPointSimple();
+            symbol.DrawBrush = new SolidBrush(Color.Red);
+            symbol.Size = 20;
+            symbol.Style = GenericPointStyles.TRIANGLE;
+            symbol.OffsetX = 20;
+            Bitmap image = new Bitmap(200, 200);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                symbol.Draw(g, new Point(50, 50), Ct);
+                symbol.Rotation = 180;
+                symbol.Draw(g, new Point(50, 20), Ct);
+            }
+            // The first triangle points up from its base, the turned one points down.
+            Assert.Equal(Color.Red.ToArgb(), image.GetPixel(126, 107).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), image.GetPixel(126, 93).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), image.GetPixel(100, 100).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), image.GetPixel(126, 153).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), image.GetPixel(126, 167).ToArgb());
+        }
+
+        [Fact]
+        public void TransformMapsRegionToImageAndBack()
+        {
+            CoordinatesTransform ct = new CoordinatesTransform(new BoundingBox(100, 200, 300, 400, "EPSG:4326"), 200, 100);
+            Assert.Equal(new System.Drawing.Point(50, 75), ct.TransformToImage(150, 250));
+            Point back = ct.TransformToRegion(50, 75);
+            Assert.Equal(150, back.X);
+            Assert.Equal(250, back.Y);
+            Assert.Equal(new System.Drawing.Point(0, 100), ct.TransformToImage(new Point(100, 200)));
+            Assert.Equal(new Point(300, 400), ct.TransformToRegion(new System.Drawing.Point(200, 0)));
+        }
+    }
+}
