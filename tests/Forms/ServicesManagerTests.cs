@@ -1,0 +1,83 @@
+using System.Windows.Forms;
+using DraneVio.Content.OGC;
+using DraneVio.Content.OGC.Capabilities;
+using DraneVio.Windows.Forms;
+using Xunit;
+
+namespace DraneVio.Tests.Forms
+{
+    public class ServicesManagerTests
+    {
+        private delegate void Answer(Form dialog);
+
+        [Fact]
+        public void ManagerAddsEditsAndRemovesAServiceThroughItsDescriptor()
+        {
+            Form host = new Form();
+            OGCServicesManager manager = new OGCServicesManager();
+            host.Controls.Add(manager);
+            int changes = 0;
+            manager.ServicesListChanged += delegate { changes++; };
+            // The dialogs the manager opens are answered as a user would, once they are shown.
+            Answer answer = null;
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                    if (form.Modal && answer != null)
+                    {
+                        Answer now = answer;
+                        answer = null;
+                        now(form);
+                        break;
+                    }
+            };
+            try
+            {
+                host.Show();
+                timer.Start();
+                answer = delegate(Form dialog)
+                {
+                    OGCServiceDescriptor item = new OGCServiceDescriptor();
+                    item.name = "Roads";
+                    item.address = "http://127.0.0.1/ows";
+                    item.serviceType = OGCServiceTypes.WFS;
+                    item.version = "1.1.0";
+                    item.username = "user";
+                    ((FormEditService)dialog).Item = item;
+                    dialog.AcceptButton.PerformClick();
+                };
+                manager.ButtonAddService.PerformClick();
+                SourceOGCCapabilities source = manager.SelectedService;
+                Assert.Equal("Roads", source.Info.Name);
+                Assert.Equal(OGCServiceTypes.WFS, source.ServiceType);
+                Assert.Equal("user", ((System.Net.NetworkCredential)source.Credentials).UserName);
+                // The same address, type and version is the same service, listed once.
+                Assert.True(manager.IsServiceInList(source));
+                Assert.False(manager.AddItem("Roads again", "http://127.0.0.1/ows", OGCServiceTypes.WFS, "1.1.0", ""));
+
+                answer = delegate(Form dialog)
+                {
+                    foreach (Control control in dialog.Controls)
+                        if (control is TextBox && control.Text == "Roads")
+                            control.Text = "Main roads";
+                    dialog.AcceptButton.PerformClick();
+                };
+                manager.ListViewControl.ContextMenuStrip.Items[0].PerformClick();
+                Assert.Equal("Main roads", manager.ListViewControl.Items[0].Text);
+                Assert.Equal("Main roads", manager.SelectedService.Info.Name);
+
+                answer = delegate(Form dialog) { dialog.DialogResult = DialogResult.Yes; };
+                manager.ListViewControl.ContextMenuStrip.Items[2].PerformClick();
+                Assert.Empty(manager.ListViewControl.Items);
+                Assert.Equal(3, changes);
+            }
+            finally
+            {
+                timer.Dispose();
+                host.Dispose();
+            }
+        }
+    }
+}
