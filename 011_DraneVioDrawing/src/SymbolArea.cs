@@ -298,6 +298,10 @@ namespace DraneVio.Drawing
             if (geometry == null) throw new ArgumentNullException("geometry");
             if (ct == null) throw new ArgumentNullException("ct");
             if (geometry is ItemGeometry) geometry = ((ItemGeometry)geometry).GeometryObject;
+            // Folds the symbol's alpha into the brush colour, as the point and line symbols do.
+            Color currentColour = BrushColor;
+            if (!currentColour.IsEmpty && Alpha != currentColour.A && currentColour != Color.Transparent)
+                BrushColor = Color.FromArgb(Alpha, currentColour.R, currentColour.G, currentColour.B);
             Point[] graphicsPoints;
             if (geometry is LinearRing)
             {

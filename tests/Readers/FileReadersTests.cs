@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -10,8 +11,10 @@ using DraneVio.Content.ESRI.Shape;
 using DraneVio.Content.Features;
 using DraneVio.Content.GoogleEarth.KmlKmz;
 using DraneVio.Content.MapInfo.MIF;
+using DraneVio.Drawing;
 using DraneVio.Geometries;
 using Xunit;
+using Point = DraneVio.Geometries.Point;
 
 namespace DraneVio.Tests.Readers
 {
@@ -120,6 +123,29 @@ namespace DraneVio.Tests.Readers
             Arc arc = (Arc)Geometry(features[2], 0);
             AssertPoint(3, 7, new Point(arc.LowerLeft.X, arc.UpperRight.Y));
             Assert.Equal(90, arc.SweepAngle);
+        }
+
+        private Color DrawnAt(string file, double x, double y)
+        {
+            CoordinatesTransform ct = new CoordinatesTransform(new BoundingBox(0, 0, 10, 10), 100, 100);
+            Bitmap image = new Bitmap(100, 100);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                new RendererStyledFeatures().Draw(g, new DataFeatures { Features = Features(file) }, ct);
+            }
+            System.Drawing.Point p = ct.TransformToImage(x, y);
+            return image.GetPixel(p.X, p.Y);
+        }
+
+        [Fact]
+        public void DxfAndMifLayersAreDrawnInTheirOwnColours()
+        {
+            Write("wall.dxf", "0|SECTION|2|TABLES|0|TABLE|2|LAYER|0|LAYER|2|Walls|62|1|6|CONTINUOUS|0|ENDTAB|0|ENDSEC|" +
+                "0|SECTION|2|ENTITIES|0|LINE|8|Walls|10|0|20|5|11|10|21|5|0|ENDSEC|0|EOF|");
+            Write("park.mif", "Version 300|Columns 1|  ID Integer|Data||Region 1|  4|2 2|2 8|8 8|2 2|    Pen (1,2,0)|    Brush (2,65280,0)|");
+            Assert.Equal(Color.Red.ToArgb(), DrawnAt("wall.dxf", 5, 5).ToArgb());
+            Assert.Equal(Color.Lime.ToArgb(), DrawnAt("park.mif", 4, 6).ToArgb());
         }
 
         /// <summary>
