@@ -93,7 +93,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 		/// Initialize a new instance of Handler_VE and assign a Source_VE object
 		/// </summary>
 		/// <param name="source">Handler Source object</param>
-		public HandlerVirtualEarth(SourceVirtualEarth source) : this(source, 1000, DynamicCacheExpiryStrategy.OneOffMigration, 0.1f)
+		public HandlerVirtualEarth(SourceVirtualEarth source) : this(source, 1000, DynamicCacheExpiryStrategy.LRU, 0.1f)
 		{
 
 		}
@@ -304,7 +304,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 		{
 			if (_AllDone == null) { _AllDone = new ManualResetEvent(false); }
 
-			state = ThreadStates.Running;
+			state = ThreadStates.WORKING;
 
 			GetTiledMapDelegate callback = new GetTiledMapDelegate(GetTiledMapAsync);
 
@@ -315,7 +315,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 				callback();
 				_AllDone.WaitOne();
 				base.Progress = base.ProgressMax;
-				state = ThreadStates.Success;
+				state = ThreadStates.READY;
 
 				OnOperationDone(EventArgs.Empty);
 
@@ -466,7 +466,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 
 			if (mapStyle == MapStyles.Road) { mapTypeKey = "r"; fileExt = ".png"; }
 			else if (mapStyle == MapStyles.Hillshade) { mapTypeKey = "r"; fileExt = ".png"; shading += "&shading=hill"; }
-			else if (mapStyle == MapStyles.Imagery) { mapTypeKey = "a"; fileExt = ".jpeg"; }
+			else if (mapStyle == MapStyles.Aerial) { mapTypeKey = "a"; fileExt = ".jpeg"; }
 			else if (mapStyle == MapStyles.Hybrid) { mapTypeKey = "h"; fileExt = ".jpeg"; }
 
 			// Cycles the shared index 0,1,2,3,0 on each call so requests are spread over the
@@ -524,7 +524,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 				// event is set so later synchronous waits don't block.
 				if (_AllDone.WaitOne(Timeout, true))
 				{
-					state = ThreadStates.Success;
+					state = ThreadStates.READY;
 
 					OnOperationDone(EventArgs.Empty);
 
@@ -532,7 +532,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 				}
 				else
 				{
-					state = ThreadStates.Error;
+					state = ThreadStates.FAILED;
 
 					OnOperationError(EventArgs.Empty);
 

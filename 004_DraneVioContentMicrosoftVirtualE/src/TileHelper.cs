@@ -10,7 +10,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
     /// needed to cover a view of size ViewSize over a lat/lon extent.
     /// </summary>
     [Serializable()]
-    class TileHelper
+    public class TileHelper
     {
         public const double EARTH_RADIUS = 6378137;
         public const double EARTH_CIRCUM = 40075016.68557849;

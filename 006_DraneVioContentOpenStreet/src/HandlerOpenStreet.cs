@@ -10,6 +10,7 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Globalization;
 using DraneVio;
+using TileHelper = DraneVio.Content.Microsoft.VirtualEarth.TileHelper;
 
 namespace DraneVio.Content.OpenStreet
 {
@@ -46,7 +47,7 @@ namespace DraneVio.Content.OpenStreet
     }
 
     public HandlerOpenStreet(SourceOpenStreet source)
-      : this(source, 1000, DynamicCacheExpiryStrategy.LastUseTime, 0.1F)
+      : this(source, 1000, DynamicCacheExpiryStrategy.LRU, 0.1F)
     { }
 
     public HandlerOpenStreet(SourceOpenStreet source, int maxNumberOfCachedTiles, DynamicCacheExpiryStrategy expiryStrategy, float purgePercentage)
@@ -238,7 +239,7 @@ namespace DraneVio.Content.OpenStreet
       // Created lazily because it is not serialized and InitHandlerOpenStreet does not rebuild it.
       if (_AllDone == null) _AllDone = new ManualResetEvent(false);
 
-      state = ThreadStates.Running;
+      state = ThreadStates.WORKING;
       GetTiledMapDelegate runner = new GetTiledMapDelegate(GetTiledMapAsync);
       if (Synchronous)
       {
@@ -246,7 +247,7 @@ namespace DraneVio.Content.OpenStreet
         runner.Invoke();
         _AllDone.WaitOne();
         Progress = ProgressMax;
-        state = ThreadStates.Ready;
+        state = ThreadStates.READY;
         OnOperationDone(EventArgs.Empty);
         OnContentReady(EventArgs.Empty);
       }
@@ -406,13 +407,13 @@ namespace DraneVio.Content.OpenStreet
         // On timeout the event is set anyway, so a later wait does not block on this run.
         if (_AllDone.WaitOne(Timeout, true))
         {
-          state = ThreadStates.Ready;
+          state = ThreadStates.READY;
           OnOperationDone(EventArgs.Empty);
           OnContentReady(EventArgs.Empty);
         }
         else
         {
-          state = ThreadStates.Error;
+          state = ThreadStates.FAILED;
           OnOperationError(EventArgs.Empty);
           _AllDone.Set();
         }

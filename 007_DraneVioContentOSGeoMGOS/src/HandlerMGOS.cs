@@ -56,7 +56,7 @@ namespace DraneVio.Content.OSGeo.MGOS
             /// </summary>
             public bool signalAbort = false;
            
-            public ThreadStates state = ThreadStates.Idle;
+            public ThreadStates state = ThreadStates.READY;
             public string query = null;
 
             public OperationType operationType;
@@ -324,7 +324,7 @@ namespace DraneVio.Content.OSGeo.MGOS
 
                 // Dispose of request object.
                 _RequestState.request = null;
-                state = ThreadStates.Idle;
+                state = ThreadStates.READY;
             }
         }
 
@@ -901,7 +901,7 @@ namespace DraneVio.Content.OSGeo.MGOS
                     if (anInstance != null)
                     {
                         //Locate the private bool field that tells the framework is unsafe header parsing should be allowed or not
-                        FieldInfo aUseUnsafeHeaderParsing = aSettingsType.GetField("useUnsafeHeaderParsing", BindingFlags.NonPublic | BindingFlags.Instance);
+                        System.Reflection.FieldInfo aUseUnsafeHeaderParsing = aSettingsType.GetField("useUnsafeHeaderParsing", BindingFlags.NonPublic | BindingFlags.Instance);
                         if (aUseUnsafeHeaderParsing != null)
                         {
                             aUseUnsafeHeaderParsing.SetValue(anInstance, true);
@@ -949,7 +949,7 @@ namespace DraneVio.Content.OSGeo.MGOS
                     Abort();
                 }
 
-                state = ThreadStates.Working;
+                state = ThreadStates.WORKING;
 
                 // One event is reused for every render. GetTiledMapAsync resets it before counting
                 // tiles.
@@ -1231,17 +1231,17 @@ namespace DraneVio.Content.OSGeo.MGOS
                     }
                     return;
                 }
-                state.state = ThreadStates.Processing;
+                state.state = ThreadStates.PROCESSING;
                 
                 if (state.httpResponse != null && state.httpResponse.StatusCode == HttpStatusCode.OK)
                 {
                     if (state.signalAbort)
                     {
-                        state.state = ThreadStates.Aborted;
+                        state.state = ThreadStates.READY;
                         return;
                     }
 
-                    state.state = ThreadStates.Completing;
+                    state.state = ThreadStates.PROCESSING;
                     webStream = state.httpResponse.GetResponseStream();
                     
                     if (state.httpResponse.ContentType.Contains("image"))

@@ -6,8 +6,6 @@ using System.Xml;
 using System.Runtime.Serialization;
 
 using DraneVio;
-using DraneVio.Net;
-using DraneVio.Geometry;
 
 namespace DraneVio.Content.OSGeo.MGOS
 {

@@ -92,7 +92,7 @@ namespace DraneVio.Content.Yahoo.Maps
 		/// </summary>
 		/// <param name="source">Source object describing the data that should be downloaded</param>
 		public HandlerYahooMaps(SourceYahooMaps source):
-			this(source, 1000, DynamicCacheExpiryStrategy.Hybrid, 0.1f)
+			this(source, 1000, DynamicCacheExpiryStrategy.LRU, 0.1f)
 		{}
 
 		/// <summary>
@@ -310,7 +310,7 @@ namespace DraneVio.Content.Yahoo.Maps
 			// Created here rather than in InitHandlerYahooMaps because it is not serialized, so a
 			// deserialized instance also gets one on first use.
 			if (_AllDone == null) { _AllDone = new ManualResetEvent(false); }
-			state = ThreadStates.Running;
+			state = ThreadStates.WORKING;
 			GetTiledMapDelegate requestDelegate = GetTiledMapAsync;
 			if (Synchronous)
 			{
@@ -320,7 +320,7 @@ namespace DraneVio.Content.Yahoo.Maps
 				// last tile finishes.
 				_AllDone.WaitOne();
 				Progress = ProgressMax;
-				state = ThreadStates.Idle;
+				state = ThreadStates.READY;
 				OnOperationDone(EventArgs.Empty);
 				OnContentReady(EventArgs.Empty);
 			}
@@ -476,13 +476,13 @@ namespace DraneVio.Content.Yahoo.Maps
 				// anyway and stays signaled until the next batch resets it.
 				if (_AllDone.WaitOne(Timeout, true))
 				{
-					state = ThreadStates.Idle;
+					state = ThreadStates.READY;
 					OnOperationDone(EventArgs.Empty);
 					OnContentReady(EventArgs.Empty);
 				}
 				else
 				{
-					state = ThreadStates.Aborted;
+					state = ThreadStates.READY;
 					OnOperationError(EventArgs.Empty);
 					_AllDone.Set();
 				}

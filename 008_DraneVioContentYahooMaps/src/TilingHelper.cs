@@ -293,9 +293,7 @@ namespace DraneVio.Content.Yahoo.Maps
 			if (g > 360)
 				g = wrapped;
 
-			// The pixel count is divided by 360 in integer arithmetic, so the scale per degree is
-			// truncated before it is multiplied.
-			pp.X = (int)(g * ((1 << (26 - zoomLevel))/360));
+			pp.X = (int)(g * ((1 << (26 - zoomLevel))/360.0));
 		  
 			L = System.Math.Abs(lat);
 			// Latitude is clamped to 90; at 90, Tan and 1/Cos overflow and Y becomes huge.

@@ -103,7 +103,7 @@ namespace Gaia
 			SourceVirtualEarth sVe = new SourceVirtualEarth();
 			sVe.MapStyle = style;
 
-			HandlerVirtualEarth handler = new HandlerVirtualEarth(sVe, 1000, DynamicCacheExpiryStrategy.RemoveLeastUsing, 0.1f);
+			HandlerVirtualEarth handler = new HandlerVirtualEarth(sVe, 1000, DynamicCacheExpiryStrategy.LRU, 0.1f);
 			// Tiles load asynchronously, so the preview reports completion through
 			// MapDoneRendering.
 			handler.Synchronous = false;
@@ -133,7 +133,7 @@ namespace Gaia
 
 		private void buttonMSVEHillShade_Click(object sender, System.EventArgs e)
 		{
-			AddMicrosoftVEBaseMap(VirtualEarthMapStyles.HillShade);
+			AddMicrosoftVEBaseMap(VirtualEarthMapStyles.Hillshade);
 		}
 
 		private void AddYahooBaseMap(YahooMapStyles style)
@@ -141,7 +141,7 @@ namespace Gaia
 			SourceYahooMaps sMaps = new SourceYahooMaps();
 			sMaps.MapStyle = style;
 
-			HandlerYahooMaps handler = new HandlerYahooMaps(sMaps, 1000, DynamicCacheExpiryStrategy.RemoveLeastUsing, 0.1f);
+			HandlerYahooMaps handler = new HandlerYahooMaps(sMaps, 1000, DynamicCacheExpiryStrategy.LRU, 0.1f);
 			handler.Synchronous = false;
 
 			GeoObject geoObject = new GeoObject(handler);
@@ -163,7 +163,7 @@ namespace Gaia
 
 		private void buttonYahooTransparentRoads_Click(object sender, System.EventArgs e)
 		{
-			AddYahooBaseMap(YahooMapStyles.Hybrid);
+			AddYahooBaseMap(YahooMapStyles.Transparent);
 		}
 
 		private void AddOpenStreet()
@@ -188,7 +188,7 @@ namespace Gaia
 				}
 			}
 
-			HandlerOpenStreet handler = new HandlerOpenStreet(sMaps, 1000, DynamicCacheExpiryStrategy.RemoveLeastUsing, 0.1f);
+			HandlerOpenStreet handler = new HandlerOpenStreet(sMaps, 1000, DynamicCacheExpiryStrategy.LRU, 0.1f);
 			handler.Synchronous = false;
 
 			GeoObject geoObject = new GeoObject(handler);

@@ -160,7 +160,7 @@ namespace Gaia
                         int maxTilesDownload = (int)this.numericUpDownMaxNumberOfTiles.Value;
                         // The tile cache expires by memory share (0.1f), and at most the chosen
                         // number of tiles are fetched.
-                        h = new HandlerWMTS((src as SourceWMTS), maxTilesDownload, DynamicCacheExpiryStrategy.MemoryPercentage, 0.1f);
+                        h = new HandlerWMTS((src as SourceWMTS), maxTilesDownload, DynamicCacheExpiryStrategy.LRU, 0.1f);
                     }
                 }
                 else // WCS/WFS
@@ -352,7 +352,7 @@ namespace Gaia
                 src.MapStyle = ((this.multiMapPreview.Layers[0].Handler.Source as SourceYahooMaps).MapStyle);
 
                 int maxTilesDownload = (int)this.numericUpDownMaxNumberOfTiles.Value;
-                HandlerYahooMaps h = new HandlerYahooMaps(src, maxTilesDownload, DynamicCacheExpiryStrategy.MemoryPercentage, 0.1f);
+                HandlerYahooMaps h = new HandlerYahooMaps(src, maxTilesDownload, DynamicCacheExpiryStrategy.LRU, 0.1f);
                 h.Synchronous = false;
                 GeoObject g = new GeoObject(h);
                 g.Title = "Yahoo! Maps";
@@ -366,7 +366,7 @@ namespace Gaia
                     src.MapStyle = ((this.multiMapPreview.Layers[0].Handler.Source as SourceVirtualEarth).MapStyle);
                     
                     int maxTilesDownload = (int)this.numericUpDownMaxNumberOfTiles.Value;
-                    HandlerVirtualEarth h = new HandlerVirtualEarth(src, maxTilesDownload, DynamicCacheExpiryStrategy.MemoryPercentage, 0.1f);
+                    HandlerVirtualEarth h = new HandlerVirtualEarth(src, maxTilesDownload, DynamicCacheExpiryStrategy.LRU, 0.1f);
                     h.Synchronous = false;
                     GeoObject g = new GeoObject(h);
                     g.Title = "Bing Maps\n(Microsoft Virtual Earth)";
@@ -380,7 +380,7 @@ namespace Gaia
                         src.Address = (this.multiMapPreview.Layers[0].Handler.Source as SourceOpenStreet).Address;
                         
                         int maxTilesDownload = (int)this.numericUpDownMaxNumberOfTiles.Value;
-                        HandlerOpenStreet h = new HandlerOpenStreet(src, maxTilesDownload, DynamicCacheExpiryStrategy.MemoryPercentage, 0.1f);
+                        HandlerOpenStreet h = new HandlerOpenStreet(src, maxTilesDownload, DynamicCacheExpiryStrategy.LRU, 0.1f);
                         h.Synchronous = false;
                         GeoObject g = new GeoObject(h);
                         g.Title = "OpenStreetMap" + Environment.NewLine + src.Address;

@@ -374,7 +374,7 @@ namespace Gaia
                 case DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hybrid:
                     this.showAsHybridToolStripMenuItem.Checked = true;
                     break;
-                case DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshaded:
+                case DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshade:
                     this.showAsHillshadeToolStripMenuItem.Checked = true;
                     break;
             }
@@ -456,13 +456,13 @@ namespace Gaia
             if (hvve == null) return;
             var svve = hvve.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
             if (svve == null) return;
-            if (svve.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshaded) return;
+            if (svve.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshade) return;
 
             this.showAsRoadsToolStripMenuItem.Checked = false;
             this.showAsAerialToolStripMenuItem.Checked = false;
             this.showAsHybridToolStripMenuItem.Checked = false;
             this.showAsHillshadeToolStripMenuItem.Checked = true;
-            svve.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshaded;
+            svve.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshade;
             hvve.Data.ClearData();
             hvve.Refresh();
             lec.Layer.Comments = "Bing Maps for Enterprise (" + svve.MapStyle + ")";

@@ -360,7 +360,7 @@ namespace Gaia
                 int cacheSize = 1000;
                 h = new HandlerWMTS(s as SourceWMTS,
                     cacheSize,
-                    DynamicCacheExpiryStrategy.SizeThreshold,
+                    DynamicCacheExpiryStrategy.LRU,
                     0.1f);
             }
             else if (li is LayerItemWCS)

@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Threading;
+using DraneVio;
+using DraneVio.Content;
+using DraneVio.Content.Microsoft.VirtualEarth;
+using DraneVio.Content.OpenStreet;
+using DraneVio.Content.OSGeo.MGOS;
+using DraneVio.Content.Yahoo.Maps;
+using Xunit;
+
+namespace DraneVio.Tests.Tiles
+{
+    public class TileHandlerTests
+    {
+        private static readonly BoundingBox MapView = new BoundingBox(-87.71, 43.74, -87.70, 43.75);
+
+        private const string MapDefinition = "<MapDefinition><Extents><MinX>-87.71</MinX><MaxX>-87.70</MaxX><MinY>43.74</MinY><MaxY>43.75</MaxY></Extents>"
+            + "<BaseMapDefinition><FiniteDisplayScale>5000</FiniteDisplayScale><FiniteDisplayScale>10000</FiniteDisplayScale>"
+            + "<FiniteDisplayScale>20000</FiniteDisplayScale></BaseMapDefinition></MapDefinition>";
+
+        /// <summary>
+        /// Builds the handler the way the Add Layer dialog does, with its source's address at the server.
+        /// </summary>
+        private static HandlerObject Create(string kind, TileServer server)
+        {
+            switch (kind)
+            {
+                case "VirtualEarth":
+                    SourceVirtualEarth ve = new SourceVirtualEarth();
+                    ve.Address = new Uri(server.Root + "tiles/");
+                    return new HandlerVirtualEarth(ve);
+                case "OpenStreet":
+                    SourceOpenStreet osm = new SourceOpenStreet();
+                    osm.Address = new Uri(server.Root + "osm");
+                    return new HandlerOpenStreet(osm);
+                case "Yahoo":
+                    SourceYahooMaps yahoo = new SourceYahooMaps();
+                    yahoo.Address = new Uri(server.Root + "yahoo");
+                    return new HandlerYahooMaps(yahoo);
+                default:
+                    server.Xml = MapDefinition;
+                    SourceMGOS mgos = new SourceMGOS();
+                    mgos.Address = new Uri(server.Root + "mapagent");
+                    mgos.MapDefinition = "Library://Test.MapDefinition";
+                    HandlerMGOS handler = new HandlerMGOS(mgos);
+                    handler.InitTilingParameters();
+                    return handler;
+            }
+        }
+
+        /// <summary>
+        /// Asks the handler for the view as the map does and waits for the end of the operation.
+        /// </summary>
+        private static void Fetch(HandlerObject handler, BoundingBox view, int size)
+        {
+            ManualResetEvent done = new ManualResetEvent(false);
+            bool failed = false;
+            handler.Synchronous = false;
+            // Mono's thread pool can hold a first burst of requests for seconds.
+            handler.Timeout = 30000;
+            handler.OperationDone += delegate { done.Set(); };
+            handler.OperationError += delegate { failed = true; done.Set(); };
+            ((ISpatiallyUpdatable)handler).UpdateData(view, size, size, null);
+            Assert.True(done.WaitOne(30000));
+            Assert.False(failed);
+        }
+
+        private static void AssertDrawn(IData data, BoundingBox view, int size)
+        {
+            using (Bitmap map = new Bitmap(size, size))
+            {
+                using (Graphics g = Graphics.FromImage(map))
+                    ((DataRaster)data).DrawMapForRegion(g, view, size, size);
+                foreach (Point p in new[] { new Point(size / 2, size / 2), new Point(1, 1), new Point(size - 2, size - 2), new Point(1, size - 2), new Point(size - 2, 1) })
+                    Assert.Equal(Color.Red.ToArgb(), map.GetPixel(p.X, p.Y).ToArgb());
+            }
+        }
+
+        private static int Column(double lon, int zoom)
+        {
+            return (int)Math.Floor((lon + 180) / 360 * (1 << zoom));
+        }
+
+        /// <summary>
+        /// Mercator y of a latitude over pi: 1 at the north limit, 0 at the equator.
+        /// </summary>
+        private static double Mercator(double lat)
+        {
+            double r = lat * Math.PI / 180;
+            return Math.Log(Math.Tan(r) + 1 / Math.Cos(r)) / Math.PI;
+        }
+
+        private static string QuadKey(int x, int y, int zoom)
+        {
+            string key = "";
+            for (int i = zoom; i > 0; i--)
+                key += ((x >> (i - 1)) & 1) + 2 * ((y >> (i - 1)) & 1);
+            return key;
+        }
+
+        /// <summary>
+        /// The request that fetches the zoom 9 tile holding a point, in each server's own form.
+        /// </summary>
+        private static string TileRequest(string kind, double lon, double lat)
+        {
+            int x = Column(lon, 9);
+            int y = (int)Math.Floor((1 - Mercator(lat)) / 2 * 512);
+            switch (kind)
+            {
+                case "VirtualEarth": return "/tiles/r" + QuadKey(x, y, 9) + ".png?g=1&mkt=";
+                case "OpenStreet": return "/osm/9/" + x + "/" + y + ".png";
+                default: return "/yahoo/png?v=3.0.1&x=" + x + "&y=" + (int)Math.Floor(Mercator(lat) * 256) + "&z=9";
+            }
+        }
+
+        [Theory]
+        [InlineData("VirtualEarth")]
+        [InlineData("OpenStreet")]
+        [InlineData("Yahoo")]
+        public void TileHandlerFetchesTheTilesCoveringTheViewAndDrawsThem(string kind)
+        {
+            using (TileServer server = new TileServer())
+            {
+                HandlerObject handler = Create(kind, server);
+                Fetch(handler, TileMathTests.View, 256);
+                foreach (double lon in new[] { TileMathTests.View.MinX, TileMathTests.View.MaxX })
+                    foreach (double lat in new[] { TileMathTests.View.MinY, TileMathTests.View.MaxY })
+                        Assert.NotEmpty(server.Seen(TileRequest(kind, lon, lat)));
+                Assert.Equal(ThreadStates.READY, handler.State);
+                AssertDrawn(handler.Data, TileMathTests.View, 256);
+            }
+        }
+
+        [Fact]
+        public void MapGuideFetchesTilesAtTheNearestFiniteScaleAndDrawsThem()
+        {
+            using (TileServer server = new TileServer())
+            {
+                HandlerObject handler = Create("MapGuide", server);
+                Fetch(handler, MapView, 400);
+                string[] tiles = server.Seen("OPERATION=GETMAPIMAGE");
+                Assert.All(tiles, t => Assert.Contains("&SETVIEWSCALE=10000&", t));
+                double half = 300.5 * 0.0254 / 96 * 10000 / 111319.4908 / 2;
+                foreach (double x in new[] { MapView.MinX, MapView.MaxX })
+                    foreach (double y in new[] { MapView.MinY, MapView.MaxY })
+                        Assert.Contains(tiles, t => Math.Abs(Parameter(t, "SETVIEWCENTERX") - x) <= half && Math.Abs(Parameter(t, "SETVIEWCENTERY") - y) <= half);
+                AssertDrawn(handler.Data, MapView, 400);
+            }
+        }
+
+        private static double Parameter(string query, string name)
+        {
+            int start = query.IndexOf(name + "=") + name.Length + 1;
+            return double.Parse(query.Substring(start, query.IndexOf('&', start) - start), CultureInfo.InvariantCulture);
+        }
+
+        [Theory]
+        [InlineData("VirtualEarth", "request to Virtual Earth Server failed!")]
+        [InlineData("OpenStreet", "request to OpenStreet Server failed!")]
+        [InlineData("Yahoo", "request to Yahoo! Maps failed")]
+        [InlineData("MapGuide", "request to MGOS failed")]
+        public void AFailingTileRequestIsLoggedAndCachesNothing(string kind, string message)
+        {
+            List<string> log = new List<string>();
+            MessageAddedEventHandler listen = delegate(object sender, MessageAddedEventArgs e) { lock (log) log.Add(e.Message); };
+            MessagesLog.MessageAdded += listen;
+            try
+            {
+                using (TileServer server = new TileServer())
+                {
+                    server.Fail = true;
+                    HandlerObject handler = Create(kind, server);
+                    Fetch(handler, kind == "MapGuide" ? MapView : TileMathTests.View, 256);
+                    Assert.False(handler.Data.HasData());
+                    lock (log)
+                        Assert.Contains(log, m => m.Contains("[" + handler.GetType().Name + "] " + message) && m.Contains("404"));
+                }
+            }
+            finally
+            {
+                MessagesLog.MessageAdded -= listen;
+            }
+        }
+    }
+}
