@@ -155,12 +155,6 @@ namespace DraneVio.Content.OSGeo.MGOS
         {
             get
             {
-                // _RequestState is null only between deserialization and OnDeserialization,
-                // because the field is not serialized.
-                if (_RequestState != null)
-                {
-                    return _RequestState.state;
-                }
                 return base.State;
             }
         }
@@ -967,6 +961,7 @@ namespace DraneVio.Content.OSGeo.MGOS
             if (base.Synchronous == true)
             {
                 getTiledMapDelegate.Invoke();
+                state = ThreadStates.READY;
                 OnOperationDone(EventArgs.Empty);
                 _AllDone.Set();
             }
@@ -1064,11 +1059,13 @@ namespace DraneVio.Content.OSGeo.MGOS
                 if (this._AllDone.WaitOne(this.Timeout, true))
                 {
                     this.Progress = this.ProgressMax;
+                    state = ThreadStates.READY;
                     this.OnOperationDone(System.EventArgs.Empty);
                     this.OnContentReady(System.EventArgs.Empty);
                 }
                 else
                 {
+                    state = ThreadStates.FAILED;
                     OnOperationError(EventArgs.Empty);
                     // The event is set after a timeout so that Abort, or anything else waiting on
                     // it, is not blocked by the failed render.
