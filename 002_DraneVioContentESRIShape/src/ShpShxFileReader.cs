@@ -90,6 +90,9 @@ namespace DraneVio.Content.ESRI.Shape
             // The index reader must stay in step with the shape reader: one 8-byte index entry is
             // consumed per record header, whatever index is passed.
             m_recHeader.Offset = SwapEndian32(m_shxReader.ReadInt32()) * 2;
+            // Each record is read from the offset the index gives, so a record whose content is
+            // skipped (a line of fewer than two points) does not shift the ones after it.
+            m_shpReader.BaseStream.Seek(m_recHeader.Offset, SeekOrigin.Begin);
 
             m_recHeader.Number = SwapEndian32(m_shpReader.ReadInt32());
             // The record length is also in 16-bit words; doubled, it is the byte count of the

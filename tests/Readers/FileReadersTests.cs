@@ -152,7 +152,7 @@ namespace DraneVio.Tests.Readers
         /// Writes a polygon shape file (.shp, .shx) whose records are lists of rings, and a .dbf
         /// with a text and a number column.
         /// </summary>
-        private void WriteShape(string name, string[] texts, double[] numbers, params double[][][] records)
+        private void WriteShape(string name, int type, string[] texts, double[] numbers, params double[][][] records)
         {
             MemoryStream shp = new MemoryStream(), shx = new MemoryStream();
             BinaryWriter shpOut = new BinaryWriter(shp), shxOut = new BinaryWriter(shx);
@@ -161,7 +161,7 @@ namespace DraneVio.Tests.Readers
                 output.Write(IPAddress.HostToNetworkOrder(9994));
                 output.Write(new byte[24]);
                 output.Write(1000);
-                output.Write(5);
+                output.Write(type);
                 foreach (double value in new double[] { 0, 0, 10, 10, 0, 0, 0, 0 })
                     output.Write(value);
             }
@@ -175,7 +175,7 @@ namespace DraneVio.Tests.Readers
                 shxOut.Write(IPAddress.HostToNetworkOrder(length / 2));
                 shpOut.Write(IPAddress.HostToNetworkOrder(r + 1));
                 shpOut.Write(IPAddress.HostToNetworkOrder(length / 2));
-                shpOut.Write(5);
+                shpOut.Write(type);
                 shpOut.Write(new byte[32]);
                 shpOut.Write(records[r].Length);
                 shpOut.Write(points);
@@ -214,7 +214,7 @@ namespace DraneVio.Tests.Readers
         {
             double[] outer = { 0, 0, 0, 10, 10, 10, 10, 0, 0, 0 };
             double[] hole = { 4, 4, 6, 4, 6, 6, 4, 6, 4, 4 };
-            WriteShape("parcels", new string[] { "Plain", "Holed" }, new double[] { 120, 7 }, new double[][] { outer }, new double[][] { outer, hole });
+            WriteShape("parcels", 5, new string[] { "Plain", "Holed" }, new double[] { 120, 7 }, new double[][] { outer }, new double[][] { outer, hole });
             bool failed;
             HandlerObject handler = Read("parcels.shp", out failed);
             ItemList features = ((DataFeatures)handler.Data).Features;
@@ -228,6 +228,16 @@ namespace DraneVio.Tests.Readers
             AssertPoint(0, 10, plain.Exterior.Points[1]);
             Polygon holed = (Polygon)FeatureAnalysis.GetGeometry((ItemMember)features[1]).GeometryObject;
             AssertPoint(6, 4, Assert.Single(holed.Interior).Points[1]);
+        }
+
+        [Fact]
+        public void ALineOfOnePointDoesNotShiftTheRecordsAfterIt()
+        {
+            WriteShape("roads", 3, new string[] { "Stub", "Main" }, new double[] { 1, 2 }, new double[][] { new double[] { 1, 1 } }, new double[][] { new double[] { 2, 3, 4, 5 } });
+            ItemList features = Features("roads.shp");
+
+            AssertPoint(4, 5, ((LineString)Geometry(features[1], 1)).Points[1]);
+            Assert.Equal("Main", Value(features[1], "NAME"));
         }
 
         [Fact]
@@ -314,7 +324,7 @@ namespace DraneVio.Tests.Readers
             Write("bad.kml", "<kml><Document>");
             WriteZip("bad.kmz", "readme.txt", Kml);
             // An index whose header names another shape type than the shape file.
-            WriteShape("bad", new string[0], new double[0]);
+            WriteShape("bad", 5, new string[0], new double[0]);
             byte[] shx = File.ReadAllBytes(Path.Combine(dir, "bad.shx"));
             shx[32] = 1;
             File.WriteAllBytes(Path.Combine(dir, "bad.shx"), shx);
