@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using System.Threading;
 
 using DraneVio.Content.Features;
 
@@ -15,15 +14,9 @@ namespace DraneVio.Content.MapInfo.MIF
     /// synchronously or on a pool thread, as Synchronous says.
     /// </summary>
     [Serializable()]
-    public class HandlerMifFile : HandlerObject, IFileReader
+    public class HandlerMifFile : HandlerFile
     {
-        private DataFeatures m_data;
         private SourceMifFile m_source;
-
-        [NonSerialized()]
-        private bool m_abortRequested;
-        [NonSerialized()]
-        private ManualResetEvent m_abortCompleted;
 
         public HandlerMifFile()
         {
@@ -34,89 +27,13 @@ namespace DraneVio.Content.MapInfo.MIF
             m_source = source;
         }
 
-        public override IData Data
-        {
-            get { return m_data; }
-        }
-
         public override ISource Source
         {
             get { return m_source; }
             set { m_source = value as SourceMifFile; }
         }
 
-        public override void Refresh()
-        {
-            ReadFile();
-        }
-
-        public override void Abort()
-        {
-            if (!TestState.IsWorking(this.state))
-                return;
-
-            // The read stops before its next record and signals; the wait is capped at one second.
-            m_abortRequested = true;
-            if (m_abortCompleted.WaitOne(1000, false))
-                m_abortCompleted.Reset();
-            m_abortRequested = false;
-        }
-
-        #region IFileReader Members
-
-        public void ReadFile()
-        {
-            if (m_source == null)
-                throw new DraneVioException("The source has not been set, cannot read.");
-
-            Abort();
-            if (m_abortCompleted == null)
-                m_abortCompleted = new ManualResetEvent(false);
-
-            state = ThreadStates.READING;
-            ProgressMax = 2;
-            Progress = 1;
-            if (Synchronous)
-                Read(null);
-            else
-                ThreadPool.QueueUserWorkItem(Read);
-        }
-
-        #endregion
-
-        /// <summary>
-        /// Data keeps the previous result until a read succeeds. A synchronous read rethrows its
-        /// error; both kinds raise the error event, then OperationDone unless aborted.
-        /// </summary>
-        private void Read(object unused)
-        {
-            DataFeatures output = new DataFeatures();
-            try
-            {
-                ReadFileContent(output);
-                m_data = output;
-                state = ThreadStates.READY;
-            }
-            catch (Exception ex)
-            {
-                state = ThreadStates.FAILED;
-                DraneVioException ex2 = new DraneVioException("Failed to read MIF file.", ex);
-                MessagesLog.Add(ex2, this);
-                OnOperationError(EventArgs.Empty);
-                if (Synchronous)
-                    throw ex2;
-            }
-            finally
-            {
-                Progress = ProgressMax;
-                if (m_abortRequested)
-                    m_abortCompleted.Set();
-                else
-                    OnOperationDone(EventArgs.Empty);
-            }
-        }
-
-        private void ReadFileContent(DataFeatures output)
+        protected override void ReadFileContent(DataFeatures output)
         {
             MifFileReader reader = new MifFileReader();
             reader.FilePath = m_source.FilePath;
@@ -132,7 +49,7 @@ namespace DraneVio.Content.MapInfo.MIF
                 if (File.Exists(midFile))
                     midReader.Open(midFile);
 
-                for (int i = 0; !m_abortRequested; i++)
+                for (int i = 0; !AbortRequested; i++)
                 {
                     // Each feature is named after the file, without its extension.
                     ItemMember feature = new ItemMember();
