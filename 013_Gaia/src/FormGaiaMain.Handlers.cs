@@ -363,7 +363,11 @@ namespace Gaia
 
         private void addLayerToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            formAddLayer.ShowDialog(this);
+            // the dialog only hides when closed, so it is shown modeless and kept
+            if (formAddLayer.Visible)
+                formAddLayer.Activate();
+            else
+                formAddLayer.Show(this);
         }
 
         private void zoomInToolStripMenuItem_Click(object sender, EventArgs e)
