@@ -7,18 +7,16 @@ using System.Globalization;
 using System.Text;
 using System.Xml;
 
-using DraneVio.Core;
+using DraneVio;
 using DraneVio.Windows.Forms;
 
 using DraneVio.Content;
 using DraneVio.Content.OGC;
 using DraneVio.Content.OGC.Capabilities;
 using DraneVio.Content.Features;
-using DraneVio.Content.Web;
 using DraneVio.Content.OGC.GML;
 using DraneVio.Content.OGC.WMTS;
 using DraneVio.Content.OGC.WCS;
-using DraneVio.Content.Values;
 
 namespace Gaia
 {
@@ -202,7 +200,7 @@ namespace Gaia
                     source.Coverages.Add(item.Name);
                     // The credentials of the capabilities source are reused so that secured
                     // services accept the second request.
-                    source.Credentials = treeViewOGCCapabilities1.Handler.Source.Credentials;
+                    source.Credentials = ((ISourceWeb)treeViewOGCCapabilities1.Handler.Source).Credentials;
 
                     HandlerWCS wcsHandler = new HandlerWCS(source);
                     // Version 1.0.0 responses are read as raw XML using the wcs and gml

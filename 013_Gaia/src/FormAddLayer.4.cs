@@ -119,7 +119,7 @@ namespace Gaia
                         else if (wmtsItem.LLBoundingBox != null)
                             src.BBox = wmtsItem.LLBoundingBox.Clone() as BoundingBox;
                         else
-                            src.BBox = new BoundingBox(-180, -90, 180, 180, "EPSG:4326");
+                            src.BBox = new BoundingBox(-180, -90, 180, 90, "EPSG:4326");
 
                         item.BBox = src.BBox; // for next layer preview definition
 
@@ -243,7 +243,7 @@ namespace Gaia
                                 else if (wfsItem.LLBoundingBox != null)
                                     src.BBox = wfsItem.LLBoundingBox.Clone() as BoundingBox;
                                 else
-                                    src.BBox = new BoundingBox(-180, -90, 180, 180, "EPSG:4326");
+                                    src.BBox = new BoundingBox(-180, -90, 180, 90, "EPSG:4326");
                                 
                                 item.BBox = src.BBox; // for next layer preview definition
 
@@ -278,7 +278,7 @@ namespace Gaia
 
                                             (src as SourceWFS).UseBoundingBoxFilter = true;
                                             if (this.comboBoxSpatialOp.SelectedItem != null)
-                                                (src as SourceWFS).BoundingBoxSpatialOperator = (Filters.SpatialOperators)this.comboBoxSpatialOp.SelectedItem;
+                                                (src as SourceWFS).BoundingBoxSpatialOperator = (DraneVio.Content.OGC.Filters.SpatialOperators)this.comboBoxSpatialOp.SelectedItem;
                                         }
                                     }
                                 }

@@ -10,8 +10,6 @@ using DraneVio.Content.OGC;
 using DraneVio.Content.OGC.GML;
 using DraneVio.Content.OGC.Filters;
 using DraneVio.Content.OGC.Capabilities;
-using DraneVio.Content.OGC.WMTS.Capabilities;
-using DraneVio.Content.Raster;
 using DraneVio.Content.Features;
 using DraneVio.Drawing;
 
@@ -26,7 +24,7 @@ namespace Gaia
 		static List<ExtenderHelper.DataExtenderFile> _dataExtenderFiles = new List<ExtenderHelper.DataExtenderFile>();
 		
 		/// <summary>To be raised when the user press one button (Add Layer or Ok) to add one layer.</summary>		
-		public event AddLayerEventHandler AddLayer;
+		private AddLayerEventHandler b;
 		
 		private IContainer components;
 		private OGCServicesManager ogcServicesManager1;
