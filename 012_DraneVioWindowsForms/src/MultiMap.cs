@@ -32,6 +32,7 @@ namespace DraneVio.Windows.Forms
 
 		public event LayerUpdatedEventHandler LayerUpdated;
 		public event ProgressChangedEventHandler MapProgressChanged;
+		public event EventHandler MapDone;
 		public event EventHandler MapDoneRendering;
 		public event EventHandler MapToolChanged;
 		public event MouseEventHandler InfoClicked;
@@ -148,8 +149,11 @@ namespace DraneVio.Windows.Forms
 			set
 			{
 				this.effectTimer.Stop();
-				this.bbox = value.Clone() as BoundingBox;
-				this.FixRatio();
+				BoundingBox box = value.Clone() as BoundingBox;
+				this.Fit(box);
+				if (box == this.bbox)
+					return;
+				this.bbox = box;
 				this.ViewChanged();
 			}
 		}
@@ -454,6 +458,8 @@ namespace DraneVio.Windows.Forms
 			foreach (GeoObject layer in this.layers.ToArray())
 				if (layer.Handler == sender)
 					this.OnLayerUpdated(new LayerUpdatedEventArgs(layer));
+			if (this.MapDone != null && this.layers.Count > 0)
+				this.MapDone(this, EventArgs.Empty);
 			this.DrawMap();
 			this.DoneIfIdle(sender);
 		}

@@ -36,8 +36,8 @@ namespace Gaia
 
 		// Configuration file in user's application directory.	
 		private static readonly string userLocalApplicationDir = 
-			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) +
-			"\\Northwind Labs\\Gaia 3";
+			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+			"Northwind Labs", "Gaia 3");
 		/// <summary>
 		/// Per-user list kept under the roaming application data folder, separate from the install
 		/// directory.

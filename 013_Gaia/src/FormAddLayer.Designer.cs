@@ -429,7 +429,7 @@ namespace Gaia
 			// 
 			this.checkBoxWFSUseBoundingBoxFilter.AutoSize = true;
 			this.checkBoxWFSUseBoundingBoxFilter.Enabled = false;
-			this.checkBoxWFSUseBoundingBoxFilter.Location = new System.Drawing.Point(190, 19);
+			this.checkBoxWFSUseBoundingBoxFilter.Location = new System.Drawing.Point(184, 19);
 			this.checkBoxWFSUseBoundingBoxFilter.Name = "checkBoxWFSUseBoundingBoxFilter";
 			this.checkBoxWFSUseBoundingBoxFilter.TabIndex = 2;
 			this.checkBoxWFSUseBoundingBoxFilter.Text = "Bounding box filter";
@@ -440,7 +440,7 @@ namespace Gaia
 			// label2
 			// 
 			this.label2.AutoSize = true;
-			this.label2.Location = new System.Drawing.Point(330, 20);
+			this.label2.Location = new System.Drawing.Point(310, 20);
 			this.label2.Name = "label2";
 			this.label2.Text = "Operator:";
 			// 
@@ -448,9 +448,9 @@ namespace Gaia
 			// 
 			this.comboBoxSpatialOp.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.comboBoxSpatialOp.Enabled = false;
-			this.comboBoxSpatialOp.Location = new System.Drawing.Point(390, 16);
+			this.comboBoxSpatialOp.Location = new System.Drawing.Point(366, 16);
 			this.comboBoxSpatialOp.Name = "comboBoxSpatialOp";
-			this.comboBoxSpatialOp.Size = new System.Drawing.Size(120, 21);
+			this.comboBoxSpatialOp.Size = new System.Drawing.Size(100, 21);
 			this.comboBoxSpatialOp.TabIndex = 3;
 			// 
 			// groupBoxGMLSettings
@@ -825,23 +825,22 @@ namespace Gaia
 			this.panelFilterOGCServiceTypes.Controls.Add(this.radioButtonOGCServicesWMTS);
 			this.panelFilterOGCServiceTypes.Controls.Add(this.radioButtonOGCServicesWCS);
 			this.panelFilterOGCServiceTypes.Controls.Add(this.radioButtonOGCServicesWFS);
-			this.panelFilterOGCServiceTypes.Location = new System.Drawing.Point(269, 0);
+			this.panelFilterOGCServiceTypes.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.panelFilterOGCServiceTypes.Location = new System.Drawing.Point(329, 0);
 			this.panelFilterOGCServiceTypes.Name = "panelFilterOGCServiceTypes";
-			this.panelFilterOGCServiceTypes.Size = new System.Drawing.Size(290, 22);
+			this.panelFilterOGCServiceTypes.Size = new System.Drawing.Size(230, 22);
 			this.panelFilterOGCServiceTypes.TabIndex = 1;
 			// 
 			// radioButtonOGCServicesAll
 			// 
 			this.radioButtonOGCServicesAll.Appearance = System.Windows.Forms.Appearance.Button;
+			this.radioButtonOGCServicesAll.AutoSize = true;
 			this.radioButtonOGCServicesAll.Checked = true;
-			this.radioButtonOGCServicesAll.Image = global::Gaia.Properties.Resources.OGCServiceALL;
-			this.radioButtonOGCServicesAll.Location = new System.Drawing.Point(0, 0);
+			this.radioButtonOGCServicesAll.Dock = System.Windows.Forms.DockStyle.Right;
 			this.radioButtonOGCServicesAll.Name = "radioButtonOGCServicesAll";
-			this.radioButtonOGCServicesAll.Size = new System.Drawing.Size(58, 22);
 			this.radioButtonOGCServicesAll.TabIndex = 0;
 			this.radioButtonOGCServicesAll.TabStop = true;
 			this.radioButtonOGCServicesAll.Text = "All";
-			this.radioButtonOGCServicesAll.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.toolTip1.SetToolTip(this.radioButtonOGCServicesAll, "Show all OGC services");
 			this.radioButtonOGCServicesAll.UseVisualStyleBackColor = true;
 			this.radioButtonOGCServicesAll.CheckedChanged += new System.EventHandler(this.radioButtonOGCServicesAll_CheckedChanged);
@@ -849,52 +848,44 @@ namespace Gaia
 			// radioButtonOGCServicesWMS
 			// 
 			this.radioButtonOGCServicesWMS.Appearance = System.Windows.Forms.Appearance.Button;
-			this.radioButtonOGCServicesWMS.Image = global::Gaia.Properties.Resources.OGCServiceWMS;
-			this.radioButtonOGCServicesWMS.Location = new System.Drawing.Point(58, 0);
+			this.radioButtonOGCServicesWMS.AutoSize = true;
+			this.radioButtonOGCServicesWMS.Dock = System.Windows.Forms.DockStyle.Right;
 			this.radioButtonOGCServicesWMS.Name = "radioButtonOGCServicesWMS";
-			this.radioButtonOGCServicesWMS.Size = new System.Drawing.Size(58, 22);
 			this.radioButtonOGCServicesWMS.TabIndex = 1;
 			this.radioButtonOGCServicesWMS.Text = "WMS";
-			this.radioButtonOGCServicesWMS.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.radioButtonOGCServicesWMS.UseVisualStyleBackColor = true;
 			this.radioButtonOGCServicesWMS.CheckedChanged += new System.EventHandler(this.radioButtonOGCServicesWMS_CheckedChanged);
 			// 
 			// radioButtonOGCServicesWMTS
 			// 
 			this.radioButtonOGCServicesWMTS.Appearance = System.Windows.Forms.Appearance.Button;
-			this.radioButtonOGCServicesWMTS.Image = global::Gaia.Properties.Resources.OGCServiceWMTS;
-			this.radioButtonOGCServicesWMTS.Location = new System.Drawing.Point(116, 0);
+			this.radioButtonOGCServicesWMTS.AutoSize = true;
+			this.radioButtonOGCServicesWMTS.Dock = System.Windows.Forms.DockStyle.Right;
 			this.radioButtonOGCServicesWMTS.Name = "radioButtonOGCServicesWMTS";
-			this.radioButtonOGCServicesWMTS.Size = new System.Drawing.Size(58, 22);
 			this.radioButtonOGCServicesWMTS.TabIndex = 2;
 			this.radioButtonOGCServicesWMTS.Text = "WMTS";
-			this.radioButtonOGCServicesWMTS.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.radioButtonOGCServicesWMTS.UseVisualStyleBackColor = true;
 			this.radioButtonOGCServicesWMTS.CheckedChanged += new System.EventHandler(this.radioButtonOGCServicesWMTS_CheckedChanged);
 			// 
 			// radioButtonOGCServicesWCS
 			// 
 			this.radioButtonOGCServicesWCS.Appearance = System.Windows.Forms.Appearance.Button;
-			this.radioButtonOGCServicesWCS.Image = global::Gaia.Properties.Resources.OGCServiceWCS;
-			this.radioButtonOGCServicesWCS.Location = new System.Drawing.Point(174, 0);
+			this.radioButtonOGCServicesWCS.AutoSize = true;
+			this.radioButtonOGCServicesWCS.Dock = System.Windows.Forms.DockStyle.Right;
 			this.radioButtonOGCServicesWCS.Name = "radioButtonOGCServicesWCS";
-			this.radioButtonOGCServicesWCS.Size = new System.Drawing.Size(58, 22);
 			this.radioButtonOGCServicesWCS.TabIndex = 3;
 			this.radioButtonOGCServicesWCS.Text = "WCS";
-			this.radioButtonOGCServicesWCS.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.radioButtonOGCServicesWCS.UseVisualStyleBackColor = true;
 			this.radioButtonOGCServicesWCS.CheckedChanged += new System.EventHandler(this.radioButtonOGCServicesWCS_CheckedChanged);
 			// 
 			// radioButtonOGCServicesWFS
 			// 
 			this.radioButtonOGCServicesWFS.Appearance = System.Windows.Forms.Appearance.Button;
-			this.radioButtonOGCServicesWFS.Image = global::Gaia.Properties.Resources.OGCServiceWFS;
-			this.radioButtonOGCServicesWFS.Location = new System.Drawing.Point(232, 0);
+			this.radioButtonOGCServicesWFS.AutoSize = true;
+			this.radioButtonOGCServicesWFS.Dock = System.Windows.Forms.DockStyle.Right;
 			this.radioButtonOGCServicesWFS.Name = "radioButtonOGCServicesWFS";
-			this.radioButtonOGCServicesWFS.Size = new System.Drawing.Size(58, 22);
 			this.radioButtonOGCServicesWFS.TabIndex = 4;
 			this.radioButtonOGCServicesWFS.Text = "WFS";
-			this.radioButtonOGCServicesWFS.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.radioButtonOGCServicesWFS.UseVisualStyleBackColor = true;
 			this.radioButtonOGCServicesWFS.CheckedChanged += new System.EventHandler(this.radioButtonOGCServicesWFS_CheckedChanged);
 			// 
@@ -941,7 +932,6 @@ namespace Gaia
 			// 
 			this.groupBoxLayerPreview.Controls.Add(this.pictureBoxNoPreview);
 			this.groupBoxLayerPreview.Controls.Add(this.multiMapPreview);
-			this.groupBoxLayerPreview.Controls.Add(this.progressBarPreview);
 			this.groupBoxLayerPreview.Dock = System.Windows.Forms.DockStyle.Left;
 			this.groupBoxLayerPreview.Location = new System.Drawing.Point(0, 0);
 			this.groupBoxLayerPreview.Name = "groupBoxLayerPreview";
@@ -973,9 +963,11 @@ namespace Gaia
 			// 
 			// progressBarPreview
 			// 
-			this.progressBarPreview.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.progressBarPreview.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+			| System.Windows.Forms.AnchorStyles.Right)));
+			this.progressBarPreview.Location = new System.Drawing.Point(146, 12);
 			this.progressBarPreview.Name = "progressBarPreview";
-			this.progressBarPreview.Size = new System.Drawing.Size(264, 8);
+			this.progressBarPreview.Size = new System.Drawing.Size(150, 12);
 			this.progressBarPreview.TabIndex = 1;
 			this.progressBarPreview.Visible = false;
 			// 
@@ -983,6 +975,7 @@ namespace Gaia
 			// 
 			this.paneBottom.Controls.Add(this.label4);
 			this.paneBottom.Controls.Add(this.numericUpDownMaxNumberOfTiles);
+			this.paneBottom.Controls.Add(this.progressBarPreview);
 			this.paneBottom.Controls.Add(this.buttonAddLayer);
 			this.paneBottom.Controls.Add(this.buttonOk);
 			this.paneBottom.Controls.Add(this.buttonCancel);

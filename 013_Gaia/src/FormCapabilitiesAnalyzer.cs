@@ -44,7 +44,7 @@ namespace Gaia
 
 			service.Expand();
 			requests.Expand();
-			layers.Expand();
+			layers.ExpandAll();
 		}
 
 		private void InitializeComponent()
