@@ -81,11 +81,11 @@ namespace Gaia
 				// a new box appears, so later render passes do not undo the user's pan or zoom.
 				if (!object.ReferenceEquals(multiMapPreview.Layers[0].BBox, multiMapPreview.Tag))
 				{
-					// The reference is stored, not the clone, so the ReferenceEquals check above
-					// matches on the next render, also the one the new view raises at once.
-					multiMapPreview.Tag = multiMapPreview.Layers[0].BBox;
 					// Zoom in on this layer for preview...
 					multiMapPreview.BBox = multiMapPreview.Layers[0].BBox.Clone() as BoundingBox;
+					// The reference is stored, not the clone, so the ReferenceEquals check above
+					// matches on the next render.
+					multiMapPreview.Tag = multiMapPreview.Layers[0].BBox;
 				}
 			}
 
