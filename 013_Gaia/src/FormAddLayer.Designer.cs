@@ -1085,7 +1085,7 @@ namespace Gaia
 			this.MinimizeBox = false;
 			this.Name = "FormAddLayer";
 			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Add Layer";
 			this.Shown += new System.EventHandler(this.FormAddLayer_Shown);
 			this.VisibleChanged += new System.EventHandler(this.FormAddLayer_VisibleChanged);
