@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DraneVio;
+using DraneVio.Content.Features;
+using DraneVio.Data;
+using DraneVio.Drawing;
+using DraneVio.Windows.Forms;
+using Gaia;
+using Xunit;
+
+namespace DraneVio.Tests.Gaia
+{
+    /// <summary>
+    /// Drives the main form's own methods, as its menus and dialogs do.
+    /// </summary>
+    public class FormGaiaMainTests : IDisposable
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "gaia" + Guid.NewGuid().ToString("N"));
+        private readonly FormGaiaMain form;
+
+        public FormGaiaMainTests()
+        {
+            Directory.CreateDirectory(dir);
+            form = new FormGaiaMain(new string[0]);
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+            Directory.Delete(dir, true);
+        }
+
+        private static T Get<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        private static object Call(object o, string name, params object[] args)
+        {
+            foreach (MethodInfo m in o.GetType().GetMethods(Any))
+                if (m.Name == name && m.GetParameters().Length == args.Length)
+                    return m.Invoke(o, args);
+            throw new MissingMethodException(name);
+        }
+
+        private MultiMap Map { get { return Get<MultiMap>(form, "multiMap1"); } }
+
+        private GeoObjectList Layers { get { return Get<LayersContainer>(form, "layersContainer1").Layers; } }
+
+        private static void AssertBox(BoundingBox expected, BoundingBox actual)
+        {
+            Assert.Equal(expected.MinX, actual.MinX, 6);
+            Assert.Equal(expected.MinY, actual.MinY, 6);
+            Assert.Equal(expected.MaxX, actual.MaxX, 6);
+            Assert.Equal(expected.MaxY, actual.MaxY, 6);
+        }
+
+        private string Write(string file, string text)
+        {
+            string path = Path.Combine(dir, file);
+            File.WriteAllText(path, text.Replace('|', '\n'));
+            return path;
+        }
+
+        /// <summary>
+        /// A shape file (.shp, .shx) with one point.
+        /// </summary>
+        private string WritePointShape()
+        {
+            foreach (string ext in new string[] { ".shp", ".shx" })
+            {
+                using (BinaryWriter output = new BinaryWriter(File.Create(Path.Combine(dir, "wells" + ext))))
+                {
+                    output.Write(IPAddress.HostToNetworkOrder(9994));
+                    output.Write(new byte[20]);
+                    output.Write(IPAddress.HostToNetworkOrder(ext == ".shp" ? 64 : 54));
+                    output.Write(1000);
+                    output.Write(1);
+                    foreach (double value in new double[] { 3, 4, 3, 4, 0, 0, 0, 0 })
+                        output.Write(value);
+                    output.Write(IPAddress.HostToNetworkOrder(ext == ".shp" ? 1 : 50));
+                    output.Write(IPAddress.HostToNetworkOrder(10));
+                    if (ext == ".shp")
+                    {
+                        output.Write(1);
+                        output.Write(3.0);
+                        output.Write(4.0);
+                    }
+                }
+            }
+            return Path.Combine(dir, "wells.shp");
+        }
+
+        private const string Gml = "<?xml version=\"1.0\"?><wfs:FeatureCollection xmlns:wfs=\"http://www.opengis.net/wfs\" " +
+            "xmlns:gml=\"http://www.opengis.net/gml\" xmlns:app=\"http://example.org/app\"><gml:boundedBy><gml:Box srsName=\"EPSG:4326\">" +
+            "<gml:coordinates>4,43 11,49</gml:coordinates></gml:Box></gml:boundedBy><gml:featureMember><app:river><app:name>Blue</app:name>" +
+            "<app:geom><gml:LineString><gml:coordinates>5,44 8,46 10,48</gml:coordinates></gml:LineString></app:geom></app:river></gml:featureMember>" +
+            "</wfs:FeatureCollection>";
+
+        private static void WaitForData(GeoObject go)
+        {
+            for (int i = 0; i < 100 && !go.HasData() && !go.IsError; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        [Theory]
+        [InlineData("rivers.gml")]
+        [InlineData("wells.shp")]
+        [InlineData("roads.mif")]
+        [InlineData("plan.dxf")]
+        [InlineData("places.kml")]
+        public void LayerFromEachKindOfFileReachesTheMainMap(string file)
+        {
+            Write("rivers.gml", Gml);
+            WritePointShape();
+            Write("roads.mif", "Version 300|Charset \"WindowsLatin1\"|Delimiter \",\"|CoordSys Earth Projection 1, 0|Columns 1|  ID Integer|Data||Point 1 2|");
+            Write("roads.mid", "1|");
+            Write("plan.dxf", "0|SECTION|2|ENTITIES|0|POINT|8|0|10|1.5|20|2.5|30|0|0|ENDSEC|0|EOF|");
+            Write("places.kml", "<?xml version=\"1.0\"?><kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document><Placemark><name>Pin</name>" +
+                "<Point><coordinates>7.5,46.25</coordinates></Point></Placemark></Document></kml>");
+
+            GeoObject go = FormAddLayer.CreateLayerFromFile(Path.Combine(dir, file));
+            // raised as the dialog's Add Layer button raises it
+            Call(Get<FormAddLayer>(form, "formAddLayer"), "OnAddLayer", new AddLayerEventArgs(go));
+            WaitForData(go);
+
+            Assert.Same(go, Assert.Single(Map.Layers));
+            Assert.Same(go, Assert.Single(Layers));
+            Assert.Equal(file, go.Title);
+            Assert.True(go.HasData(), file + " was not read");
+        }
+
+        [Fact]
+        public void SessionSavedToGsfComesBackWithLayersNotesAndView()
+        {
+            GeoObject go = FormAddLayer.CreateLayerFromFile(Write("rivers.gml", Gml));
+            Call(form, "formAddLayer_AddLayer", form, new AddLayerEventArgs(go));
+            WaitForData(go);
+            ItemNote note = new ItemNote();
+            note.Text = "Bridge";
+            note.Symbol = new SymbolNote();
+            note.Geometry = new ItemGeometry(new DraneVio.Geometries.Point(6, 45));
+            Call(form, "AddNoteEntity", note, Get<NotesContainer>(form, "notesContainerMyNotes"), Get<ContextMenuStrip>(form, "contextMenuStripMyNoteEntity"), false);
+            Map.BBox = new BoundingBox(5, 44, 7, 46, "EPSG:4326");
+            BoundingBox view = Map.BBox.Clone() as BoundingBox;
+            string gsf = Path.Combine(dir, "session.gsf");
+            form.GetType().GetField("gsfFileName", Any).SetValue(form, gsf);
+
+            Assert.True((bool)Call(form, "SaveCurrentViewToGsf", false));
+            Call(form, "ClearAll");
+            Map.BBox = new BoundingBox(-180, -90, 180, 90, "EPSG:4326");
+            Assert.Empty(Layers);
+            Assert.Empty(Get<NotesContainer>(form, "notesContainerMyNotes").Notes);
+
+            Call(form, "LoadGsf", true, gsf);
+            Assert.Equal("rivers.gml", Assert.Single(Layers).Title);
+            Assert.Equal("Bridge", Assert.Single(Get<NotesContainer>(form, "notesContainerMyNotes").Notes).Text);
+            Assert.Contains(Get<GeoObject>(form, "goMyNotes"), Map.Layers);
+            AssertBox(view, Map.BBox);
+            Assert.False(Get<bool>(form, "gsfChanged"));
+            Assert.StartsWith("session - ", form.Text);
+            Call(form, "fileToolStripMenuItem_DropDownOpening", form, EventArgs.Empty);
+            Assert.Equal(gsf, Get<ToolStripMenuItem>(form, "recentGaiaSessionsToolStripMenuItem").DropDownItems[0].Text);
+        }
+
+        [Fact]
+        public void ViewHistoryGoesBackAndForthAndANewViewDropsTheForwardSteps()
+        {
+            BoundingBox[] views = new BoundingBox[3];
+            for (int i = 0; i < 3; i++)
+            {
+                Map.BBox = new BoundingBox(i, i, i + 2, i + 2, "EPSG:4326");
+                views[i] = Map.BBox.Clone() as BoundingBox;
+                // the history starts at the first view, as after a session is loaded
+                Call(form, i == 0 ? "ClearBBoxHistory" : "AddNewBBox");
+            }
+            // the same view again is no new step
+            Call(form, "AddNewBBox");
+
+            Call(form, "GetPreviousBBox");
+            Call(form, "GetPreviousBBox");
+            AssertBox(views[0], Map.BBox);
+            Call(form, "GetPreviousBBox");
+            AssertBox(views[0], Map.BBox);
+            Call(form, "GetNextBBox");
+            AssertBox(views[1], Map.BBox);
+
+            Map.BBox = new BoundingBox(10, 10, 12, 12, "EPSG:4326");
+            BoundingBox branch = Map.BBox.Clone() as BoundingBox;
+            Call(form, "AddNewBBox");
+            Call(form, "GetNextBBox");
+            AssertBox(branch, Map.BBox);
+            Call(form, "GetPreviousBBox");
+            AssertBox(views[1], Map.BBox);
+        }
+
+        [Fact]
+        public void BookmarkKeepsTheViewAcrossARestart()
+        {
+            Call(form, "formAddLayer_AddLayer", form, new AddLayerEventArgs(FormAddLayer.CreateLayerFromFile(Write("rivers.gml", Gml))));
+            ToolStripButton program = Get<ToolStripButton>(form, "toolStripButtonBookmarksProgram");
+            ToolStripButton second = Get<ToolStripButton[]>(form, "toolStripButtonBookmarks")[1];
+            Map.BBox = new BoundingBox(1.25, 2.5, 3.75, 5, "EPSG:4326");
+            BoundingBox marked = Map.BBox.Clone() as BoundingBox;
+            program.Checked = true;
+            second.PerformClick();
+            Assert.False(program.Checked);
+
+            using (FormGaiaMain restarted = new FormGaiaMain(new string[0]))
+            {
+                MultiMap map = Get<MultiMap>(restarted, "multiMap1");
+                map.BBox = new BoundingBox(-180, -90, 180, 90, "EPSG:4326");
+                Get<ToolStripButton[]>(restarted, "toolStripButtonBookmarks")[1].PerformClick();
+                AssertBox(marked, map.BBox);
+                Assert.Equal("EPSG:4326", map.BBox.CRS.GetSRS());
+            }
+        }
+    }
+}
