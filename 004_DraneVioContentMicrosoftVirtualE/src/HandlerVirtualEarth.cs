@@ -385,9 +385,6 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 
 					_AllDone.Reset();
 					base.ProgressMax = (uint)Interlocked.Read(ref _NumberOfTilesNeeded);
-					// Posted tiles may already be done before the total is published; if progress
-					// has reached it, nothing will set the event later.
-					if (base.Progress >= base.ProgressMax) { _AllDone.Set(); }
 				}
 				else
 				{
@@ -446,11 +443,16 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 				}
 				finally
 				{
-					base.Progress++;
-					if (Interlocked.Decrement(ref _NumberOfTilesNeeded) <= 0)
-						_AllDone.Set();
+					// Counted under the queue's lock, so a tile that finishes while its batch is
+					// still being posted counts against that batch's total, not the one before.
+					lock (_RequestQue)
+					{
+						base.Progress++;
+						if (Interlocked.Decrement(ref _NumberOfTilesNeeded) <= 0)
+							_AllDone.Set();
 
-					Interlocked.Decrement(ref _NumberOfWorkingTiles);
+						Interlocked.Decrement(ref _NumberOfWorkingTiles);
+					}
 				}
 			}
 		}

@@ -300,10 +300,6 @@ namespace DraneVio.Content.OpenStreet
           Interlocked.Exchange(ref _NumberOfTilesNeeded, workingTilesCount);
           _AllDone.Reset();
           ProgressMax = (uint)(Interlocked.Read(ref _NumberOfTilesNeeded));
-          // Posted requests may already have finished while the loop ran, so completion can be due
-          // at once.
-          if (Progress >= ProgressMax)
-            _AllDone.Set();
         }
         else //no tiles to cache
         {
@@ -354,13 +350,18 @@ namespace DraneVio.Content.OpenStreet
         }
         finally
         {
-          // In finally, so failed or missing tiles still advance progress and release _AllDone.
-          Progress += 1;
-          if (Interlocked.Decrement(ref _NumberOfTilesNeeded) <= 0)
+          // In finally, so failed or missing tiles still advance progress and release _AllDone;
+          // under the queue's lock, so a tile that finishes while its batch is still being posted
+          // counts against that batch's total.
+          lock (_RequestQue)
           {
-            _AllDone.Set();
+            Progress += 1;
+            if (Interlocked.Decrement(ref _NumberOfTilesNeeded) <= 0)
+            {
+              _AllDone.Set();
+            }
+            Interlocked.Decrement(ref _NumberOfWorkingTiles);
           }
-          Interlocked.Decrement(ref _NumberOfWorkingTiles);
         }
       }
     }

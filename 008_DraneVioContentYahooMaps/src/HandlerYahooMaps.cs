@@ -384,9 +384,6 @@ namespace DraneVio.Content.Yahoo.Maps
 					Interlocked.Exchange(ref _NumberOfTilesNeeded, pendingTiles);
 					_AllDone.Reset();
 					ProgressMax = (uint) Interlocked.Read(ref _NumberOfTilesNeeded);
-					// it is possible that some requests are fulfilled before the _AllDone event is reset
-					// need to check the progress at the reset moment
-					if (Progress >= ProgressMax) { _AllDone.Set(); }
 				}
 				else // _RequestQue.Count == 0
 				{
@@ -439,10 +436,14 @@ namespace DraneVio.Content.Yahoo.Maps
 				finally
 				{
 					// Runs on success, failure and parse errors alike, so a failed download still
-					// counts toward progress and the batch can complete.
-					Progress += 1;
-					if (Interlocked.Decrement(ref _NumberOfTilesNeeded) <= 0) { _AllDone.Set(); }
-					Interlocked.Decrement(ref _NumberOfWorkingTiles);
+					// counts toward progress and the batch can complete; under the queue's lock, so
+					// a tile that finishes while its batch is still being posted counts against it.
+					lock (_RequestQue)
+					{
+						Progress += 1;
+						if (Interlocked.Decrement(ref _NumberOfTilesNeeded) <= 0) { _AllDone.Set(); }
+						Interlocked.Decrement(ref _NumberOfWorkingTiles);
+					}
 				}
 			}
 		}

@@ -259,22 +259,12 @@ namespace DraneVio.Content.OGC.WMTS
 							}
 					}
 				}
-				//below we have a risk that the number of tiles requested should have 
-				//already been completed and acknowledged by the ProcessWorkRequest
-				//routine before we get to choke on this._RequestQue!!
-				//we want to avoid any such a situation to happen by simply comparing
-				//the number of fetched tiles with number of requested tiles so that 
-				//in case that the job was already done, we make _AllDone.Set(); asap!
 				nWorkRequests = nWorkRequests + this._RequestQue.Count;
 				if (nWorkRequests > 0)
 				{
 					Interlocked.Exchange(ref this._NumberOfTilesNeeded, nWorkRequests);
 					this._AllDone.Reset();
 					this.ProgressMax = (uint)Interlocked.Read(ref this._NumberOfTilesNeeded);
-					// Tiles that finished while the queue was being built may already have brought
-					// Progress up to the new maximum.
-					if (this.Progress >= this.ProgressMax)
-					{ this._AllDone.Set(); }
 				}
 				else { this.Progress = this.ProgressMax; this._AllDone.Set(); }
 			}
@@ -311,12 +301,15 @@ namespace DraneVio.Content.OGC.WMTS
 			finally
 			{
 				// These run even when the download fails or throws, so every queued tile moves the
-				// count down and _AllDone is still set. The test is <= 0 because tiles from an
-				// earlier pass can finish after the count was replaced.
-				this.Progress++;
-				if (Interlocked.Decrement(ref this._NumberOfTilesNeeded) <= 0)
-				{ this._AllDone.Set(); }
-				Interlocked.Decrement(ref this._NumberOfWorkingTiles);
+				// count down and _AllDone is still set; under the queue's lock, so a tile that
+				// finishes while its batch is still being queued counts against that batch.
+				lock (this._RequestQue)
+				{
+					this.Progress++;
+					if (Interlocked.Decrement(ref this._NumberOfTilesNeeded) <= 0)
+					{ this._AllDone.Set(); }
+					Interlocked.Decrement(ref this._NumberOfWorkingTiles);
+				}
 			}
 		}
 
