@@ -55,7 +55,12 @@ namespace DraneVio.Content.GoogleEarth.KmlKmz
                     feature.Items.Add(style);
 
                 output.Features.Add(feature);
+                // The layer's extent is the union of its geometries' extents, in EPSG:4326.
+                foreach (ItemGeometry geometry in FeatureAnalysis.GetAllGeometries(feature))
+                    output.BBox += geometry.GeometryObject.Extent;
             }
+            if (output.BBox != null)
+                output.BBox.CRS.SetToLatLong();
         }
 
         /// <summary>

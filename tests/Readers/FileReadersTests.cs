@@ -286,8 +286,11 @@ namespace DraneVio.Tests.Readers
         {
             Write("places.kml", Kml);
             WriteZip("places.kmz", "doc.kml", Kml);
-            ItemList features = Features(file);
+            bool failed;
+            HandlerObject handler = Read(file, out failed);
+            ItemList features = ((DataFeatures)handler.Data).Features;
 
+            Assert.Equal(new BoundingBox(0, 0, 7.5, 46.25, "EPSG:4326"), handler.Data.BBox);
             Assert.Equal(3, features.Count);
             Assert.Equal("Pin", Value(features[0], "name"));
             Point pin = (Point)Geometry(features[0], 0);
