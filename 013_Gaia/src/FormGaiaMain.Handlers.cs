@@ -70,6 +70,8 @@ namespace Gaia
             InitializeComponent();
             this.multiMap1.MouseWheel += new MouseEventHandler(this.multiMap1_MouseWheel);
             this.multiMap1.MouseEnter += new EventHandler(this.multiMap1_MouseEnter);
+            // Mono lays a strip in the container's side panel out in a row; the bookmarks stand in a column.
+            this.toolStripBookmarks.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
 
             gaiaTitle = this.Text;
             symbolSelectorDialog = new SymbolSelectorDialog();

@@ -91,6 +91,10 @@ namespace Gaia
         [STAThread]
         static void Main(string[] args)
         {
+            // Mono hands web responses to the UI thread's context when one is installed, so a
+            // synchronous request made on the UI thread (WCS DescribeCoverage, the WFS probe)
+            // would wait for itself; the controls marshal with BeginInvoke and need no context.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             if (args != null && args.Length > 0) // if there are arguments
             {
                 try
