@@ -1012,9 +1012,9 @@ namespace DraneVio.Content.OSGeo.MGOS
                     cellBounds.MinY = tileY - this.TilingParameter.UnitPerTileY / 2.0;
                     cellBounds.MaxY = tileY + this.TilingParameter.UnitPerTileY / 2.0;
                     
-                    // Cache keys use the scale in 1/65536 steps. For example, scale 2500.5 becomes
-                    // the key 163872768.
-                    if (!_Data.IsTileCached(cellBounds, (int) (TilingParameter.Scale*65536)))
+                    // Cache keys use the scale in 1/16 steps, which keeps map scales up to 1:134,000,000
+                    // within an int. For example, scale 2500.5 becomes the key 40008.
+                    if (!_Data.IsTileCached(cellBounds, (int) (TilingParameter.Scale*16)))
                     {
                         // Send request to server for missing tile
                         if (this.Synchronous == true)
@@ -1098,7 +1098,7 @@ namespace DraneVio.Content.OSGeo.MGOS
             cellBounds.MaxY = tileY + tileHeight;
 
             // If the tile has not been cached yet, then request from the server
-            if (!_Data.IsTileCached(cellBounds, (int)(TilingParameter.Scale * 65536.0)))
+            if (!_Data.IsTileCached(cellBounds, (int)(TilingParameter.Scale * 16.0)))
             {
                 // If the Image returned is null, try the request again until retry limit is reached
                 for (int retryTimes = 0; retryTimes < this._RequestTimeoutRetryLimit; retryTimes++)
@@ -1110,7 +1110,7 @@ namespace DraneVio.Content.OSGeo.MGOS
                     if (image != null)
                     {
                         // Cache the new tile image          
-                        this._Data.CacheTile(image, cellBounds, (int)(TilingParameter.Scale * 65536.0));
+                        this._Data.CacheTile(image, cellBounds, (int)(TilingParameter.Scale * 16.0));
                         this.Progress++;
                         this.OnContentReady(EventArgs.Empty);
                         break;
@@ -1262,7 +1262,7 @@ namespace DraneVio.Content.OSGeo.MGOS
                             tileBound.MaxX = tileX + this.TilingParameter.UnitPerTileX / 2.0;
                             tileBound.MinY = tileY - this.TilingParameter.UnitPerTileY / 2.0;
                             tileBound.MaxY = tileY + this.TilingParameter.UnitPerTileY / 2.0;
-                            this._Data.CacheTile(image, tileBound, (int)(this.TilingParameter.Scale * 65536.0));
+                            this._Data.CacheTile(image, tileBound, (int)(this.TilingParameter.Scale * 16.0));
 
                             this.OnContentReady(EventArgs.Empty);
                         }
