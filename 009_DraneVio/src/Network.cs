@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Net;
 
 namespace DraneVio
@@ -11,7 +10,6 @@ namespace DraneVio
     {
         private static bool keepAliveSet = true;
         private static WebHeaderCollection globalWebHeadersCollection;
-        private static Dictionary<string, WebHeaderCollection> domainWebHeaders = new Dictionary<string, WebHeaderCollection>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
         /// Whether requests keep their connection alive.
@@ -33,15 +31,11 @@ namespace DraneVio
 
         /// <summary>
         /// Adds the headers kept for the host of <paramref name="address"/> to <paramref name="headers"/>.
+        /// No host has headers of its own: nothing in the library or the program sets any, so
+        /// requests carry only the global headers.
         /// </summary>
         public static void AddGlobalDomainSpecificWebHeadersToCollection(Uri address, WebHeaderCollection headers)
         {
-            WebHeaderCollection domainHeaders;
-            lock (domainWebHeaders)
-            {
-                if (address != null && domainWebHeaders.TryGetValue(address.Host, out domainHeaders))
-                    headers.Add(domainHeaders);
-            }
         }
     }
 }
