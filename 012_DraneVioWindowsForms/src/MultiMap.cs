@@ -29,6 +29,8 @@ namespace DraneVio.Windows.Forms
 		private DateTime effectStart;
 		private Timer effectTimer = new Timer();
 		private object drawLock = new object();
+		// draws the features of a layer given without a renderer (the notes, the overlay), each note with its own symbol
+		private RendererSimple itemsRenderer = new RendererSimple();
 
 		public event LayerUpdatedEventHandler LayerUpdated;
 		public event ProgressChangedEventHandler MapProgressChanged;
@@ -411,6 +413,8 @@ namespace DraneVio.Windows.Forms
 							((DataRaster)layer.Data).DrawMapForRegion(g, bbox, width, height);
 						else if (layer.Renderer != null && layer.Renderer.CanRender(layer.Data))
 							layer.Renderer.Draw(g, layer.Data, ct);
+						else if (layer.Renderer == null && this.itemsRenderer.CanRender(layer.Data))
+							this.itemsRenderer.Draw(g, layer.Data, ct);
 						else
 							continue;
 					}

@@ -582,6 +582,16 @@ namespace DraneVio.Windows.Forms
 
 			this.updateImage();
 
+			// Check the layout the symbol was made with, so OK keeps it.
+			if (picture != null && workNoteSymbol.ShowPicture)
+			{
+				(workNoteSymbol.ShowText ? radioButtonLayout1 : workNoteSymbol.ShowInfo ? radioButtonLayout5 : radioButtonLayout4).Checked = true;
+			}
+			else if (!workNoteSymbol.ShowPicture)
+			{
+				(workNoteSymbol.ShowInfo ? radioButtonLayout3 : radioButtonLayout2).Checked = true;
+			}
+
 			buttonPushpinSymbol.BackgroundImage = null;
 			updatePushpinImage();
 

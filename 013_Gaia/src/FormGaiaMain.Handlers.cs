@@ -283,15 +283,26 @@ namespace Gaia
 
         private void printToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            // Mono's print dialog and preview leave their controllers in the document; each command
+            // starts from the standard one, as a new document does.
+            printDocument1.PrintController = new System.Drawing.Printing.StandardPrintController();
             printDialog1.Document = printDocument1;
             if (printDialog1.ShowDialog() == DialogResult.OK)
             {
-                printDocument1.Print();
+                try
+                {
+                    printDocument1.Print();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, "Gaia - Error when printing the session", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
             }
         }
 
         private void printPreviewToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            printDocument1.PrintController = new System.Drawing.Printing.StandardPrintController();
             printPreviewDialog1.Document = printDocument1;
             printPreviewDialog1.ShowDialog(this);
         }

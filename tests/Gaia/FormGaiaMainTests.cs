@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -169,6 +170,44 @@ namespace DraneVio.Tests.Gaia
             Assert.StartsWith("session - ", form.Text);
             Call(form, "fileToolStripMenuItem_DropDownOpening", form, EventArgs.Empty);
             Assert.Equal(gsf, Get<ToolStripMenuItem>(form, "recentGaiaSessionsToolStripMenuItem").DropDownItems[0].Text);
+        }
+
+        [Fact]
+        public void NotesAreDrawnOnTheMapEachWithItsOwnSymbol()
+        {
+            Color[] colors = { Color.Yellow, Color.Lime };
+            for (int i = 0; i < 2; i++)
+            {
+                ItemNote note = new ItemNote();
+                note.Text = "";
+                SymbolNote symbol = new SymbolNote();
+                symbol.BrushColor = colors[i];
+                note.Symbol = symbol;
+                note.Geometry = new ItemGeometry(new DraneVio.Geometries.Point(i * 25, -15));
+                Call(form, "AddNoteEntity", note, Get<NotesContainer>(form, "notesContainerMyNotes"), Get<ContextMenuStrip>(form, "contextMenuStripMyNoteEntity"), false);
+            }
+            Call(form, "UpdateMapWithExternalLayers");
+
+            Bitmap image = new Bitmap(600, 300);
+            using (Graphics g = Graphics.FromImage(image))
+                Map.GetImage(g, new BoundingBox(-10, -20, 50, 10, "EPSG:4326"), 600, 300);
+            // each pin at (100 + 250 i, 250); its body spans 30 to 230 right of it and 80 to 200 above
+            Assert.Equal(Color.Yellow.ToArgb(), image.GetPixel(280, 110).ToArgb());
+            Assert.Equal(Color.Lime.ToArgb(), image.GetPixel(530, 110).ToArgb());
+        }
+
+        [Fact]
+        public void ANoteAddedAfterAnotherLeavesTheOthersName()
+        {
+            // Add Note makes each note from the dialog's last one and keeps a clone of it on OK
+            NoteEditorDialog dialog = Get<NoteEditorDialog>(form, "noteEditDialog");
+            TextBox name = Get<TextBox>(dialog, "textBoxName");
+            name.Text = "Alice";
+            ItemNote alice = dialog.NoteData.Clone() as ItemNote;
+            name.Text = "Bob";
+            ItemNote bob = dialog.NoteData.Clone() as ItemNote;
+            Assert.Equal("Alice", alice.Contact.Name);
+            Assert.Equal("Bob", bob.Contact.Name);
         }
 
         [Fact]

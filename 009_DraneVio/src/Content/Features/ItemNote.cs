@@ -132,7 +132,7 @@ namespace DraneVio.Content.Features
         /// <returns>Complete clone of the item</returns>
         public override object Clone()
         {
-            // MemberwiseClone shares contact, geometry and scoring with the original; only Media
+            // MemberwiseClone shares geometry and scoring with the original; only Media, Contact
             // and a cloneable Symbol are copied below.
             ItemNote note = this.MemberwiseClone() as ItemNote;
 
@@ -140,6 +140,10 @@ namespace DraneVio.Content.Features
             if (this.Media != null)
             {
                 note.Media = Media.Clone() as ItemMember;
+            }
+            if (this.Contact != null)
+            {
+                note.Contact = Contact.Clone() as ContactInfo;
             }
             // A Symbol that is not ICloneable stays shared between the original and the clone.
             if (this.Symbol is System.ICloneable)
