@@ -487,11 +487,14 @@ namespace Gaia
 			if (fileSize == "unknown")
 				row.DefaultCellStyle.ForeColor = Color.Red;
 
+			// The grid is focused before the add, because the grid selects the first row added to an
+			// empty list, and only a focused grid previews its selection.
+			if (!disableUpdate)
+				this.dataGridViewFiles.Focus();
 			dataGridViewFiles.Rows.Add(row);
 
 			if (!disableUpdate)
 			{
-				this.dataGridViewFiles.Focus();
 				this.dataGridViewFiles.FirstDisplayedCell = row.Cells[0];
 				row.Selected = true;
 			}

@@ -139,6 +139,22 @@ namespace DraneVio.Tests.Gaia
         }
 
         [Fact]
+        public void FirstFileAddedToAnEmptyListIsPreviewedAndCanBeAdded()
+        {
+            using (FormAddLayer dialog = new FormAddLayer())
+            {
+                Get<TabControl>(dialog, "tabControlAddLayer").SelectedTab = Get<TabPage>(dialog, "tabPageFromFile");
+                dialog.Show();
+                Get<DataGridView>(dialog, "dataGridViewFiles").Rows.Clear();
+                Call(dialog, "AddFile", Write("rivers.gml", Gml));
+
+                Assert.Single(Get<MultiMap>(dialog, "multiMapPreview").Layers);
+                Assert.True(Get<Button>(dialog, "buttonAddLayer").Enabled);
+                Assert.True(Get<Button>(dialog, "buttonOk").Enabled);
+            }
+        }
+
+        [Fact]
         public void SessionSavedToGsfComesBackWithLayersNotesAndView()
         {
             GeoObject go = FormAddLayer.CreateLayerFromFile(Write("rivers.gml", Gml));
