@@ -286,7 +286,7 @@ namespace DraneVio.Drawing
         /// Draws the symbol to a specified <see cref="Graphics"/> object. Implements <see cref="ISymbol.Draw"/> interface method.
         /// </summary>
         /// <param name="graphics">A <see cref="Graphics"/> object to which the symbol must be draw.</param>
-        /// <param name="geometry">The area geometry as a <see cref="LinearRing"/>, a <see cref="Polygon"/> or a <see cref="Ellipse"/>, or an <see cref="ItemGeometry"/> holding one.</param>
+        /// <param name="geometry">The area geometry as a <see cref="LinearRing"/>, a <see cref="Polygon"/>, a <see cref="PolygonCollection"/> or a <see cref="Ellipse"/>, or an <see cref="ItemGeometry"/> holding one.</param>
         /// <param name="ct">A <see cref="CoordinatesTransform"/> object used to project geometry on the target <see cref="Graphics"/>.</param>
         /// <exception cref="ArgumentNullException"><paramref name="graphics"/>, <paramref name="geometry"/> or <paramref name="ct"/> is null.</exception>
         /// <exception cref="ArgumentException"><paramref name="geometry"/> is not an instance of <see cref="LinearRing"/>, <see cref="Polygon"/> or <see cref="Ellipse"/>.</exception>
@@ -342,6 +342,14 @@ namespace DraneVio.Drawing
                 // the pen and brush belong to the symbol and are not disposed.
                 r.Dispose();
                 g.Dispose();
+                return;
+            }
+            else if (geometry is PolygonCollection)
+            {
+                // Each polygon of a multi-part area is drawn on its own, as SymbolLineSimple draws
+                // each line of a LineStringCollection.
+                foreach (Polygon polygon in (PolygonCollection)geometry)
+                    this.Draw(graphics, polygon, ct);
                 return;
             }
             else if (geometry is Ellipse)

@@ -148,6 +148,14 @@ namespace DraneVio.Tests.Readers
             Assert.Equal(Color.Lime.ToArgb(), DrawnAt("park.mif", 4, 6).ToArgb());
         }
 
+        [Fact]
+        public void EveryPartOfAMultiPartAreaIsDrawn()
+        {
+            Write("lakes.mif", "Version 300|Columns 1|  ID Integer|Data||Region 2|  4|1 1|1 3|3 3|1 1|  4|6 6|6 9|9 9|6 6|    Brush (2,65280,0)|");
+            Assert.Equal(Color.Lime.ToArgb(), DrawnAt("lakes.mif", 1.5, 2.5).ToArgb());
+            Assert.Equal(Color.Lime.ToArgb(), DrawnAt("lakes.mif", 6.5, 8.5).ToArgb());
+        }
+
         /// <summary>
         /// Writes a polygon shape file (.shp, .shx) whose records are lists of rings, and a .dbf
         /// with a text and a number column.
