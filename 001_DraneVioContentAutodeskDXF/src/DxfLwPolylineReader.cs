@@ -8,7 +8,7 @@ namespace DraneVio.Content.Autodesk.DXF
 {
     /// <summary>
     /// Reads one LWPOLYLINE entity into a LineString, or a LinearRing when the closed flag is set.
-    /// The entity ends at the next token delimiter, which is left consumed.
+    /// The entity ends at the next token delimiter, which is left for the next entity's reader.
     /// </summary>
     internal class DxfLwPolylineReader : DxfTokenReaderBase
     {
@@ -35,7 +35,10 @@ namespace DraneVio.Content.Autodesk.DXF
                     // The count from group 90 must match the number of group 10 points seen. A
                     // file with no group 90 and at least one vertex fails here.
                     if (m_numOfDetectedVertices == expectedVertices)
+                    {
+                        ElementReader.SkipNextRead = true;
                         break;
+                    }
                     else
                         throw new ApplicationException("Invalid number of vertices detected in LWPOLYLINE entity.");
                 }

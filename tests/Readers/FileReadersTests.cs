@@ -125,6 +125,17 @@ namespace DraneVio.Tests.Readers
             Assert.Equal(90, arc.SweepAngle);
         }
 
+        [Fact]
+        public void TheEntityAfterAnLwPolylineIsRead()
+        {
+            Write("fence.dxf", "0|SECTION|2|ENTITIES|0|LWPOLYLINE|90|2|70|0|10|0|20|0|10|4|20|1|0|LINE|10|1|20|1|11|5|21|6|0|ENDSEC|0|EOF|");
+            ItemList features = Features("fence.dxf");
+
+            Assert.Equal(2, features.Count);
+            AssertPoint(4, 1, ((LineString)Geometry(features[0], 0)).Points[1]);
+            AssertPoint(5, 6, ((LineString)Geometry(features[1], 0)).Points[1]);
+        }
+
         private Color DrawnAt(string file, double x, double y)
         {
             CoordinatesTransform ct = new CoordinatesTransform(new BoundingBox(0, 0, 10, 10), 100, 100);
