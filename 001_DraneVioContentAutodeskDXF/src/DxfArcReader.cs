@@ -46,6 +46,9 @@ namespace DraneVio.Content.Autodesk.DXF
                         arc.StartAngle = double.Parse(ElementReader.Data.ValueAsString, nfi);
                         ElementReader.ReadNextElement();
                         arc.SweepAngle = double.Parse(ElementReader.Data.ValueAsString, nfi) - arc.StartAngle;
+                        // An arc turns counter-clockwise from its start to its end angle, through 0 if need be.
+                        if (arc.SweepAngle < 0)
+                            arc.SweepAngle += 360;
                         break;
                 }
             }

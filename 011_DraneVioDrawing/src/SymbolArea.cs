@@ -352,6 +352,21 @@ namespace DraneVio.Drawing
                     this.Draw(graphics, polygon, ct);
                 return;
             }
+            else if (geometry is Arc)
+            {
+                // An arc is a curve: only its part of the ellipse's outline is drawn, with the pen.
+                // Map angles turn counter-clockwise and image angles clockwise, hence the signs.
+                Arc arc = geometry as Arc;
+                Point centre = ct.TransformToImage(arc.Center);
+                PointF radii = new PointF((float)ct.ToImageWidth(arc.SemiMajorAxis), (float)ct.ToImageHeight(arc.SemiMinorAxis));
+                this.SaveTransform(graphics);
+                Matrix matrix = new Matrix();
+                matrix.RotateAt((float)Geometry.Angle2D(centre, arc.Rotation), new PointF(centre.X, centre.Y));
+                graphics.Transform = matrix;
+                if (this.serializablePen.Pen != null) graphics.DrawArc(this.serializablePen.Pen, centre.X - radii.X, centre.Y - radii.Y, radii.X * 2, radii.Y * 2, (float)-arc.StartAngle, (float)-arc.SweepAngle);
+                graphics.Transform = this.RestoreTransform(graphics);
+                return;
+            }
             else if (geometry is Ellipse)
             {
                 Ellipse ellipse = geometry as Ellipse;

@@ -160,6 +160,17 @@ namespace DraneVio.Tests.Readers
         }
 
         [Fact]
+        public void DxfCirclesAndArcsAreOutlinedInTheirLayerColour()
+        {
+            Write("rings.dxf", "0|SECTION|2|TABLES|0|TABLE|2|LAYER|0|LAYER|2|Walls|62|1|6|CONTINUOUS|0|ENDTAB|0|ENDSEC|" +
+                "0|SECTION|2|ENTITIES|0|CIRCLE|8|Walls|10|2|20|2|40|1.5|0|ARC|8|Walls|10|6|20|6|40|3|50|270|51|90|0|ENDSEC|0|EOF|");
+            Assert.Equal(Color.Red.ToArgb(), DrawnAt("rings.dxf", 2, 3.5).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), DrawnAt("rings.dxf", 2, 2).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), DrawnAt("rings.dxf", 9, 6).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), DrawnAt("rings.dxf", 3, 6).ToArgb());
+        }
+
+        [Fact]
         public void EveryPartOfAMultiPartAreaIsDrawn()
         {
             Write("lakes.mif", "Version 300|Columns 1|  ID Integer|Data||Region 2|  4|1 1|1 3|3 3|1 1|  4|6 6|6 9|9 9|6 6|    Brush (2,65280,0)|");
