@@ -46,6 +46,7 @@ namespace DraneVio.Content.MapInfo.MIF
             try
             {
                 reader.ReadFileHeader(ref output);
+                bool bounded = output.BBox != null;
                 if (File.Exists(midFile))
                     midReader.Open(midFile);
 
@@ -61,6 +62,11 @@ namespace DraneVio.Content.MapInfo.MIF
                         ReadMidRow(midReader.ReadNextLine(), reader, feature);
                     reader.ReadRecContent(ref feature, i);
                     output.Features.Add(feature);
+                    // Without a Bounds clause the layer's extent is the union of its geometries'
+                    // extents, as for KML.
+                    if (!bounded)
+                        foreach (ItemGeometry geometry in FeatureAnalysis.GetAllGeometries(feature) ?? new List<ItemGeometry>())
+                            output.BBox += geometry.GeometryObject.Extent;
                 }
             }
             finally

@@ -277,7 +277,11 @@ namespace DraneVio.Tests.Readers
                 "Columns 2|  ID Integer|  Name Char(20)|Data||Point 1 2|    Symbol (35,255,12)|Pline 3|0 0|1 1|2 0|" +
                 "    Pen (2,2,16711680)|Region 1|  4|0 0|0 5|5 5|0 0|    Pen (1,2,0)|    Brush (2,65280,0)|");
             Write("roads.mid", "1,\"Main, north\"|2,\"Side\"|3,\"Park\"|");
-            ItemList features = Features("roads.mif");
+            bool failed;
+            HandlerObject handler = Read("roads.mif", out failed);
+            ItemList features = ((DataFeatures)handler.Data).Features;
+
+            Assert.Equal(new BoundingBox(0, 0, 5, 5), handler.Data.BBox);
 
             Assert.Equal(3, features.Count);
             AssertPoint(1, 2, (Point)Geometry(features[0], 0));
