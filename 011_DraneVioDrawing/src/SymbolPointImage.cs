@@ -18,6 +18,7 @@ namespace DraneVio.Drawing {
         private double                 scaleHeight = 1.0;
         private Image                  image;
         private Rectangle              sourceRect = Rectangle.Empty;
+        private Color                  tint = Color.Empty;
         #endregion // Fields
         #region Constructors and Destructors
         /// <summary>
@@ -44,6 +45,11 @@ namespace DraneVio.Drawing {
         /// If Source is <see cref="Rectangle.Empty"/>, then the whole image is used instead.
         /// </summary>
         public virtual Rectangle SourceRect { get { return sourceRect; } set { sourceRect = value; } }
+        /// <summary>
+        /// <see cref="Color"/> that each pixel of the <see cref="Image"/> is multiplied with, as KML colours its icons.
+        /// <see cref="Color.Empty"/> draws the image as it is.
+        /// </summary>
+        public virtual Color Tint { get { return tint; } set { tint = value; } }
         /// <summary>
         /// Read-only extent of point icons. This does not take <see cref="SourceRect"/> into account - only <see cref="Image"/>
         /// </summary>
@@ -119,13 +125,19 @@ namespace DraneVio.Drawing {
                 ratorMat.RotateAt(Rotation, new PointF(x, y));
                 graphics.Transform = ratorMat;
             }
-            if (Alpha < 255) {
+            if (Alpha < 255 || !tint.IsEmpty) {
                 ColorMatrix CMPointImage;
                 ImageAttributes IAPointImage;
                 CMPointImage = new ColorMatrix();
-                // Only the alpha entry is changed, so colors pass through and opacity scales by
-                // Alpha/255. For example, Alpha 128 gives about 0.5.
+                // Opacity scales by Alpha/255 (Alpha 128 gives about 0.5), and each channel by
+                // the tint's, so a white image takes the tint's colour.
                 CMPointImage.Matrix33 = (float) Alpha / 255;
+                if (!tint.IsEmpty) {
+                    CMPointImage.Matrix00 = tint.R / 255f;
+                    CMPointImage.Matrix11 = tint.G / 255f;
+                    CMPointImage.Matrix22 = tint.B / 255f;
+                    CMPointImage.Matrix33 *= tint.A / 255f;
+                }
                 IAPointImage = new ImageAttributes();
                 IAPointImage.SetColorMatrix(CMPointImage);
                 // An empty SourceRect means the whole image is drawn. Otherwise only that pixel

@@ -46,12 +46,16 @@ namespace DraneVio.Content.GoogleEarth.KmlKmz
 
             using (ZipArchive archive = new ZipArchive(File.OpenRead(m_source.URI)))
             {
+                // The files packed with the KML (its icons and overlays) are unpacked to a folder
+                // of their own, and its relative links are taken from there.
+                string packed = Path.Combine(Path.GetTempPath(), "kmz" + Guid.NewGuid().ToString("N"));
+                archive.ExtractToDirectory(packed);
                 foreach (ZipArchiveEntry entry in archive.Entries)
                 {
                     if (entry.FullName.EndsWith(".kml", StringComparison.OrdinalIgnoreCase))
                     {
                         using (Stream stream = entry.Open())
-                            KmlReader.Read(stream, output, name, folder);
+                            KmlReader.Read(stream, output, name, Path.GetDirectoryName(Path.Combine(packed, entry.FullName)));
                         return;
                     }
                 }

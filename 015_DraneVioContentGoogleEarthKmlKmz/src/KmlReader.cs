@@ -74,6 +74,7 @@ namespace DraneVio.Content.GoogleEarth.KmlKmz
             {
                 ItemMember symbol = AddMember(style, "Symbol");
                 AddElement(symbol, "Uri", Href(Child(icon, "Icon"), folder));
+                AddElement(symbol, "Color", Color(icon));
                 AddElement(symbol, "Scale", Number(icon, "scale"));
                 AddElement(symbol, "Rotation", Number(icon, "heading"));
             }
@@ -88,7 +89,11 @@ namespace DraneVio.Content.GoogleEarth.KmlKmz
             if (poly != null)
             {
                 ItemMember brush = AddMember(style, "Brush");
-                AddElement(brush, "Forecolor", Color(poly));
+                object color = Color(poly);
+                AddElement(brush, "Forecolor", color);
+                // The renderer draws an area with the alpha of its Transparency, not its colour's.
+                if (color != null)
+                    AddElement(brush, "Transparency", ((int)color >> 24) & 0xFF);
                 AddElement(brush, "Fill", Text(poly, "fill"));
                 // KML outlines areas unless told not to.
                 AddElement(brush, "Outline", Text(poly, "outline") ?? "1");

@@ -340,12 +340,55 @@ namespace DraneVio.Tests.Readers
             Assert.Equal("0", Value(features[1], "Style", "Brush", "Fill"));
             Assert.Equal("1", Value(features[1], "Style", "Brush", "Outline"));
 
-            Assert.Equal(Path.Combine(dir, "scan.png"), Value(features[2], "Style", "GroundOverlayIcon", "Uri"));
+            // A KML's links are taken from beside it, a KMZ's from inside it.
+            string overlay = (string)Value(features[2], "Style", "GroundOverlayIcon", "Uri");
+            Assert.Equal("scan.png", Path.GetFileName(overlay));
+            Assert.Equal(file == "places.kml", Path.GetDirectoryName(overlay) == dir);
             Assert.Equal(-30.0, Value(features[2], "Style", "Rotation"));
             ItemGeometry cover = FeatureAnalysis.GetGeometry((ItemMember)features[2]);
             Assert.Equal("GroundOverlayGeometry", cover.Parent.Name);
             Assert.Equal(3, cover.GeometryObject.Extent.MinX);
             Assert.Equal(2, cover.GeometryObject.Extent.MaxY);
+        }
+
+        [Fact]
+        public void KmzIconsComeFromInsideItTintedAndAreasKeepTheirAlpha()
+        {
+            MemoryStream png = new MemoryStream();
+            using (Bitmap dot = new Bitmap(8, 8))
+            {
+                using (Graphics g = Graphics.FromImage(dot))
+                    g.Clear(Color.White);
+                dot.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            using (ZipArchive zip = new ZipArchive(File.Create(Path.Combine(dir, "marks.kmz")), ZipArchiveMode.Create))
+            {
+                using (Stream icon = zip.CreateEntry("files/dot.png").Open())
+                    icon.Write(png.ToArray(), 0, (int)png.Length);
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("doc.kml").Open()))
+                    writer.Write("<kml><Document><Placemark><Style><IconStyle><color>ff0000ff</color><Icon><href>files/dot.png</href></Icon></IconStyle></Style>" +
+                        "<Point><coordinates>2,2</coordinates></Point></Placemark><Placemark><Style><PolyStyle><color>7f00ff00</color></PolyStyle></Style>" +
+                        "<Polygon><outerBoundaryIs><LinearRing><coordinates>5,5 5,9 9,9 9,5 5,5</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark></Document></kml>");
+            }
+            // The renderer loads an icon on another thread and asks to be drawn again.
+            RendererStyledFeatures renderer = new RendererStyledFeatures();
+            ManualResetEvent loaded = new ManualResetEvent(false);
+            renderer.NeedsRedraw += delegate { loaded.Set(); };
+            DataFeatures data = new DataFeatures { Features = Features("marks.kmz") };
+            CoordinatesTransform ct = new CoordinatesTransform(new BoundingBox(0, 0, 10, 10), 100, 100);
+            Bitmap image = new Bitmap(100, 100);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                renderer.Draw(g, data, ct);
+                Assert.True(loaded.WaitOne(5000));
+                g.Clear(Color.White);
+                renderer.Draw(g, data, ct);
+            }
+
+            Assert.Equal(Color.Red.ToArgb(), image.GetPixel(20, 80).ToArgb());
+            Color lake = image.GetPixel(70, 30);
+            Assert.Equal(255, lake.G);
+            Assert.InRange(lake.R, 100, 160);
         }
 
         [Theory]
