@@ -125,6 +125,17 @@ namespace DraneVio.Tests.Readers
             Assert.Equal(90, arc.SweepAngle);
         }
 
+        [Fact]
+        public void TheEntityAfterAnLwPolylineIsRead()
+        {
+            Write("fence.dxf", "0|SECTION|2|ENTITIES|0|LWPOLYLINE|90|2|70|0|10|0|20|0|10|4|20|1|0|LINE|10|1|20|1|11|5|21|6|0|ENDSEC|0|EOF|");
+            ItemList features = Features("fence.dxf");
+
+            Assert.Equal(2, features.Count);
+            AssertPoint(4, 1, ((LineString)Geometry(features[0], 0)).Points[1]);
+            AssertPoint(5, 6, ((LineString)Geometry(features[1], 0)).Points[1]);
+        }
+
         private Color DrawnAt(string file, double x, double y)
         {
             CoordinatesTransform ct = new CoordinatesTransform(new BoundingBox(0, 0, 10, 10), 100, 100);
@@ -146,6 +157,25 @@ namespace DraneVio.Tests.Readers
             Write("park.mif", "Version 300|Columns 1|  ID Integer|Data||Region 1|  4|2 2|2 8|8 8|2 2|    Pen (1,2,0)|    Brush (2,65280,0)|");
             Assert.Equal(Color.Red.ToArgb(), DrawnAt("wall.dxf", 5, 5).ToArgb());
             Assert.Equal(Color.Lime.ToArgb(), DrawnAt("park.mif", 4, 6).ToArgb());
+        }
+
+        [Fact]
+        public void DxfCirclesAndArcsAreOutlinedInTheirLayerColour()
+        {
+            Write("rings.dxf", "0|SECTION|2|TABLES|0|TABLE|2|LAYER|0|LAYER|2|Walls|62|1|6|CONTINUOUS|0|ENDTAB|0|ENDSEC|" +
+                "0|SECTION|2|ENTITIES|0|CIRCLE|8|Walls|10|2|20|2|40|1.5|0|ARC|8|Walls|10|6|20|6|40|3|50|270|51|90|0|ENDSEC|0|EOF|");
+            Assert.Equal(Color.Red.ToArgb(), DrawnAt("rings.dxf", 2, 3.5).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), DrawnAt("rings.dxf", 2, 2).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), DrawnAt("rings.dxf", 9, 6).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), DrawnAt("rings.dxf", 3, 6).ToArgb());
+        }
+
+        [Fact]
+        public void EveryPartOfAMultiPartAreaIsDrawn()
+        {
+            Write("lakes.mif", "Version 300|Columns 1|  ID Integer|Data||Region 2|  4|1 1|1 3|3 3|1 1|  4|6 6|6 9|9 9|6 6|    Brush (2,65280,0)|");
+            Assert.Equal(Color.Lime.ToArgb(), DrawnAt("lakes.mif", 1.5, 2.5).ToArgb());
+            Assert.Equal(Color.Lime.ToArgb(), DrawnAt("lakes.mif", 6.5, 8.5).ToArgb());
         }
 
         /// <summary>
@@ -247,7 +277,11 @@ namespace DraneVio.Tests.Readers
                 "Columns 2|  ID Integer|  Name Char(20)|Data||Point 1 2|    Symbol (35,255,12)|Pline 3|0 0|1 1|2 0|" +
                 "    Pen (2,2,16711680)|Region 1|  4|0 0|0 5|5 5|0 0|    Pen (1,2,0)|    Brush (2,65280,0)|");
             Write("roads.mid", "1,\"Main, north\"|2,\"Side\"|3,\"Park\"|");
-            ItemList features = Features("roads.mif");
+            bool failed;
+            HandlerObject handler = Read("roads.mif", out failed);
+            ItemList features = ((DataFeatures)handler.Data).Features;
+
+            Assert.Equal(new BoundingBox(0, 0, 5, 5), handler.Data.BBox);
 
             Assert.Equal(3, features.Count);
             AssertPoint(1, 2, (Point)Geometry(features[0], 0));
@@ -306,12 +340,55 @@ namespace DraneVio.Tests.Readers
             Assert.Equal("0", Value(features[1], "Style", "Brush", "Fill"));
             Assert.Equal("1", Value(features[1], "Style", "Brush", "Outline"));
 
-            Assert.Equal(Path.Combine(dir, "scan.png"), Value(features[2], "Style", "GroundOverlayIcon", "Uri"));
+            // A KML's links are taken from beside it, a KMZ's from inside it.
+            string overlay = (string)Value(features[2], "Style", "GroundOverlayIcon", "Uri");
+            Assert.Equal("scan.png", Path.GetFileName(overlay));
+            Assert.Equal(file == "places.kml", Path.GetDirectoryName(overlay) == dir);
             Assert.Equal(-30.0, Value(features[2], "Style", "Rotation"));
             ItemGeometry cover = FeatureAnalysis.GetGeometry((ItemMember)features[2]);
             Assert.Equal("GroundOverlayGeometry", cover.Parent.Name);
             Assert.Equal(3, cover.GeometryObject.Extent.MinX);
             Assert.Equal(2, cover.GeometryObject.Extent.MaxY);
+        }
+
+        [Fact]
+        public void KmzIconsComeFromInsideItTintedAndAreasKeepTheirAlpha()
+        {
+            MemoryStream png = new MemoryStream();
+            using (Bitmap dot = new Bitmap(8, 8))
+            {
+                using (Graphics g = Graphics.FromImage(dot))
+                    g.Clear(Color.White);
+                dot.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            using (ZipArchive zip = new ZipArchive(File.Create(Path.Combine(dir, "marks.kmz")), ZipArchiveMode.Create))
+            {
+                using (Stream icon = zip.CreateEntry("files/dot.png").Open())
+                    icon.Write(png.ToArray(), 0, (int)png.Length);
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("doc.kml").Open()))
+                    writer.Write("<kml><Document><Placemark><Style><IconStyle><color>ff0000ff</color><Icon><href>files/dot.png</href></Icon></IconStyle></Style>" +
+                        "<Point><coordinates>2,2</coordinates></Point></Placemark><Placemark><Style><PolyStyle><color>7f00ff00</color></PolyStyle></Style>" +
+                        "<Polygon><outerBoundaryIs><LinearRing><coordinates>5,5 5,9 9,9 9,5 5,5</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark></Document></kml>");
+            }
+            // The renderer loads an icon on another thread and asks to be drawn again.
+            RendererStyledFeatures renderer = new RendererStyledFeatures();
+            ManualResetEvent loaded = new ManualResetEvent(false);
+            renderer.NeedsRedraw += delegate { loaded.Set(); };
+            DataFeatures data = new DataFeatures { Features = Features("marks.kmz") };
+            CoordinatesTransform ct = new CoordinatesTransform(new BoundingBox(0, 0, 10, 10), 100, 100);
+            Bitmap image = new Bitmap(100, 100);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                renderer.Draw(g, data, ct);
+                Assert.True(loaded.WaitOne(5000));
+                g.Clear(Color.White);
+                renderer.Draw(g, data, ct);
+            }
+
+            Assert.Equal(Color.Red.ToArgb(), image.GetPixel(20, 80).ToArgb());
+            Color lake = image.GetPixel(70, 30);
+            Assert.Equal(255, lake.G);
+            Assert.InRange(lake.R, 100, 160);
         }
 
         [Theory]
