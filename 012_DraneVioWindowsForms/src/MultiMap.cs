@@ -561,8 +561,12 @@ namespace DraneVio.Windows.Forms
 			{
 				bool moved = this.actions.PanChanged;
 				this.actions.PanEnd();
+				// The drag has already moved the view, so the setter would see no change.
 				if (moved)
-					this.BBox = this.bbox;
+				{
+					this.effectTimer.Stop();
+					this.ViewChanged();
+				}
 			}
 			else if (this.actions.ActiveTool == MapTools.EXTERNAL)
 			{

@@ -128,9 +128,13 @@ namespace DraneVio.Tests.Forms
             map.Drag(100, 75, 100, 75);
             AssertBox(-180, 0, 0, 135, map.BBox);
 
+            // the panned view is drawn and reported done, as the view history waits for
+            int done = 0;
+            map.MapDoneRendering += delegate { done++; };
             map.MapTool = MapTools.PAN;
             map.Drag(200, 150, 300, 100);
             AssertBox(-225, -22.5, -45, 112.5, map.BBox);
+            Assert.Equal(1, done);
         }
     }
 }
