@@ -328,19 +328,12 @@ namespace DraneVio.Drawing
                     graphicsPoints = getGraphicsPointsCollection(l, ct);
                     g.AddPolygon(graphicsPoints);
                 }
-                // This rectangle spans the full image size of the transform's region, starting at
-                // pixel (0, 0).
-                Rectangle rect = new Rectangle(new Point(0, 0), new Size(Convert.ToInt32(ct.ToImageWidth(ct.RegionTransform.Width)), Convert.ToInt32(ct.ToImageHeight(ct.RegionTransform.Height))));
-                Region r = new Region(rect);
-
-                // After Intersect, the region keeps the part of the path that lies in the image
-                // rectangle.
-                r.Intersect(g);
-                graphics.FillRegion(this.serializableBrush.Brush, r);
+                // The path is filled as it is, the graphics clipping it to the image: libgdiplus
+                // cannot make a region of a path much larger than the image.
+                graphics.FillPath(this.serializableBrush.Brush, g);
                 if (this.serializablePen.Pen != null) graphics.DrawPath(this.serializablePen.Pen, g);
-                // The region and the path are created in this method, so they are disposed here;
-                // the pen and brush belong to the symbol and are not disposed.
-                r.Dispose();
+                // The path is created in this method, so it is disposed here; the pen and brush
+                // belong to the symbol and are not disposed.
                 g.Dispose();
                 return;
             }

@@ -106,6 +106,27 @@ namespace DraneVio.Tests.Drawing
         }
 
         [Fact]
+        public void AreaZoomedFarIntoIsFilledInTheImageWithItsHoleKept()
+        {
+            Polygon park = Square();
+            LinearRing pond = new LinearRing();
+            foreach (double[] c in new[] { new[] { 60.0, 60 }, new[] { 70.0, 60 }, new[] { 70.0, 70 }, new[] { 60.0, 70 }, new[] { 60.0, 60 } })
+                pond.AddCoord(c[0], c[1]);
+            park.Interior.Add(pond);
+            RendererSimple renderer = new RendererSimple();
+            renderer.SymbolPolygons.DrawBrush = new SolidBrush(Color.Lime);
+            // 100 pixels a unit, so the park is 4000 pixels wide; the view is on the pond's corner.
+            Bitmap image = new Bitmap(200, 200);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                renderer.Draw(g, Layer(Feature(park, null)), new CoordinatesTransform(new BoundingBox(69, 69, 71, 71), 200, 200));
+            }
+            Assert.Equal(Color.White.ToArgb(), image.GetPixel(50, 150).ToArgb());
+            Assert.Equal(Color.Lime.ToArgb(), image.GetPixel(150, 50).ToArgb());
+        }
+
+        [Fact]
         public void StyledRendererDrawsEachFeatureWithItsStyle()
         {
             ItemMember pointStyle = Member("Style", Member("Symbol", Element("Shape", 4)));
