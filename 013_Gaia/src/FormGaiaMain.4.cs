@@ -635,7 +635,7 @@ namespace Gaia
 
         goListToSave.Add(goMyNotes);
         package.SetData(goListToSave);
-        package.BBox = goMyNotes.BBox;
+        package.BBox = multiMap1.BBox;
 
         toolStripProgressBar1.PerformStep();
         package.Save(saveFileDialog1.FileName);

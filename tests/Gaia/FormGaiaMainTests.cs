@@ -172,6 +172,42 @@ namespace DraneVio.Tests.Gaia
         }
 
         [Fact]
+        public void NotesExportedToGsfOpenAtTheirView()
+        {
+            ItemNote note = new ItemNote();
+            note.Text = "Bridge";
+            note.Symbol = new SymbolNote();
+            note.Geometry = new ItemGeometry(new DraneVio.Geometries.Point(6, 45));
+            Call(form, "AddNoteEntity", note, Get<NotesContainer>(form, "notesContainerMyNotes"), Get<ContextMenuStrip>(form, "contextMenuStripMyNoteEntity"), false);
+            Map.BBox = new BoundingBox(5, 44, 7, 46, "EPSG:4326");
+            BoundingBox view = Map.BBox.Clone() as BoundingBox;
+            string gsf = Path.Combine(dir, "notes.gsf");
+            SaveFileDialog dialog = Get<SaveFileDialog>(form, "saveFileDialog1");
+            dialog.FileName = gsf;
+            // the file dialog is answered with its Save button once it is shown
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms)
+                    if (open.Modal)
+                    {
+                        timer.Stop();
+                        open.AcceptButton.PerformClick();
+                        break;
+                    }
+            };
+            timer.Start();
+            Assert.True((bool)Call(form, "SaveCurrentNotesToGsf"));
+            timer.Dispose();
+
+            Map.BBox = new BoundingBox(-180, -90, 180, 90, "EPSG:4326");
+            Call(form, "LoadGsf", true, gsf);
+            Assert.Equal("Bridge", Assert.Single(Get<NotesContainer>(form, "notesContainerMyNotes").Notes).Text);
+            AssertBox(view, Map.BBox);
+        }
+
+        [Fact]
         public void ViewHistoryGoesBackAndForthAndANewViewDropsTheForwardSteps()
         {
             BoundingBox[] views = new BoundingBox[3];
