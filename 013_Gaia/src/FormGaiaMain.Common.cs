@@ -517,6 +517,7 @@ namespace Gaia
             GeoObject go = e.Object as GeoObject;
             if (go != null)
             {
+                multiMap1.RemoveLayer(go);
                 layersContainer1.RemoveLayer(go);
             }
         }
