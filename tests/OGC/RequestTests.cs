@@ -102,6 +102,25 @@ namespace DraneVio.Tests.OGC
         }
 
         [Fact]
+        public void FeatureWithABoxIsKeptOnceOverRepeatedAnswers()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                HandlerWFS handler = Wfs(server, "1.0.0");
+                ((SourceWFS)handler.Source).Format = GmlVersions.GML2;
+                server.Reply("text/xml", "<wfs:FeatureCollection xmlns:wfs='http://www.opengis.net/wfs' xmlns:gml='http://www.opengis.net/gml' " +
+                    "xmlns:app='http://example.org/app'><gml:featureMember><app:roads><gml:boundedBy><gml:Box><gml:coordinates>1,2 3,4</gml:coordinates>" +
+                    "</gml:Box></gml:boundedBy><app:name>Main</app:name></app:roads></gml:featureMember></wfs:FeatureCollection>");
+                handler.GetFeature();
+                handler.GetFeature();
+                handler.GetFeature();
+
+                Assert.False(handler.IsError);
+                Assert.Single(((DataFeatures)handler.Data).Features);
+            }
+        }
+
+        [Fact]
         public void Wfs100BoundingBoxFilterIsAGmlBox()
         {
             using (LocalServer server = new LocalServer())

@@ -219,15 +219,15 @@ namespace DraneVio.Geometries
         }
 
         /// <summary>
-        /// Returns 0 only for the same instance and -1 for everything else, so this gives no
-        /// ordering.
+        /// Returns 0 for an envelope with the same corners and -1 for everything else, so this
+        /// gives no ordering.
         /// </summary>
         public int CompareTo(object obj)
         {
             if (obj is Envelope)
             {
                 Envelope temp = (Envelope)obj;
-                if (temp == this)
+                if (temp.lowerLeft == this.lowerLeft && temp.upperRight == this.upperRight)
                 {
                     return 0;
                 }
