@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
 using System.Windows.Forms;
+using DraneVio;
 using DraneVio.Content.Features;
+using DraneVio.Content.OGC.WMS;
 using DraneVio.Data;
 using DraneVio.Drawing;
 using DraneVio.Geometries;
@@ -68,12 +70,19 @@ namespace Gaia
         }
 
         /// <summary>
-        /// Shows the features of the selected layer whose symbol covers the info point.
+        /// Shows the features of the selected layer whose symbol covers the info point; a WMS layer
+        /// is asked for them.
         /// </summary>
         public void UpdateFromSelectedLayer()
         {
             ItemList found = new ItemList();
             GeoObject go = this.comboBoxLayers.SelectedItem as GeoObject;
+            HandlerWMS wms = go == null ? null : go.Handler as HandlerWMS;
+            if (this.infoCt != null && wms != null && this.Visible)
+            {
+                UpdateFromWMS(wms);
+                return;
+            }
             DataFeatures data = go == null ? null : go.Data as DataFeatures;
             IRendererFeatures renderer = go == null ? null : go.Renderer as IRendererFeatures;
             if (this.infoCt != null && data != null && data.Features != null && renderer != null)
@@ -90,6 +99,43 @@ namespace Gaia
                 }
             }
             this.treeViewFeatures1.SetData(found);
+        }
+
+        /// <summary>
+        /// Asks the WMS layer for the feature info at the info point of the view and lists the
+        /// lines of the answer, or the handler's error.
+        /// </summary>
+        private void UpdateFromWMS(HandlerWMS handler)
+        {
+            SourceWMS source = handler.Source as SourceWMS;
+            BoundingBox view = this.infoCt.RegionTransform;
+            source.BBox = view.Clone() as BoundingBox;
+            source.Width = (int)Math.Round(this.infoCt.ToImageWidth(view.MaxX - view.MinX));
+            source.Height = (int)Math.Round(this.infoCt.ToImageHeight(view.MaxY - view.MinY));
+            source.InfoX = this.infoX;
+            source.InfoY = this.infoY;
+            if (source.InfoFormat == null)
+                source.InfoFormat = "text/plain";
+            string answer;
+            bool synchronous = handler.Synchronous;
+            handler.Synchronous = true;
+            try
+            {
+                handler.GetFeatureInfo();
+                answer = handler.GetFeatureInfoData();
+            }
+            catch (Exception ex)
+            {
+                answer = ex.Message;
+            }
+            finally
+            {
+                handler.Synchronous = synchronous;
+            }
+            this.treeViewFeatures1.Nodes.Clear();
+            foreach (string line in answer.Split('\n'))
+                if (line.Trim().Length > 0)
+                    this.treeViewFeatures1.Nodes.Add(line.TrimEnd());
         }
 
         private void comboBoxLayers_SelectedIndexChanged(object sender, EventArgs e)

@@ -6,8 +6,10 @@ using System.Threading;
 using System.Windows.Forms;
 using DraneVio;
 using DraneVio.Content.Features;
+using DraneVio.Content.OGC.WMS;
 using DraneVio.Data;
 using DraneVio.Drawing;
+using DraneVio.Tests.OGC;
 using DraneVio.Windows.Forms;
 using Gaia;
 using Xunit;
@@ -169,6 +171,34 @@ namespace DraneVio.Tests.Gaia
             Assert.StartsWith("session - ", form.Text);
             Call(form, "fileToolStripMenuItem_DropDownOpening", form, EventArgs.Empty);
             Assert.Equal(gsf, Get<ToolStripMenuItem>(form, "recentGaiaSessionsToolStripMenuItem").DropDownItems[0].Text);
+        }
+
+        [Fact]
+        public void InfoClickOnAWmsLayerAsksForTheFeatureInfoAtThatPixelOfTheView()
+        {
+            // the program's UI thread has no synchronization context (Gaia.Main)
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(null);
+            using (LocalServer server = new LocalServer())
+            {
+                server.Reply("text/plain", "GetFeatureInfo results:\n\nLayer 'places'\n  Feature 4:\n    name = 'Rome'\n");
+                SourceWMS source = new SourceWMS();
+                source.Address = server.Address;
+                source.Layers.Add(new WMSLayerType("places", ""));
+                source.BBox = new BoundingBox(-180, -90, 180, 90, "EPSG:4326");
+                Call(Get<FormAddLayer>(form, "formAddLayer"), "OnAddLayer", new AddLayerEventArgs(new GeoObject(new HandlerWMS(source))));
+                Map.BBox = new BoundingBox(-20, 30, 40, 60, "EPSG:4326");
+                // clicked with the Item Info tool
+                Call(form, "multiMap1_InfoClicked", Map, new MouseEventArgs(MouseButtons.Left, 1, 30, 20, 0));
+
+                BoundingBox view = Map.BBox;
+                Assert.StartsWith("/ows?REQUEST=GetFeatureInfo&", server.LastUrl);
+                Assert.Contains(string.Format(System.Globalization.CultureInfo.InvariantCulture, "&BBOX={0},{1},{2},{3}&WIDTH={4}&HEIGHT={5}&",
+                    view.MinX, view.MinY, view.MaxX, view.MaxY, Map.Width, Map.Height), server.LastUrl);
+                Assert.EndsWith("&QUERY_LAYERS=places&INFO_FORMAT=text/plain&X=30&Y=20", server.LastUrl);
+                TreeView tree = Get<TreeViewFeatures>(Get<FormLayersInfo>(form, "formLayersInfo"), "treeViewFeatures1");
+                Assert.Equal("    name = 'Rome'", tree.Nodes[3].Text);
+            }
         }
 
         [Fact]
