@@ -150,6 +150,9 @@ namespace DraneVio.Windows.Forms
 			{
 				this.effectTimer.Stop();
 				BoundingBox box = value.Clone() as BoundingBox;
+				// a box with no CRS, such as a GML layer's without srsName, keeps the map's
+				if (String.IsNullOrEmpty(box.CRS.GetSRS()))
+					box.CRS = this.bbox.CRS;
 				this.Fit(box);
 				if (box == this.bbox)
 					return;
@@ -342,6 +345,11 @@ namespace DraneVio.Windows.Forms
 
 		public void Redraw()
 		{
+			// a web layer that holds no data, as after its cache was cleared, is asked for it
+			foreach (GeoObject layer in this.layers.ToArray())
+				if (layer.Handler is ISpatiallyUpdatable && !layer.HasData() && !layer.IsWorking && !this.pending.Contains(layer))
+					this.pending.Add(layer);
+			this.PostData();
 			this.DrawMap();
 			this.DoneIfIdle(null);
 		}
@@ -361,7 +369,10 @@ namespace DraneVio.Windows.Forms
 		public void Redraw(GeoObject layer)
 		{
 			if (this.layers.Contains(layer))
+			{
 				this.Redraw();
+				this.OnLayerUpdated(new LayerUpdatedEventArgs(layer));
+			}
 		}
 
 		private void DrawMap()
@@ -455,12 +466,13 @@ namespace DraneVio.Windows.Forms
 				this.BeginInvoke(new EventHandler(this.handler_Done), sender, e);
 				return;
 			}
+			// drawn first, so a renderer's default symbol is set when the thumbnail is made
+			this.DrawMap();
 			foreach (GeoObject layer in this.layers.ToArray())
 				if (layer.Handler == sender)
 					this.OnLayerUpdated(new LayerUpdatedEventArgs(layer));
 			if (this.MapDone != null && this.layers.Count > 0)
 				this.MapDone(this, EventArgs.Empty);
-			this.DrawMap();
 			this.DoneIfIdle(sender);
 		}
 

@@ -37,8 +37,12 @@ namespace DraneVio.Content.GoogleEarth.KmlKmz
             output.Features = new ItemList();
             foreach (XmlNode node in doc.SelectNodes("//*[local-name()='Placemark' or local-name()='GroundOverlay']"))
             {
-                ItemMember feature = new ItemMember();
-                feature.Name = name;
+                // Each feature stands in a gml:featureMember, as the GML reader gives them.
+                ItemMember member = new ItemMember();
+                member.Name = "featureMember";
+                member.Prefix = "gml";
+                member.NamespaceURI = "http://www.opengis.net/gml";
+                ItemMember feature = AddMember(member, name);
                 AddElement(feature, "name", Text(node, "name"));
                 AddElement(feature, "description", Text(node, "description"));
                 ReadGeometries(node, AddMember(feature, "Geometry"));
@@ -54,7 +58,7 @@ namespace DraneVio.Content.GoogleEarth.KmlKmz
                 if (style.Items.Count > 0)
                     feature.Items.Add(style);
 
-                output.Features.Add(feature);
+                output.Features.Add(member);
                 // The layer's extent is the union of its geometries' extents, in EPSG:4326.
                 foreach (ItemGeometry geometry in FeatureAnalysis.GetAllGeometries(feature))
                     output.BBox += geometry.GeometryObject.Extent;

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -71,7 +72,7 @@ namespace DraneVio.Tests.Forms
         }
 
         [Fact]
-        public void AddedLayerIsFetchedForTheViewAndMapDoneRenderingFollows()
+        public void AddedLayerIsFetchedForTheViewAndAClearedOneOnRedraw()
         {
             using (LocalServer server = new LocalServer())
             {
@@ -106,6 +107,16 @@ namespace DraneVio.Tests.Forms
                 Assert.Contains("BBOX=0,0,20,10", server.LastUrl);
                 Assert.Contains("WIDTH=200", server.LastUrl);
                 Assert.False(map.IsMapImageEmpty());
+
+                // a layer whose cache was cleared is asked again when the map is redrawn (the map
+                // posts that request, so it needs its handle)
+                IntPtr handle = map.Handle;
+                done.Reset();
+                layer.Data.ClearData();
+                map.Redraw();
+                for (int i = 0; i < 200 && !done.WaitOne(50); i++)
+                    Application.DoEvents();
+                Assert.True(layer.HasData());
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -136,6 +137,51 @@ namespace DraneVio.Tests.Gaia
             Assert.Same(go, Assert.Single(Layers));
             Assert.Equal(file, go.Title);
             Assert.True(go.HasData(), file + " was not read");
+        }
+
+        private static bool Shows(PictureBox thumbnail, Predicate<Color> match)
+        {
+            Bitmap image = (Bitmap)thumbnail.Image;
+            for (int x = 0; x < image.Width; x++)
+                for (int y = 0; y < image.Height; y++)
+                    if (image.GetPixel(x, y).A > 0 && match(image.GetPixel(x, y)))
+                        return true;
+            return false;
+        }
+
+        [Fact]
+        public void FeatureLayerThumbnailShowsTheSymbolTheMapDrawsAndAChosenOne()
+        {
+            GeoObject go = FormAddLayer.CreateLayerFromFile(Write("rivers.gml", Gml));
+            go.Renderer = new RendererSimple();
+            Call(form, "formAddLayer_AddLayer", form, new AddLayerEventArgs(go));
+            PictureBox thumbnail = Get<LayersContainer>(form, "layersContainer1").GetLayerControl(go).PictureBoxLayerThumbnail;
+            for (int i = 0; i < 100 && (thumbnail.Image == null || !Shows(thumbnail, c => true)); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            Assert.True(Shows(thumbnail, c => true), "no symbol once loaded");
+
+            // as the thumbnail's double-click does once a symbol is chosen
+            SymbolLineSimple red = new SymbolLineSimple();
+            red.DrawPen = new Pen(Color.Red, 4);
+            ((IRendererFeatures)go.Renderer).DefaultSymbol = red;
+            Call(form, "RedrawMap", go);
+            Assert.True(Shows(thumbnail, c => c.R > 200 && c.G < 50), "old symbol after a new one");
+        }
+
+        [Fact]
+        public void ZoomToALayerWhoseBoxHasNoCrsKeepsTheMapCrs()
+        {
+            GeoObject go = FormAddLayer.CreateLayerFromFile(Write("rivers.gml", Gml.Replace(" srsName=\"EPSG:4326\"", "")));
+            Call(form, "formAddLayer_AddLayer", form, new AddLayerEventArgs(go));
+            WaitForData(go);
+            Map.BBox = new BoundingBox(-180, -90, 180, 90, "EPSG:4326");
+
+            Call(form, "ZoomToLayerExtent", go);
+            Assert.Equal("EPSG:4326", Map.BBox.CRS.GetSRS());
+            Assert.Equal(7.5, Map.BBox.MinX + Map.BBox.Width / 2, 6);
         }
 
         [Fact]

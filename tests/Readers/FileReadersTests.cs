@@ -5,12 +5,14 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Threading;
+using System.Xml;
 using DraneVio.Content;
 using DraneVio.Content.Autodesk.DXF;
 using DraneVio.Content.ESRI.Shape;
 using DraneVio.Content.Features;
 using DraneVio.Content.GoogleEarth.KmlKmz;
 using DraneVio.Content.MapInfo.MIF;
+using DraneVio.Content.OGC.GML;
 using DraneVio.Drawing;
 using DraneVio.Geometries;
 using Xunit;
@@ -312,6 +314,20 @@ namespace DraneVio.Tests.Readers
             Assert.Equal("GroundOverlayGeometry", cover.Parent.Name);
             Assert.Equal(3, cover.GeometryObject.Extent.MinX);
             Assert.Equal(2, cover.GeometryObject.Extent.MaxY);
+
+            // exported to GML 2 and 3 as the layer menu does, the program's GML reader reads it back
+            foreach (XmlDocument gml in new XmlDocument[] { FeaturesToGML.GetGML((DataFeatures)handler.Data, null), FeaturesToGML.GetGML3((DataFeatures)handler.Data, null) })
+            {
+                gml.Save(Path.Combine(dir, "export.gml"));
+                SourceGMLFile source = new SourceGMLFile();
+                source.FileName = Path.Combine(dir, "export.gml");
+                HandlerGMLFile reader = new HandlerGMLFile(source);
+                reader.UseSchema = false;
+                reader.ReadFile();
+                ItemList back = ((DataFeatures)reader.Data).Features;
+                Assert.Equal(3, back.Count);
+                Assert.Equal("Lake", Value(back[1], "name"));
+            }
         }
 
         [Theory]
