@@ -2,7 +2,8 @@
 """Stand-in, on 127.0.0.1, for every web service that the viewer calls (no machine here reaches
 the internet). One HTTP server answers both plain requests and proxy-style requests (an absolute
 URL in the request line, as sent when the program's custom proxy points here):
-- /wms, /wfs, /wcs, /ows: OGC WMS, WFS and WCS, run by Debian's MapServer (mapserv) on stubs.map.
+- /wms, /wfs, /wcs, /ows: OGC WMS, WFS and WCS, run by Debian's MapServer (mapserv) on stubs.map;
+  WFS Transaction requests (WFS-T 1.0.0 and 1.1.0, posted) on the places layer are answered here.
 - /wmts: OGC WMTS 1.0.0 (GetCapabilities, GetTile in KVP and RESTful form), one tile matrix set.
 - /tiles/...: the Virtual Earth tile hosts ecn.t0-t3.tiles.virtualearth.net (quadkey tiles).
 - /legacyservice/search.ashx: the Virtual Earth geocoder (dev.virtualearth.net), on places.geojson.
@@ -19,9 +20,12 @@ import os
 import re
 import subprocess
 import sys
+import tempfile
+import threading
 import xml.etree.ElementTree as ET
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qsl, unquote_plus, urlencode, urlsplit
+from xml.sax.saxutils import escape
 
 HERE = os.path.dirname(os.path.abspath(__file__))
 PORT = int(os.environ.get("STUBS_PORT", "8765"))
@@ -38,9 +42,16 @@ STYLES = {
 # WMTS tile matrix set in degrees: level z has 2^(z+1) by 2^z tiles of 256 pixels.
 TMS, LEVELS = "WGS84", 12
 DEG_PER_M = 360 / 40075016.68557849
+# The places layer as WFS transactions have changed it, for this server's run; stubs.map reads it
+# from then on (%places%). It is removed when the server starts.
+RUN = os.path.join(tempfile.gettempdir(), "stubs-%d" % PORT, "places.geojson")
+RUN_LOCK = threading.Lock()
+WFS, OGC, GML = "{http://www.opengis.net/wfs}", "{http://www.opengis.net/ogc}", "{http://www.opengis.net/gml}"
 
 
 def mapserv(query, method="GET", body=b"", ctype="", script="/wms"):
+    if os.path.exists(RUN):
+        query = "&".join(filter(None, (query, "places=" + RUN)))
     env = dict(os.environ, REQUEST_METHOD=method, QUERY_STRING=query, SCRIPT_NAME=script,
                SERVER_NAME="127.0.0.1", SERVER_PORT=str(PORT), CONTENT_TYPE=ctype,
                CONTENT_LENGTH=str(len(body)), MAPSERVER_CONFIG_FILE=os.path.join(HERE, "mapserver.conf"))
@@ -130,10 +141,115 @@ def wmts_capabilities(base):
             'WMTSCapabilities.xml"/>\n</Capabilities>\n' % (dcp, dcp, layers, TMS, matrices, base)).encode()
 
 
-def ows_exception(code, text):
-    return ('<?xml version="1.0" encoding="UTF-8"?>\n<ows:ExceptionReport xmlns:ows="http://www.opengis.net/ows/1.1" '
+def ows_exception(code, text, ns="http://www.opengis.net/ows/1.1"):
+    return ('<?xml version="1.0" encoding="UTF-8"?>\n<ows:ExceptionReport xmlns:ows="%s" '
             'version="1.1.0"><ows:Exception exceptionCode="%s"><ows:ExceptionText>%s</ows:ExceptionText>'
-            '</ows:Exception></ows:ExceptionReport>\n' % (code, text)).encode()
+            '</ows:Exception></ows:ExceptionReport>\n' % (ns, code, escape(text))).encode()
+
+
+def local(name):
+    """The name without its namespace, in either form: "{uri}name" or "prefix:name"."""
+    return name.rsplit("}", 1)[-1].rsplit(":", 1)[-1]
+
+
+def set_properties(feature, properties, schema, version):
+    """Sets (name, element) pairs on a GeoJSON feature of the places layer: an element holding a
+    GML point sets the geometry, others set the attribute of that name, typed as in schema."""
+    for name, value in properties:
+        name = local(name or "")
+        point = value.find(".//" + GML + "Point") if value is not None else None
+        if name == "boundedBy":
+            continue
+        if point is not None:
+            text = point.findtext(GML + "coordinates") or point.findtext(GML + "pos") or ""
+            xy = [float(v) for v in re.split(r"[\s,]+", text.strip())[:2]]
+            # WFS 1.1.0 and URN names put latitude first in EPSG:4326, as MapServer's answers do.
+            if version != "1.0.0" or "urn:" in point.get("srsName", ""):
+                xy.reverse()
+            feature["geometry"] = {"type": "Point", "coordinates": xy}
+        elif name in schema and name != "id":
+            text = (value.text or "").strip() if value is not None else ""
+            feature["properties"][name] = float(text) if isinstance(schema[name], float) else text
+        else:
+            raise ValueError("The places layer has no property " + name)
+
+
+def feature_ids(action):
+    """The ids of the features that a FeatureId (or GmlObjectId) filter names, from "places.N"."""
+    found = list(action.find(OGC + "Filter") if action.find(OGC + "Filter") is not None else [])
+    ids = [e.get("fid") or e.get(GML + "id") for e in found if e.tag in (OGC + "FeatureId", OGC + "GmlObjectId")]
+    if not ids or len(ids) < len(found):
+        raise ValueError("Only FeatureId filters are served here")
+    return {int(fid.rsplit(".", 1)[-1]) for fid in ids if fid.rsplit(".", 1)[-1].isdigit()}
+
+
+def transaction(body):
+    """WFS-T on the places layer: applies the Insert, Update and Delete actions of a Transaction,
+    all or none, to this run's copy of the layer (RUN) and answers as WFS 1.0.0 or 1.1.0 does."""
+    try:
+        doc = ET.fromstring(body)
+    except ET.ParseError as e:
+        return 400, "text/xml", ows_exception("InvalidRequest", "Not XML: %s" % e, "http://www.opengis.net/ows")
+    version = doc.get("version", "1.1.0")
+    inserted, updated, deleted = [], 0, 0
+    with RUN_LOCK:
+        with open(RUN if os.path.exists(RUN) else os.path.join(HERE, "data", "places.geojson"), encoding="utf-8") as f:
+            data = json.load(f)
+        features = data["features"]
+        schema = features[0]["properties"] if features else {"name": "", "country": "", "span": 0.0}
+        try:
+            for action in doc:
+                kind = local(action.tag)
+                # Inserted features may come as the gml:featureMember elements that GetFeature gave.
+                items = [m for e in action for m in (list(e) if local(e.tag) == "featureMember" else [e])]
+                typenames = [local(e.tag) for e in items] if kind == "Insert" else [local(action.get("typeName", ""))]
+                if kind != "LockId" and set(typenames) != {"places"}:
+                    raise ValueError("Transactions are served for the places layer only")
+                if kind == "Insert":
+                    for item in items:
+                        fid = max([f["id"] for f in features] or [0]) + 1
+                        feature = {"type": "Feature", "id": fid, "properties": {"id": fid}, "geometry": None}
+                        set_properties(feature, [(e.tag, e) for e in item], schema, version)
+                        if not feature["geometry"]:
+                            raise ValueError("An inserted place needs a point")
+                        features.append(feature)
+                        inserted.append(feature["id"])
+                elif kind == "Update":
+                    ids = feature_ids(action)
+                    properties = [(p.findtext(WFS + "Name"), p.find(WFS + "Value")) for p in action.findall(WFS + "Property")]
+                    for feature in features:
+                        if feature["id"] in ids:
+                            set_properties(feature, properties, schema, version)
+                            updated += 1
+                elif kind == "Delete":
+                    ids = feature_ids(action)
+                    deleted += sum(1 for f in features if f["id"] in ids)
+                    features[:] = [f for f in features if f["id"] not in ids]
+                elif kind != "LockId":
+                    raise ValueError("Unsupported transaction action " + kind)
+        except ValueError as e:
+            if version == "1.0.0":
+                return 200, "text/xml", ('<?xml version="1.0" encoding="UTF-8"?>\n<wfs:WFS_TransactionResponse version="1.0.0" '
+                                         'xmlns:wfs="http://www.opengis.net/wfs"><wfs:TransactionResult><wfs:Status><wfs:FAILED/>'
+                                         '</wfs:Status><wfs:Message>%s</wfs:Message></wfs:TransactionResult>'
+                                         '</wfs:WFS_TransactionResponse>\n' % escape(str(e))).encode()
+            return 200, "text/xml", ows_exception("InvalidParameterValue", str(e), "http://www.opengis.net/ows")
+        os.makedirs(os.path.dirname(RUN), exist_ok=True)
+        with open(RUN, "w", encoding="utf-8") as f:
+            json.dump(data, f)
+    ids = ['<ogc:FeatureId fid="places.%d"/>' % i for i in inserted]
+    if version == "1.0.0":
+        text = ('<wfs:WFS_TransactionResponse version="1.0.0" xmlns:wfs="http://www.opengis.net/wfs" '
+                'xmlns:ogc="http://www.opengis.net/ogc">%s<wfs:TransactionResult><wfs:Status><wfs:SUCCESS/>'
+                '</wfs:Status></wfs:TransactionResult></wfs:WFS_TransactionResponse>'
+                % ("<wfs:InsertResult>%s</wfs:InsertResult>" % "".join(ids) if ids else ""))
+    else:
+        text = ('<wfs:TransactionResponse version="1.1.0" xmlns:wfs="http://www.opengis.net/wfs" '
+                'xmlns:ogc="http://www.opengis.net/ogc"><wfs:TransactionSummary><wfs:totalInserted>%d</wfs:totalInserted>'
+                '<wfs:totalUpdated>%d</wfs:totalUpdated><wfs:totalDeleted>%d</wfs:totalDeleted></wfs:TransactionSummary>'
+                '%s</wfs:TransactionResponse>' % (len(inserted), updated, deleted, "<wfs:InsertResults>%s</wfs:InsertResults>"
+                                                  % "".join("<wfs:Feature>%s</wfs:Feature>" % i for i in ids) if ids else ""))
+    return 200, "text/xml", ('<?xml version="1.0" encoding="UTF-8"?>\n%s\n' % text).encode()
 
 
 def make_elevation(path):
@@ -183,6 +299,8 @@ class Handler(BaseHTTPRequestHandler):
         url = urlsplit(self.path)
         path, query = url.path, url.query
         args = {k.lower(): v for k, v in parse_qsl(query)}
+        if path in ("/wfs", "/ows") and self.command == "POST" and re.search(rb"^\s*(<\?xml[^>]*\?>\s*)?<(\w+:)?Transaction\b", body):
+            return self.reply(*transaction(body))
         if path in ("/wms", "/wfs", "/wcs", "/ows"):
             return self.reply(*mapserv(query, self.command, body, self.headers.get("Content-Type", ""), path))
         if path == "/wmts" or path.startswith("/wmts/"):
@@ -264,8 +382,9 @@ class Handler(BaseHTTPRequestHandler):
             # The first map layer is drawn on top, so the WMS gets them in reverse order.
             layers = ",".join(reversed([layer.findtext("Name") for layer in doc.iter("MapLayer")]))
             width, height = int(args["setdisplaywidth"]), int(args["setdisplayheight"])
-            # Map units are metres: one pixel is 0.0254 / dpi metres on paper times the scale.
-            step = float(args["setviewscale"]) * 0.0254 / float(args.get("setdisplaydpi", 96))
+            # Map units are degrees: one pixel is 0.0254 / dpi metres on paper times the scale, on
+            # the ground, and a degree 111319.49 metres, as the map agent client (007) takes it.
+            step = float(args["setviewscale"]) * 0.0254 / float(args.get("setdisplaydpi", 96)) * DEG_PER_M
             cx, cy = float(args["setviewcenterx"]), float(args["setviewcentery"])
             bbox = (cx - width * step / 2, cy - height * step / 2, cx + width * step / 2, cy + height * step / 2)
             fmt = "image/jpeg" if args.get("format", "PNG").upper() in ("JPG", "JPEG") else "image/png"
@@ -274,6 +393,8 @@ class Handler(BaseHTTPRequestHandler):
 
 
 def main():
+    if os.path.exists(RUN):
+        os.remove(RUN)
     grid = os.path.join(HERE, "data", "elevation.asc")
     if not os.path.exists(grid):
         make_elevation(grid)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -109,6 +110,68 @@ namespace DraneVio.Tests.OGC
                 string query = DraneVio.Content.OGC.WFS.QueryBuilder.BuildGetFeature((SourceWFS)Wfs(server, "1.0.0").Source);
                 Assert.Contains("outputFormat=\"GML3_2\"", query);
                 Assert.Contains("<ogc:Filter><ogc:BBOX><ogc:PropertyName>app:geom</ogc:PropertyName><gml:Box srsName=\"EPSG:4326\"><gml:coordinates>1,2 3,4</gml:coordinates>", query);
+            }
+        }
+
+        /// <summary>
+        /// The features of the stand-in's places layer by fid, fetched as the Add Layer dialog does.
+        /// </summary>
+        private static Dictionary<string, ItemMember> Places(StandIns stubs, string version)
+        {
+            SourceWFS source = new SourceWFS();
+            source.Address = new System.Uri(stubs.Root + "wfs");
+            source.Version = version;
+            source.Layers.Add(new WFSLayerType("places"));
+            source.UseBoundingBoxFilter = false;
+            HandlerWFS handler = new HandlerWFS(source);
+            handler.UseSchema = false;
+            handler.Synchronous = true;
+            handler.GetFeature();
+            Assert.False(handler.IsError);
+            return ((DataFeatures)handler.Data).Features.Select(f => (ItemMember)((ItemMember)f).Items[0])
+                .ToDictionary(p => (string)((ItemElement)p.Attributes.Find(a => a.Name == "fid")).Value);
+        }
+
+        private static ItemElement Name(ItemMember place)
+        {
+            return (ItemElement)place.Items.Find(i => i.Name == "name");
+        }
+
+        private static DraneVio.Geometries.Point Location(ItemMember place)
+        {
+            return (DraneVio.Geometries.Point)((ItemGeometry)((ItemMember)place.Items.Find(i => i.Name == "msGeometry")).Items[0]).GeometryObject;
+        }
+
+        [Theory]
+        [InlineData("1.0.0")]
+        [InlineData("1.1.0")]
+        public void TransactionInsertsUpdatesAndDeletesTheStandInsPlaces(string version)
+        {
+            using (StandIns stubs = new StandIns())
+            {
+                Dictionary<string, ItemMember> before = Places(stubs, version);
+                ItemMember london = before["places.1"], rome = before["places.4"];
+                Name(london).Value = "Greenwich";
+                Name(rome).Value = "Roma";
+                string xml = TransactionBuilder.BuildTransaction(new[] {
+                    TransactionBuilder.BuildInsert(london.Parent, null),
+                    TransactionBuilder.BuildUpdate(rome, "places.4", "places", null),
+                    TransactionBuilder.BuildDelete("places.21", "places", null) }, "xmlns:stubs=\"http://127.0.0.1/stubs\"", version, null);
+                SourceWFS source = new SourceWFS();
+                source.Address = new System.Uri(stubs.Root + "wfs");
+                HandlerWFS handler = new HandlerWFS(source);
+                handler.Synchronous = true;
+                TransactionResponse response = handler.SendTransaction(xml);
+
+                Assert.Equal(TransactionResponseStatus.SUCCESS, response.Status);
+                if (version == "1.1.0")
+                    Assert.Equal(new[] { 1, 1, 1 }, new[] { response.TotalInserted, response.TotalUpdated, response.TotalDeleted });
+                Dictionary<string, ItemMember> after = Places(stubs, version);
+                Assert.Equal("Roma", Name(after["places.4"]).Value);
+                Assert.False(after.ContainsKey("places.21"));
+                Assert.Equal("Greenwich", Name(after["places.22"]).Value);
+                Assert.Equal(Location(before["places.1"]).X, Location(after["places.22"]).X);
+                Assert.Equal(Location(before["places.1"]).Y, Location(after["places.22"]).Y);
             }
         }
 

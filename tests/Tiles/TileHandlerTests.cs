@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
+using System.IO;
+using System.Net;
 using System.Threading;
 using DraneVio;
 using DraneVio.Content;
@@ -134,27 +135,46 @@ namespace DraneVio.Tests.Tiles
             }
         }
 
-        [Fact]
-        public void MapGuideFetchesTilesAtTheNearestFiniteScaleAndDrawsThem()
+        private static bool Land(Color c)
         {
-            using (TileServer server = new TileServer())
-            {
-                HandlerObject handler = Create("MapGuide", server);
-                Fetch(handler, MapView, 400);
-                string[] tiles = server.Seen("OPERATION=GETMAPIMAGE");
-                Assert.All(tiles, t => Assert.Contains("&SETVIEWSCALE=10000&", t));
-                double half = 300.5 * 0.0254 / 96 * 10000 / 111319.4908 / 2;
-                foreach (double x in new[] { MapView.MinX, MapView.MaxX })
-                    foreach (double y in new[] { MapView.MinY, MapView.MaxY })
-                        Assert.Contains(tiles, t => Math.Abs(Parameter(t, "SETVIEWCENTERX") - x) <= half && Math.Abs(Parameter(t, "SETVIEWCENTERY") - y) <= half);
-                AssertDrawn(handler.Data, MapView, 400);
-            }
+            return Math.Abs(c.R - 238) + Math.Abs(c.G - 232) + Math.Abs(c.B - 210) < 30;
         }
 
-        private static double Parameter(string query, string name)
+        [Fact]
+        public void MapGuideDrawsTheStandInsMapAtItsFiniteScaleAsItsWmsDoes()
         {
-            int start = query.IndexOf(name + "=") + name.Length + 1;
-            return double.Parse(query.Substring(start, query.IndexOf('&', start) - start), CultureInfo.InvariantCulture);
+            BoundingBox view = new BoundingBox(-20, 20, 40, 80);
+            using (StandIns stubs = new StandIns())
+            using (WebClient client = new WebClient())
+            {
+                SourceMGOS source = new SourceMGOS();
+                source.Address = new Uri(stubs.Root + "mapguide/mapagent");
+                source.MapDefinition = "Library://Stubs/World.MapDefinition";
+                HandlerMGOS handler = new HandlerMGOS(source);
+                handler.InitTilingParameters();
+                Fetch(handler, view, 400);
+                Assert.NotEmpty(stubs.Seen("OPERATION=GETMAPIMAGE"));
+                Assert.All(stubs.Seen("OPERATION=GETMAPIMAGE"), t => Assert.Contains("&SETVIEWSCALE=50000000&", t));
+
+                client.Proxy = null;
+                byte[] png = client.DownloadData(stubs.Root + "wms?SERVICE=WMS&VERSION=1.1.1&REQUEST=GetMap&LAYERS=land,rivers,places&STYLES="
+                    + "&SRS=EPSG:4326&BBOX=-20,20,40,80&WIDTH=400&HEIGHT=400&FORMAT=image/png");
+                using (Bitmap wms = new Bitmap(new MemoryStream(png)))
+                using (Bitmap map = new Bitmap(400, 400))
+                {
+                    using (Graphics g = Graphics.FromImage(map))
+                        ((DataRaster)handler.Data).DrawMapForRegion(g, view, 400, 400);
+                    int land = 0, same = 0;
+                    for (int x = 2; x < 400; x += 4)
+                        for (int y = 2; y < 400; y += 4)
+                        {
+                            land += Land(wms.GetPixel(x, y)) ? 1 : 0;
+                            same += Land(wms.GetPixel(x, y)) == Land(map.GetPixel(x, y)) ? 1 : 0;
+                        }
+                    Assert.InRange(land, 3000, 8000);
+                    Assert.InRange(same, 9000, 10000);
+                }
+            }
         }
 
         [Theory]
