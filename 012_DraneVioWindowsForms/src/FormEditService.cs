@@ -7,7 +7,8 @@ namespace DraneVio.Windows.Forms
 {
 	/// <summary>
 	/// Adds a service to the services list or edits one. The fields are written to Item only when
-	/// the dialog closes with OK; a new Item is made then if none was set.
+	/// the dialog closes with OK; a new Item is made then if none was set. OK keeps the dialog open
+	/// until the address is a full URI.
 	/// </summary>
 	public class FormEditService : Form
 	{
@@ -45,6 +46,12 @@ namespace DraneVio.Windows.Forms
 
 		private void buttonOk_Click(object sender, EventArgs e)
 		{
+			Uri address;
+			if (!Uri.TryCreate(this.textBoxURL.Text, UriKind.Absolute, out address))
+			{
+				MessageBox.Show(this, "Enter the full address of the service, such as http://server/path.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
 			if (this.item == null)
 				this.item = new OGCServiceDescriptor();
 			this.item.name = this.textBoxName.Text;
@@ -57,6 +64,7 @@ namespace DraneVio.Windows.Forms
 			this.item.username = this.textBoxUserName.Text;
 			this.item.password = this.textBoxPassword.Text;
 			this.item.authenticationNeeded = !String.IsNullOrEmpty(this.item.username);
+			this.DialogResult = DialogResult.OK;
 		}
 
 		#region Designer code
@@ -121,7 +129,6 @@ namespace DraneVio.Windows.Forms
 			this.comboBoxRequestMethod.Items.AddRange(new object[] { "GET", "POST" });
 			this.textBoxPassword.UseSystemPasswordChar = true;
 			this.buttonOk.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			this.buttonOk.DialogResult = DialogResult.OK;
 			this.buttonOk.Location = new Point(216, 244);
 			this.buttonOk.Size = new Size(75, 23);
 			this.buttonOk.TabIndex = 8;

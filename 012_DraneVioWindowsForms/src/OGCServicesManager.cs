@@ -25,7 +25,7 @@ namespace DraneVio.Windows.Forms {
         private bool hideWFS = false;
         private bool hideCSW = false;
         private bool preserveHiddenItems = true;
-        private bool hideWMTS = true;
+        private bool hideWMTS = false;
         private string[] labels = { "Service Name", "Type", "Version", "Address", "Quick Search", "Groups", "Name:", "URL:", "Version:", "Service Type:", "User Name:", "Password:", "OK", "Cancel", "Edit", "Remove" };
 
         public OGCServicesManager() {
@@ -161,7 +161,7 @@ namespace DraneVio.Windows.Forms {
         [System.ComponentModel.Category("(DraneVio)")]
         public bool HideCSW { get { return this.hideCSW; } set { this.hideCSW = value; } }
 
-        [System.ComponentModel.DefaultValue(true)]
+        [System.ComponentModel.DefaultValue(false)]
         [System.ComponentModel.Description("Sets a value indicating whether Web Map Tiling Services (WMTS) are shown by the control.")]
         [System.ComponentModel.Category("(DraneVio)")]
         public bool HideWMTS { get { return this.hideWMTS; } set { this.hideWMTS = value; } }

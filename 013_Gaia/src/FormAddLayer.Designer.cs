@@ -140,7 +140,7 @@ namespace Gaia
 			this.tabControlAddLayer.Location = new System.Drawing.Point(0, 0);
 			this.tabControlAddLayer.Name = "tabControlAddLayer";
 			this.tabControlAddLayer.SelectedIndex = 0;
-			this.tabControlAddLayer.Size = new System.Drawing.Size(559, 350);
+			this.tabControlAddLayer.Size = new System.Drawing.Size(768, 350);
 			this.tabControlAddLayer.TabIndex = 0;
 			this.tabControlAddLayer.SelectedIndexChanged += new System.EventHandler(this.tabControlAddLayer_SelectedIndexChanged);
 			// 
@@ -155,7 +155,7 @@ namespace Gaia
 			this.tabPageOGCServices.Location = new System.Drawing.Point(4, 22);
 			this.tabPageOGCServices.Name = "tabPageOGCServices";
 			this.tabPageOGCServices.Padding = new System.Windows.Forms.Padding(3);
-			this.tabPageOGCServices.Size = new System.Drawing.Size(551, 324);
+			this.tabPageOGCServices.Size = new System.Drawing.Size(760, 324);
 			this.tabPageOGCServices.TabIndex = 0;
 			this.tabPageOGCServices.Text = "OGC Services";
 			this.tabPageOGCServices.UseVisualStyleBackColor = true;
@@ -175,8 +175,8 @@ namespace Gaia
 			this.splitContainer1.Panel2.Controls.Add(this.treeViewOGCCapabilities1);
 			this.splitContainer1.Panel2.Controls.Add(this.progressBarCapabilities);
 			this.splitContainer1.Panel2.Controls.Add(this.buttonCapabilitiesAnalyzer);
-			this.splitContainer1.Size = new System.Drawing.Size(545, 318);
-			this.splitContainer1.SplitterDistance = 270;
+			this.splitContainer1.Size = new System.Drawing.Size(754, 318);
+			this.splitContainer1.SplitterDistance = 479;
 			this.splitContainer1.TabIndex = 0;
 			// 
 			// ogcServicesManager1
@@ -184,7 +184,7 @@ namespace Gaia
 			this.ogcServicesManager1.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.ogcServicesManager1.Location = new System.Drawing.Point(0, 0);
 			this.ogcServicesManager1.Name = "ogcServicesManager1";
-			this.ogcServicesManager1.Size = new System.Drawing.Size(270, 318);
+			this.ogcServicesManager1.Size = new System.Drawing.Size(479, 318);
 			this.ogcServicesManager1.TabIndex = 0;
 			this.ogcServicesManager1.SelectedServiceChanged += new System.EventHandler(this.ogcServicesManager1_SelectedServiceChanged);
 			this.ogcServicesManager1.ServicesListChanged += new System.EventHandler(this.ogcServicesManager1_ServicesListChanged);
@@ -1075,7 +1075,7 @@ namespace Gaia
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.CancelButton = this.buttonCancel;
-			this.ClientSize = new System.Drawing.Size(559, 611);
+			this.ClientSize = new System.Drawing.Size(768, 611);
 			this.Controls.Add(this.panelFilterOGCServiceTypes);
 			this.Controls.Add(this.tabControlAddLayer);
 			this.Controls.Add(this.splitter1);

@@ -308,6 +308,8 @@ namespace Gaia
 			buttonCapabilitiesAnalyzer.Enabled = false;
 			checkBoxReverseGmlXY.Checked = false;
 			
+			// A service saved with a user name and no password asks for them first.
+			ogcServicesManager1.VerifyAuthentication();
 			SourceOGCCapabilities source = ogcServicesManager1.SelectedService;
 			treeViewOGCCapabilities1.BeginUpdate();
 			try

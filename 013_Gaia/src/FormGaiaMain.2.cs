@@ -586,7 +586,7 @@ namespace Gaia
         private void InitLayerHandling()
         {
             formAddLayer = new FormAddLayer();
-            formAddLayer.Width = 575;
+            formAddLayer.Width = 784;
             formAddLayer.Height = 650;
             formAddLayer.AddLayer += new AddLayerEventHandler(formAddLayer_AddLayer);
 

@@ -24,19 +24,35 @@ namespace DraneVio.Tests.Forms
             timer.Interval = 50;
             timer.Tick += delegate
             {
+                // The dialog on top is answered: a message box shown over the editor comes first.
+                Form top = null;
                 foreach (Form form in Application.OpenForms)
-                    if (form.Modal && answer != null)
-                    {
-                        Answer now = answer;
-                        answer = null;
-                        now(form);
-                        break;
-                    }
+                    if (form.Modal)
+                        top = form;
+                if (top != null && answer != null)
+                {
+                    Answer now = answer;
+                    answer = null;
+                    now(top);
+                }
             };
             try
             {
                 host.Show();
                 timer.Start();
+                // An empty address gets a message and keeps the editor open; cancelled, nothing is added.
+                answer = delegate(Form dialog)
+                {
+                    answer = delegate(Form message)
+                    {
+                        answer = delegate(Form editor) { editor.CancelButton.PerformClick(); };
+                        message.Close();
+                    };
+                    dialog.BeginInvoke(new MethodInvoker(dialog.AcceptButton.PerformClick));
+                };
+                manager.ButtonAddService.PerformClick();
+                Assert.Empty(manager.ListViewControl.Items);
+
                 answer = delegate(Form dialog)
                 {
                     OGCServiceDescriptor item = new OGCServiceDescriptor();
@@ -78,6 +94,20 @@ namespace DraneVio.Tests.Forms
                 timer.Dispose();
                 host.Dispose();
             }
+        }
+
+        [Fact]
+        public void EveryKindOfServiceInTheSavedListIsShown()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "<ServersList><Server><Name>Map</Name><WMS Version='1.3.0'/><Url>http://127.0.0.1/wms</Url></Server>"
+                + "<Server><Name>Tiles</Name><WMTS Version='1.0.0'/><Url>http://127.0.0.1/wmts</Url></Server></ServersList>");
+            using (OGCServicesManager manager = new OGCServicesManager())
+            {
+                manager.LoadFromFile(file, false);
+                Assert.Equal(2, manager.ListViewControl.Items.Count);
+            }
+            System.IO.File.Delete(file);
         }
     }
 }
