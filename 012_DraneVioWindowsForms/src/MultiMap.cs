@@ -409,6 +409,13 @@ namespace DraneVio.Windows.Forms
 					{
 						if (layer.Data is DataRaster)
 							((DataRaster)layer.Data).DrawMapForRegion(g, bbox, width, height);
+						else if (layer.Data is DataBuffer) // an image file as it came, such as a WCS 1.0.0 coverage
+							using (DataRaster raster = new DataRaster())
+							{
+								raster.Map = Image.FromStream(new System.IO.MemoryStream(((DataBuffer)layer.Data).Buffer));
+								raster.BBox = layer.Data.BBox;
+								raster.DrawMapForRegion(g, bbox, width, height);
+							}
 						else if (layer.Renderer != null && layer.Renderer.CanRender(layer.Data))
 							layer.Renderer.Draw(g, layer.Data, ct);
 						else

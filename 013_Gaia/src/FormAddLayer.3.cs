@@ -90,9 +90,7 @@ namespace Gaia
 			}
 
 			this.checkBoxWFSUseBoundingBoxFilter.Enabled = false;
-			// Raw buffer data cannot be drawn in the preview, so the placeholder image is shown
-			// for it.
-			pictureBoxNoPreview.Visible = (multiMapPreview.Layers[0].Data is DraneVio.Content.DataBuffer || multiMapPreview.IsMapImageEmpty());
+			pictureBoxNoPreview.Visible = multiMapPreview.IsMapImageEmpty();
 		}
 		#endregion
 

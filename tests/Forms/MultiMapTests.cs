@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DraneVio.Content;
 using DraneVio.Content.Features;
+using DraneVio.Content.OGC.WCS;
 using DraneVio.Content.OGC.WMS;
 using DraneVio.Data;
 using DraneVio.Drawing;
@@ -68,6 +69,35 @@ namespace DraneVio.Tests.Forms
             Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(50, 50).ToArgb());
             Assert.NotEqual(0, image.GetPixel(150, 50).A);
             Assert.Equal(0, image.GetPixel(180, 20).A);
+        }
+
+        [Fact]
+        public void Wcs100CoverageIsDrawnFromTheImageFileItCameAs()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                Bitmap coverage = new Bitmap(4, 2);
+                using (Graphics g = Graphics.FromImage(coverage))
+                    g.Clear(Color.Red);
+                MemoryStream tiff = new MemoryStream();
+                coverage.Save(tiff, ImageFormat.Tiff);
+                server.Reply("image/tiff", tiff.ToArray());
+                SourceWCS source = new SourceWCS();
+                source.Address = server.Address;
+                source.Coverages.Add("elevation");
+                source.Format = "GTiff";
+                HandlerWCS handler = new HandlerWCS(source);
+                handler.Synchronous = true;
+                handler.UpdateData(new BoundingBox(0, 0, 10, 10, "EPSG:4326"), 4, 2, null);
+                MultiMap map = new MultiMap();
+                map.AddLayer(new GeoObject(handler));
+
+                Bitmap image = new Bitmap(200, 100);
+                using (Graphics g = Graphics.FromImage(image))
+                    map.GetImage(g, new BoundingBox(0, 0, 20, 10, "EPSG:4326"), 200, 100);
+                Assert.Equal(Color.Red.ToArgb(), image.GetPixel(50, 50).ToArgb());
+                Assert.Equal(0, image.GetPixel(150, 50).A);
+            }
         }
 
         [Fact]

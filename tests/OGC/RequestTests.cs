@@ -8,6 +8,7 @@ using DraneVio.Content.OGC;
 using DraneVio.Content.OGC.Capabilities;
 using DraneVio.Content.OGC.Filters;
 using DraneVio.Content.OGC.GML;
+using DraneVio.Content.OGC.WCS;
 using DraneVio.Content.OGC.WFS;
 using DraneVio.Content.OGC.WMS;
 using Xunit;
@@ -109,6 +110,36 @@ namespace DraneVio.Tests.OGC
                 string query = DraneVio.Content.OGC.WFS.QueryBuilder.BuildGetFeature((SourceWFS)Wfs(server, "1.0.0").Source);
                 Assert.Contains("outputFormat=\"GML3_2\"", query);
                 Assert.Contains("<ogc:Filter><ogc:BBOX><ogc:PropertyName>app:geom</ogc:PropertyName><gml:Box srsName=\"EPSG:4326\"><gml:coordinates>1,2 3,4</gml:coordinates>", query);
+            }
+        }
+
+        [Fact]
+        public void Wcs111CoverageIsAskedFromTheUpperLeftPixelAndReadFromMapServersMultipartAnswer()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                SourceWCS source = new SourceWCS();
+                source.Address = server.Address;
+                source.Version = "1.1.1";
+                source.Coverages.Add("elevation");
+                source.Format = "image/tiff";
+                source.CoverageDescription = new CoverageDescription();
+                HandlerWCS handler = new HandlerWCS(source);
+                handler.Synchronous = true;
+                // The image bytes follow the part headers as they are; MapServer starts with a blank line.
+                Bitmap coverage = new Bitmap(4, 2);
+                coverage.SetPixel(0, 0, Color.FromArgb(200, 150, 250));
+                MemoryStream tiff = new MemoryStream();
+                coverage.Save(tiff, ImageFormat.Tiff);
+                byte[] head = System.Text.Encoding.ASCII.GetBytes("\r\n--wcs\r\nContent-Type: text/xml\r\n\r\n<Coverages/>\r\n\r\n--wcs\r\nContent-Type: image/tiff\r\n\r\n");
+                server.Reply("multipart/mixed; boundary=wcs", head.Concat(tiff.ToArray()).ToArray());
+                handler.UpdateData(new BoundingBox(0, 0, 40, 20, "urn:ogc:def:crs:EPSG::4326"), 4, 2, null);
+
+                Assert.Contains("&BoundingBox=5,5,15,35,urn:ogc:def:crs:EPSG::4326&", server.LastUrl);
+                Assert.Contains("&GridOrigin=15,5&GridOffsets=-10,10&", server.LastUrl);
+                Assert.False(handler.IsError);
+                Assert.Equal(Color.FromArgb(200, 150, 250).ToArgb(), ((Bitmap)((DataRaster)handler.Data).Map).GetPixel(0, 0).ToArgb());
+                Assert.Equal(40, handler.Data.BBox.MaxX);
             }
         }
 

@@ -30,15 +30,19 @@ namespace DraneVio.Content.OGC.WCS
 
         /// <summary>
         /// Reads a multipart response laid out as boundary, XML part header, XML body, image part
-        /// header, then the raw image bytes; parts are split on lines starting with "--wcs".
+        /// header, then the raw image bytes; parts are split on lines starting with "--wcs", and
+        /// blank lines before a boundary are skipped.
         /// </summary>
         public static DataWCS ReadDataFromStream(Stream stream)
         {
             DataWCS rdata = new DataWCS();
 
-            using (TextReader tr = new StreamReader(stream, Encoding.Default))
+            // Latin-1 maps every byte to one char and back, so the image bytes survive the text reader.
+            using (TextReader tr = new StreamReader(stream, Encoding.GetEncoding(28591)))
             {
                 string s = tr.ReadLine();
+                while (s == String.Empty)
+                    s = tr.ReadLine();
                 // An XML declaration may precede the first boundary, so it is skipped to reach the
                 // boundary or exception line.
                 if (s.StartsWith("<?xml"))
@@ -62,14 +66,12 @@ namespace DraneVio.Content.OGC.WCS
                 rdata.XmlPart = ReadPart(tr);
                 rdata.ImagePartHeader = ReadPart(tr);
 
-                // The image bytes are decoded with Encoding.Default and re-encoded below, so the
-                // image survives only if that round trip keeps every byte.
                 string rest = tr.ReadToEnd();
                 try
                 {
                     //write the rest to an in-memory stream
                     MemoryStream ms = new MemoryStream();
-                    StreamWriter sw = new StreamWriter(ms, Encoding.Default);
+                    StreamWriter sw = new StreamWriter(ms, Encoding.GetEncoding(28591));
                     sw.Write(rest);
                     sw.Flush();
 
@@ -94,8 +96,8 @@ namespace DraneVio.Content.OGC.WCS
         }
 
         /// <summary>
-        /// Collects lines up to a blank line or boundary line, each ending in "\n"; a part made
-        /// only of blank lines yields an empty string.
+        /// Collects lines up to a blank line or boundary line, each ending in "\n", passing over a
+        /// boundary line that opens the part; a part made only of blank lines yields an empty string.
         /// </summary>
         private static string ReadPart(TextReader tr)
         {
@@ -103,6 +105,8 @@ namespace DraneVio.Content.OGC.WCS
             while (true)
             {
                 string l = tr.ReadLine();
+                if (l != null && l.StartsWith("--wcs") && s.Length == 0)
+                    continue;
                 if (String.IsNullOrEmpty(l) || l.StartsWith("--wcs"))
                     break;
 

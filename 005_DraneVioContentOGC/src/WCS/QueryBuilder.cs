@@ -162,7 +162,9 @@ namespace DraneVio.Content.OGC.WCS
                         }
                     }
 
-                    // Adjust the bounding box by half a pixel to describe the center point of the pixel
+                    // Adjust the bounding box by half a pixel to describe the center point of the pixel;
+                    // the source keeps the clipped box, which the image covers.
+                    bbox = bbox.Clone() as BoundingBox;
                     bbox.MinX = bbox.MinX + offsetX / 2;
                     // Example: MinX 0, MaxX 10 and offsetX 0.1 become 0.05 and 9.95.
                     bbox.MaxX = bbox.MaxX - offsetX / 2;
@@ -198,15 +200,18 @@ namespace DraneVio.Content.OGC.WCS
                 // Axis order for the grid parameters follows GridBaseCRS when it is given, and
                 // otherwise the request CRS.
                 bool shouldReverse = source.CoverageDescription.SpatialDomain.GridCRS.GridBaseCRS != null ? CoordinateReferenceSystem.ShouldReverseCoordinates(source.CoverageDescription.SpatialDomain.GridCRS.GridBaseCRS) : CoordinateReferenceSystem.ShouldReverseCoordinates(source.CRS);
-                if (shouldReverse)
+                // The grid starts at the center of the upper-left pixel and rows run down, so the Y
+                // offset is negative. With no Width and Height the server's own grid is asked for.
+                bool sized = source.Width != int.MinValue && source.Height != int.MinValue;
+                if (sized && shouldReverse)
                 {
-                    request.AppendFormat(formatInfo, "&GridOrigin={1},{0}", source.BBox.MaxX, source.BBox.MinY);
-                    request.AppendFormat(formatInfo, "&GridOffsets={1},{0}", offsetX, offsetY);
+                    request.AppendFormat(formatInfo, "&GridOrigin={1},{0}", source.BBox.MinX + offsetX / 2, source.BBox.MaxY - offsetY / 2);
+                    request.AppendFormat(formatInfo, "&GridOffsets={1},{0}", offsetX, -offsetY);
                 }
-                else
+                else if (sized)
                 {
-                    request.AppendFormat(formatInfo, "&GridOrigin={0},{1}", source.BBox.MaxX, source.BBox.MinY);
-                    request.AppendFormat(formatInfo, "&GridOffsets={0},{1}", offsetX, offsetY);
+                    request.AppendFormat(formatInfo, "&GridOrigin={0},{1}", source.BBox.MinX + offsetX / 2, source.BBox.MaxY - offsetY / 2);
+                    request.AppendFormat(formatInfo, "&GridOffsets={0},{1}", offsetX, -offsetY);
                 }
             }
             request.AppendFormat("&FORMAT={0}", source.Format);
