@@ -54,7 +54,7 @@ namespace DraneVio.Drawing
         /// Draws the text centred on the point moved by the offsets.
         /// </summary>
         /// <param name="graphics">Graphics.</param>
-        /// <param name="geometry">A point, a point collection or an item geometry holding one.</param>
+        /// <param name="geometry">A point, a point collection or an item geometry holding one; other geometries get no label.</param>
         /// <param name="ct">Coordinates transformation.</param>
         public override void Draw(Graphics graphics, object geometry, CoordinatesTransform ct)
         {
@@ -66,10 +66,10 @@ namespace DraneVio.Drawing
                     Draw(graphics, p, ct);
                 return;
             }
+            // Labels stand on points; a renderer labels each geometry of a feature, and a line or
+            // an area of it is left without one.
             DraneVio.Geometries.Point tmpPoint = geometry as DraneVio.Geometries.Point;
-            if (tmpPoint == null)
-                throw new DraneVioException("geometry must be of Point or PointCollection type");
-            if (string.IsNullOrEmpty(Text))
+            if (tmpPoint == null || string.IsNullOrEmpty(Text))
                 return;
 
             Color currentColour = BrushColor;

@@ -203,6 +203,30 @@ namespace DraneVio.Tests.Gaia
         }
 
         [Fact]
+        public void KmlLayerFromTheDialogDrawsEveryPartOfAPlacemarkBesideItsLabel()
+        {
+            string square = "<Polygon><outerBoundaryIs><LinearRing><coordinates>{0},0 {0},4 {1},4 {1},0 {0},0</coordinates></LinearRing></outerBoundaryIs></Polygon>";
+            string kml = Write("lakes.kml", "<kml><Document><Placemark><name>Lakes</name><Style><PolyStyle><color>ff00ff00</color></PolyStyle></Style><MultiGeometry>" +
+                string.Format(square, 0, 4) + string.Format(square, 6, 10) + "</MultiGeometry></Placemark></Document></kml>");
+            using (FormAddLayer dialog = new FormAddLayer())
+            {
+                Get<TabControl>(dialog, "tabControlAddLayer").SelectedTab = Get<TabPage>(dialog, "tabPageFromFile");
+                dialog.Show();
+                Get<DataGridView>(dialog, "dataGridViewFiles").Rows.Clear();
+                Call(dialog, "AddFile", kml);
+                GeoObject go = dialog.GetSelectedGeoObject();
+                WaitForData(go);
+
+                // the dialog labels a KML layer with its names
+                Bitmap image = new Bitmap(100, 40);
+                using (Graphics g = Graphics.FromImage(image))
+                    go.Renderer.Draw(g, go.Data, new CoordinatesTransform(new BoundingBox(0, 0, 10, 4, "EPSG:4326"), 100, 40));
+                Assert.Equal(Color.Lime.ToArgb(), image.GetPixel(20, 20).ToArgb());
+                Assert.Equal(Color.Lime.ToArgb(), image.GetPixel(80, 20).ToArgb());
+            }
+        }
+
+        [Fact]
         public void SessionSavedToGsfComesBackWithLayersNotesAndView()
         {
             GeoObject go = FormAddLayer.CreateLayerFromFile(Write("rivers.gml", Gml));
