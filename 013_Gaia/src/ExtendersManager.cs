@@ -27,7 +27,7 @@ namespace Gaia {
 
     internal static class ExtendersManager {
         private static List<ExtenderInfo> extenders;
-        private static readonly string extendersPublicFolder = (Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Example Vendor\Gaia 3\Extenders\");
+        private static readonly string extendersPublicFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Example Vendor", "Gaia 3", "Extenders");
 
         /// <summary>
         /// Upgrade runs first so pending copies land in the application folder before it is scanned

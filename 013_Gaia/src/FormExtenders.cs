@@ -20,7 +20,8 @@ namespace Gaia
             this.checkedListBoxExtenders.SetBounds(10, 10, 420, 200);
             this.checkedListBoxExtenders.CheckOnClick = true;
             foreach (ExtenderInfo ei in ExtendersManager.Extenders)
-                this.checkedListBoxExtenders.Items.Add(Path.GetFileNameWithoutExtension(ei.Filename) + " - " + ei.Name + " " + ei.Description, ei.Allowed);
+                this.checkedListBoxExtenders.Items.Add(Path.GetFileNameWithoutExtension(ei.Filename) + " - " + ei.Name + " " + ei.Description,
+                    Settings.Default.ExtendersIgnore.IndexOf(Path.GetFileNameWithoutExtension(ei.Filename)) < 0);
             Button buttonUpgrade = new Button();
             buttonUpgrade.SetBounds(10, 220, 100, 25);
             buttonUpgrade.Text = "Upgrade...";

@@ -301,6 +301,16 @@ namespace Gaia
             this.sidePanelToolStripMenuItem.Checked = Gaia.Properties.Settings.Default.SidePanelVisible;
             this.legendPanelToolStripMenuItem.Checked = Gaia.Properties.Settings.Default.LegendPanelVisible;
             this.networkKeepAliveToolStripMenuItem.Checked = DraneVio.Network.KeepAliveSet;
+            // View > Toolbars: the form's toolbars, row by row as the designer placed them
+            foreach (ToolStripPanel panel in this.ToolStripPanels)
+            {
+                List<ToolStrip> strips = new List<ToolStrip>();
+                foreach (Control c in panel.Controls)
+                    strips.Add((ToolStrip)c);
+                strips.Sort(delegate(ToolStrip a, ToolStrip b) { return a.Top != b.Top ? a.Top - b.Top : a.Left - b.Left; });
+                foreach (ToolStrip ts in strips)
+                    AddToolbarItem(ts);
+            }
  
             // The window state is applied before the size. The saved size is skipped when the
             // window is maximized so that the restore size is not overwritten.
@@ -360,7 +370,114 @@ namespace Gaia
             Gaia.Properties.Settings.Default.MapEffectsTime = this.multiMap1.EffectsTime;
             // My Notes -- setup
             Gaia.Properties.Settings.Default.NotesShowState = this.MyNotesShowNotes;
+            List<string> hidden = new List<string>();
+            foreach (ToolStripMenuItem item in this.toolbarsToolStripMenuItem.DropDownItems)
+                if (!item.Checked)
+                    hidden.Add(item.Text);
+            Gaia.Properties.Settings.Default.ToolbarsState = string.Join("|", hidden.ToArray());
             Gaia.Properties.Settings.Default.Save();
+        }
+
+        private ToolStripPanel[] ToolStripPanels
+        {
+            get { return new ToolStripPanel[] { this.toolStripContainer1.TopToolStripPanel, this.toolStripContainer1.BottomToolStripPanel, this.toolStripContainer1.LeftToolStripPanel, this.toolStripContainer1.RightToolStripPanel }; }
+        }
+
+        /// <summary>
+        /// Gives a toolbar its checkable item in View > Toolbars; a toolbar named in ToolbarsState
+        /// starts hidden.
+        /// </summary>
+        private void AddToolbarItem(ToolStrip ts)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(ts.Text);
+            item.Tag = ts;
+            item.CheckOnClick = true;
+            item.Checked = Array.IndexOf(Gaia.Properties.Settings.Default.ToolbarsState.Split('|'), ts.Text) < 0;
+            ts.Visible = item.Checked;
+            item.CheckedChanged += delegate
+            {
+                ts.Visible = item.Checked;
+                ArrangeToolStrips();
+            };
+            this.toolbarsToolStripMenuItem.DropDownItems.Add(item);
+        }
+
+        /// <summary>
+        /// Mono parts a tool strip panel into rows once, at its first layout; after that an added
+        /// strip joins the last row and a new size changes no row, so a row comes to hold more than
+        /// the panel's width while the panel, as high as its strips flow, cuts the last rows off.
+        /// Each strip is taken out and added again, in the order of View > Toolbars with the shown
+        /// ones first, so that it joins the row before if it fits there or starts the next; and it
+        /// is laid out again, as Mono leaves its items where the first layout put them.
+        /// </summary>
+        private void ArrangeToolStrips()
+        {
+            foreach (ToolStripPanel panel in this.ToolStripPanels)
+            {
+                List<ToolStrip> strips = new List<ToolStrip>();
+                foreach (bool shown in new bool[] { true, false })
+                    foreach (ToolStripMenuItem item in this.toolbarsToolStripMenuItem.DropDownItems)
+                        if (item.Checked == shown && ((ToolStrip)item.Tag).Parent == panel)
+                            strips.Add((ToolStrip)item.Tag);
+                panel.SuspendLayout();
+                foreach (ToolStrip ts in strips)
+                    panel.Controls.Remove(ts);
+                for (int i = 0; i < strips.Count; i++)
+                {
+                    strips[i].TabIndex = i;
+                    panel.Controls.Add(strips[i]);
+                    strips[i].PerformLayout();
+                }
+                panel.ResumeLayout();
+            }
+            if (this.IsHandleCreated)
+                this.BeginInvoke(new MethodInvoker(PlaceToolStrips));
+        }
+
+        /// <summary>
+        /// Whether each row of a top or bottom panel fits in its width and takes all that fits.
+        /// </summary>
+        private static bool ToolStripRowsFit(ToolStripPanel panel)
+        {
+            int length = -1;
+            foreach (ToolStripPanelRow row in panel.Rows)
+            {
+                if (row.Controls.Length == 0)
+                    continue;
+                if (length >= 0 && length + row.Controls[0].Width <= panel.Width)
+                    return false;
+                length = 0;
+                foreach (Control c in row.Controls)
+                    length += c.Width;
+                if (length > panel.Width && row.Controls.Length > 1)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Puts each strip after the one before it in its row, once the moves of the rows are done.
+        /// Mono may take a strip to be where its row put it while its window stays elsewhere, and
+        /// then does not move it; sent off the panel first, the strip moves to its place.
+        /// </summary>
+        private void PlaceToolStrips()
+        {
+            foreach (ToolStripPanel panel in this.ToolStripPanels)
+            {
+                foreach (ToolStripPanelRow row in panel.Rows)
+                {
+                    Point p = row.Bounds.Location;
+                    foreach (Control c in row.Controls)
+                    {
+                        c.Location = new Point(-32000, -32000);
+                        c.Location = p;
+                        if (panel.Orientation == Orientation.Horizontal)
+                            p.X += c.Width;
+                        else
+                            p.Y += c.Height;
+                    }
+                }
+            }
         }
 
         #endregion  UI State Operations functions ********************************************************************************************
@@ -578,7 +695,7 @@ namespace Gaia
                         ToolStrip ts = o as ToolStrip;
                         if (ts != null)
                         {
-                            this.toolStripContainer1.TopToolStripPanel.Controls.Add(ts);
+                            AddToolStrip(this.toolStripContainer1.TopToolStripPanel, ts);
                         }
                         else
                         {
@@ -587,7 +704,7 @@ namespace Gaia
                             {
                                 foreach (ToolStrip ts1 in tsl)
                                 {
-                                    this.toolStripContainer1.TopToolStripPanel.Controls.Add(ts1);
+                                    AddToolStrip(this.toolStripContainer1.TopToolStripPanel, ts1);
                                 }
                             }
                         }
@@ -604,7 +721,7 @@ namespace Gaia
                         ToolStrip ts = o as ToolStrip;
                         if (ts != null)
                         {
-                            this.toolStripContainer1.BottomToolStripPanel.Controls.Add(ts);
+                            AddToolStrip(this.toolStripContainer1.BottomToolStripPanel, ts);
                         }
                         else
                         {
@@ -613,7 +730,7 @@ namespace Gaia
                             {
                                 foreach (ToolStrip ts1 in tsl)
                                 {
-                                    this.toolStripContainer1.BottomToolStripPanel.Controls.Add(ts1);
+                                    AddToolStrip(this.toolStripContainer1.BottomToolStripPanel, ts1);
                                 }
                             }
                         }
@@ -630,7 +747,7 @@ namespace Gaia
                         ToolStrip ts = o as ToolStrip;
                         if (ts != null)
                         {
-                            this.toolStripContainer1.LeftToolStripPanel.Controls.Add(ts);
+                            AddToolStrip(this.toolStripContainer1.LeftToolStripPanel, ts);
                         }
                         else
                         {
@@ -639,7 +756,7 @@ namespace Gaia
                             {
                                 foreach (ToolStrip ts1 in tsl)
                                 {
-                                    this.toolStripContainer1.LeftToolStripPanel.Controls.Add(ts1);
+                                    AddToolStrip(this.toolStripContainer1.LeftToolStripPanel, ts1);
                                 }
                             }
                         }
@@ -656,7 +773,7 @@ namespace Gaia
                         ToolStrip ts = o as ToolStrip;
                         if (ts != null)
                         {
-                            this.toolStripContainer1.RightToolStripPanel.Controls.Add(ts);
+                            AddToolStrip(this.toolStripContainer1.RightToolStripPanel, ts);
                         }
                         else
                         {
@@ -665,7 +782,7 @@ namespace Gaia
                             {
                                 foreach (ToolStrip ts1 in tsl)
                                 {
-                                    this.toolStripContainer1.RightToolStripPanel.Controls.Add(ts1);
+                                    AddToolStrip(this.toolStripContainer1.RightToolStripPanel, ts1);
                                 }
                             }
                         }
@@ -783,6 +900,16 @@ namespace Gaia
             this.statusStrip1.ResumeLayout(true);
             this.toolStripContainer1.ResumeLayout(true);
             this.ResumeLayout(true);
+            ArrangeToolStrips();
+        }
+
+        /// <summary>
+        /// Adds a plug-in's strip to a panel after the strips there, with its item in View > Toolbars.
+        /// </summary>
+        private void AddToolStrip(ToolStripPanel panel, ToolStrip ts)
+        {
+            panel.Controls.Add(ts);
+            AddToolbarItem(ts);
         }
 
         /// <summary>

@@ -72,12 +72,13 @@ namespace Gaia
             this.multiMap1.MouseEnter += new EventHandler(this.multiMap1_MouseEnter);
             // Mono lays a strip in the container's side panel out in a row; the bookmarks stand in a column.
             this.toolStripBookmarks.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
-            // Mono wraps the top strips while the form is first laid out; once shown, they go back
-            // to the places the designer gave them.
-            this.Shown += delegate
+            // Mono wraps the top strips while the form is first laid out; once shown, and at each
+            // new size, they are placed again in the rows they fit.
+            this.Shown += delegate { ArrangeToolStrips(); };
+            this.toolStripContainer1.SizeChanged += delegate
             {
-                this.toolStripNoteTools.Location = new Point(268, 0);
-                this.toolStripGSFTools.Location = new Point(380, 0);
+                if (!ToolStripRowsFit(this.toolStripContainer1.TopToolStripPanel) || !ToolStripRowsFit(this.toolStripContainer1.BottomToolStripPanel))
+                    ArrangeToolStrips();
             };
 
             gaiaTitle = this.Text;

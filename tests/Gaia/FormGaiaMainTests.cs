@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -221,6 +223,78 @@ namespace DraneVio.Tests.Gaia
                 Get<ToolStripButton[]>(restarted, "toolStripButtonBookmarks")[1].PerformClick();
                 AssertBox(marked, map.BBox);
                 Assert.Equal("EPSG:4326", map.BBox.CRS.GetSRS());
+            }
+        }
+
+        private static ApplicationSettingsBase Settings
+        {
+            get { return (ApplicationSettingsBase)typeof(FormGaiaMain).Assembly.GetType("Gaia.Properties.Settings").GetProperty("Default").GetValue(null, null); }
+        }
+
+        [Fact]
+        public void PlugInInThePerUserFolderIsListedAndTheExtendersDialogShowsTheSavedChoice()
+        {
+            // the folder the README names; an ignored plug-in is listed without being loaded
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Example Vendor", "Gaia 3", "Extenders");
+            bool made = !Directory.Exists(folder);
+            string plugIn = Path.Combine(Directory.CreateDirectory(folder).FullName, "Plug17Test.dll");
+            File.WriteAllText(plugIn, "");
+            object ignored = Settings["ExtendersIgnore"];
+            try
+            {
+                Settings["ExtendersIgnore"] = "Plug17Test";
+                Type manager = typeof(FormGaiaMain).Assembly.GetType("Gaia.ExtendersManager");
+                manager.GetMethod("Init").Invoke(null, null);
+                IList extenders = (IList)manager.GetProperty("Extenders", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null, null);
+                int index = -1;
+                for (int i = 0; i < extenders.Count; i++)
+                    if ((string)extenders[i].GetType().GetField("Filename").GetValue(extenders[i]) == plugIn)
+                        index = i;
+                Assert.True(index >= 0, "the plug-in in the per-user folder was not found");
+
+                // taken back in the dialog and saved with OK, it shows checked when the dialog opens again
+                Settings["ExtendersIgnore"] = "";
+                using (Form dialog = (Form)Activator.CreateInstance(typeof(FormGaiaMain).Assembly.GetType("Gaia.FormExtenders"), true))
+                    Assert.True(Get<CheckedListBox>(dialog, "checkedListBoxExtenders").GetItemChecked(index));
+            }
+            finally
+            {
+                Settings["ExtendersIgnore"] = ignored;
+                File.Delete(plugIn);
+                if (made)
+                    Directory.Delete(folder);
+            }
+        }
+
+        [Fact]
+        public void ToolbarHiddenInTheViewMenuStaysHiddenAfterARestart()
+        {
+            object state = Settings["ToolbarsState"];
+            try
+            {
+                ToolStripMenuItem notes = null;
+                foreach (ToolStripMenuItem item in Get<ToolStripMenuItem>(form, "toolbarsToolStripMenuItem").DropDownItems)
+                    if (item.Text == "Notes Tools")
+                        notes = item;
+                notes.PerformClick();
+                Assert.False(notes.Checked);
+                // as closing the main window does
+                Call(form, "GetUIStateToSettings");
+
+                using (FormGaiaMain restarted = new FormGaiaMain(new string[0]))
+                {
+                    restarted.Show();
+                    Assert.False(Get<ToolStrip>(restarted, "toolStripNoteTools").Visible);
+                    Assert.True(Get<ToolStrip>(restarted, "toolStripMapTools").Visible);
+                    ToolStripItemCollection items = Get<ToolStripMenuItem>(restarted, "toolbarsToolStripMenuItem").DropDownItems;
+                    Assert.Equal(5, items.Count);
+                    Assert.False(((ToolStripMenuItem)items[1]).Checked);
+                }
+            }
+            finally
+            {
+                Settings["ToolbarsState"] = state;
+                Settings.Save();
             }
         }
     }
