@@ -270,6 +270,37 @@ namespace DraneVio.Drawing
             return graphicsPoints;
         }
         /// <summary>
+        /// Adds the part of a ring that lies in the rectangle to the path as a figure of its own,
+        /// cutting the ring at each side of the rectangle in turn (Sutherland-Hodgman).
+        /// </summary>
+        private static void addClippedPolygon(GraphicsPath path, Point[] points, Rectangle r)
+        {
+            List<PointF> ring = new List<PointF>(Array.ConvertAll(points, pt => (PointF)pt));
+            double[] sides = { r.Left, r.Top, r.Right, r.Bottom };
+            for (int side = 0; side < 4 && ring.Count > 0; side++)
+            {
+                // sides 0 and 2 bound x, 1 and 3 bound y; the first two keep what is beyond them
+                bool isX = side % 2 == 0;
+                double sign = side < 2 ? 1 : -1;
+                List<PointF> input = ring;
+                ring = new List<PointF>();
+                for (int i = 0; i < input.Count; i++)
+                {
+                    PointF a = input[(i + input.Count - 1) % input.Count], b = input[i];
+                    double da = sign * ((isX ? a.X : a.Y) - sides[side]), db = sign * ((isX ? b.X : b.Y) - sides[side]);
+                    if ((da >= 0) != (db >= 0))
+                    {
+                        double t = da / (da - db);
+                        ring.Add(new PointF((float)(a.X + t * ((double)b.X - a.X)), (float)(a.Y + t * ((double)b.Y - a.Y))));
+                    }
+                    if (db >= 0)
+                        ring.Add(b);
+                }
+            }
+            if (ring.Count >= 3)
+                path.AddPolygon(ring.ToArray());
+        }
+        /// <summary>
         /// The graphics transform kept by <see cref="SaveTransform"/> while an ellipse is drawn rotated.
         /// </summary>
         [NonSerialized]
@@ -315,18 +346,23 @@ namespace DraneVio.Drawing
                 int x = ct.TransformToImage(p.Exterior.Points[0]).X;
                 int y = ct.TransformToImage(p.Exterior.Points[0]).Y;
                 graphicsPoints = getGraphicsPointsCollection(p.Exterior, ct);
+                // Each ring is cut to the clip bounds, widened so that the cut edges and their
+                // outline stay out of sight: libgdiplus fills a path whose points lie millions of
+                // pixels away as if it covered the image.
+                int margin = 2 + (this.serializablePen.Pen == null ? 0 : (int)this.serializablePen.Pen.Width);
+                bounds.Inflate(margin, margin);
 
                 // The exterior ring and each interior ring are added to one path as separate
                 // figures, so the interior rings form holes under GDI+'s default alternate fill
                 // mode.
                 GraphicsPath g = new GraphicsPath();
-                g.AddPolygon(graphicsPoints);
+                addClippedPolygon(g, graphicsPoints, bounds);
                 g.StartFigure();
 
                 foreach (LinearRing l in p.Interior)
                 {
                     graphicsPoints = getGraphicsPointsCollection(l, ct);
-                    g.AddPolygon(graphicsPoints);
+                    addClippedPolygon(g, graphicsPoints, bounds);
                 }
                 // The path is filled as it is, the graphics clipping it to the image: libgdiplus
                 // cannot make a region of a path much larger than the image.

@@ -124,6 +124,14 @@ namespace DraneVio.Tests.Drawing
             }
             Assert.Equal(Color.White.ToArgb(), image.GetPixel(50, 150).ToArgb());
             Assert.Equal(Color.Lime.ToArgb(), image.GetPixel(150, 50).ToArgb());
+            // a million pixels a unit: the park's corners lie far beyond the range that libgdiplus fills right
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                renderer.Draw(g, Layer(Feature(park, null)), new CoordinatesTransform(new BoundingBox(70 - 1e-4, 70 - 1e-4, 70 + 1e-4, 70 + 1e-4), 200, 200));
+            }
+            Assert.Equal(Color.White.ToArgb(), image.GetPixel(50, 150).ToArgb());
+            Assert.Equal(Color.Lime.ToArgb(), image.GetPixel(150, 50).ToArgb());
         }
 
         [Fact]
