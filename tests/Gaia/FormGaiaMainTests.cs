@@ -107,6 +107,18 @@ namespace DraneVio.Tests.Gaia
             "<app:geom><gml:LineString><gml:coordinates>5,44 8,46 10,48</gml:coordinates></gml:LineString></app:geom></app:river></gml:featureMember>" +
             "</wfs:FeatureCollection>";
 
+        /// <summary>
+        /// Adds a note to My Notes as the form's Add Note does.
+        /// </summary>
+        private void AddNote(string text, SymbolNote symbol, double x, double y)
+        {
+            ItemNote note = new ItemNote();
+            note.Text = text;
+            note.Symbol = symbol;
+            note.Geometry = new ItemGeometry(new DraneVio.Geometries.Point(x, y));
+            Call(form, "AddNoteEntity", note, Get<NotesContainer>(form, "notesContainerMyNotes"), Get<ContextMenuStrip>(form, "contextMenuStripMyNoteEntity"), false);
+        }
+
         private static void WaitForData(GeoObject go)
         {
             for (int i = 0; i < 100 && !go.HasData() && !go.IsError; i++)
@@ -234,11 +246,7 @@ namespace DraneVio.Tests.Gaia
             GeoObject go = FormAddLayer.CreateLayerFromFile(Write("rivers.gml", Gml));
             Call(form, "formAddLayer_AddLayer", form, new AddLayerEventArgs(go));
             WaitForData(go);
-            ItemNote note = new ItemNote();
-            note.Text = "Bridge";
-            note.Symbol = new SymbolNote();
-            note.Geometry = new ItemGeometry(new DraneVio.Geometries.Point(6, 45));
-            Call(form, "AddNoteEntity", note, Get<NotesContainer>(form, "notesContainerMyNotes"), Get<ContextMenuStrip>(form, "contextMenuStripMyNoteEntity"), false);
+            AddNote("Bridge", new SymbolNote(), 6, 45);
             Map.BBox = new BoundingBox(5, 44, 7, 46, "EPSG:4326");
             BoundingBox view = Map.BBox.Clone() as BoundingBox;
             string gsf = Path.Combine(dir, "session.gsf");
@@ -267,13 +275,9 @@ namespace DraneVio.Tests.Gaia
             Color[] colors = { Color.Yellow, Color.Lime };
             for (int i = 0; i < 2; i++)
             {
-                ItemNote note = new ItemNote();
-                note.Text = "";
                 SymbolNote symbol = new SymbolNote();
                 symbol.BrushColor = colors[i];
-                note.Symbol = symbol;
-                note.Geometry = new ItemGeometry(new DraneVio.Geometries.Point(i * 25, -15));
-                Call(form, "AddNoteEntity", note, Get<NotesContainer>(form, "notesContainerMyNotes"), Get<ContextMenuStrip>(form, "contextMenuStripMyNoteEntity"), false);
+                AddNote("", symbol, i * 25, -15);
             }
             Call(form, "UpdateMapWithExternalLayers");
 
@@ -302,11 +306,7 @@ namespace DraneVio.Tests.Gaia
         [Fact]
         public void NotesExportedToGsfOpenAtTheirView()
         {
-            ItemNote note = new ItemNote();
-            note.Text = "Bridge";
-            note.Symbol = new SymbolNote();
-            note.Geometry = new ItemGeometry(new DraneVio.Geometries.Point(6, 45));
-            Call(form, "AddNoteEntity", note, Get<NotesContainer>(form, "notesContainerMyNotes"), Get<ContextMenuStrip>(form, "contextMenuStripMyNoteEntity"), false);
+            AddNote("Bridge", new SymbolNote(), 6, 45);
             Map.BBox = new BoundingBox(5, 44, 7, 46, "EPSG:4326");
             BoundingBox view = Map.BBox.Clone() as BoundingBox;
             string gsf = Path.Combine(dir, "notes.gsf");
