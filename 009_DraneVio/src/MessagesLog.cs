@@ -114,7 +114,18 @@ namespace DraneVio
 
         public static void Add(Stream response, IHandler sender, long requestId)
         {
-            Add(new StreamReader(response).ReadToEnd(), sender, requestId);
+            string text;
+            try
+            {
+                text = new StreamReader(response).ReadToEnd();
+            }
+            catch (Exception e)
+            {
+                // The handlers log the response after a failed read, often from their pool
+                // threads, where the stream may be closed or broken already.
+                text = "The response could not be read: " + e.Message;
+            }
+            Add(text, sender, requestId);
         }
 
         private static string SenderText(IHandler sender, long requestId)

@@ -562,11 +562,6 @@ namespace DraneVio.Content.OGC.WCS
                     if (streamResponse != null)
                         MessagesLog.Add(streamResponse, this as IHandler, 0);
                 }
-                catch
-                {
-                    // The response may be closed already (DataWCS reads it to the end), and a
-                    // failure here would escape the pool thread.
-                }
                 finally
                 {
                     // This sits in a finally so the state is still marked Error if logging fails.
