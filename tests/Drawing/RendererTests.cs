@@ -138,16 +138,21 @@ namespace DraneVio.Tests.Drawing
         public void StyledRendererDrawsEachFeatureWithItsStyle()
         {
             ItemMember pointStyle = Member("Style", Member("Symbol", Element("Shape", 4)));
-            ItemMember lineStyle = Member("Style", Member("Pen", Element("Pattern", 10002), Element("Color", Color.Blue.ToArgb())));
+            ItemMember lineStyle = Member("Style", Member("Pen", Element("Color", Color.Blue.ToArgb())));
             ItemMember areaStyle = Member("Style", Member("Brush", Element("Pattern", 20000), Element("Forecolor", Color.Lime.ToArgb())));
             RendererStyledFeatures renderer = new RendererStyledFeatures();
             renderer.SymbolPoints.DrawBrush = new SolidBrush(Color.Red);
-            Bitmap image = Draw(renderer, Layer(Feature(new Point(80, 20), null), Feature(new Point(20, 40), pointStyle), Feature(Line(), lineStyle), Feature(Square(), areaStyle)));
+            LineString path = new LineString();
+            path.AddCoord(10, 25);
+            path.AddCoord(40, 25);
+            // Features with no style, drawn after styled ones, keep the layer's own symbols.
+            Bitmap image = Draw(renderer, Layer(Feature(new Point(20, 40), pointStyle), Feature(Line(), lineStyle), Feature(Square(), areaStyle), Feature(new Point(80, 20), null), Feature(path, null)));
 
             AssertColour(Color.LightBlue, image, 20, 40);
             AssertColour(Color.Blue, image, 50, 10);
             AssertColour(Color.Lime, image, 70, 70);
             AssertColour(Color.Red, image, 80, 20);
+            AssertColour(Color.Black, image, 30, 25);
             AssertColour(Color.White, image, 30, 30);
             AssertColour(Color.White, image, 45, 70);
         }

@@ -134,8 +134,19 @@ namespace DraneVio.Tests.Readers
             ItemList features = Features("fence.dxf");
 
             Assert.Equal(2, features.Count);
-            AssertPoint(4, 1, ((LineString)Geometry(features[0], 0)).Points[1]);
+            LineString fence = (LineString)Geometry(features[0], 0);
+            Assert.Equal(2, fence.Points.Count);
+            AssertPoint(4, 1, fence.Points[1]);
             AssertPoint(5, 6, ((LineString)Geometry(features[1], 0)).Points[1]);
+        }
+
+        [Fact]
+        public void ClosedDxfPolylinesAreDrawnWithTheirClosingSide()
+        {
+            Write("plots.dxf", "0|SECTION|2|ENTITIES|0|LWPOLYLINE|90|4|70|1|10|1|20|1|10|5|20|1|10|5|20|5|10|1|20|5|" +
+                "0|POLYLINE|70|1|0|VERTEX|10|6|20|6|0|VERTEX|10|9|20|6|0|VERTEX|10|9|20|9|0|VERTEX|10|6|20|9|0|SEQEND|0|ENDSEC|0|EOF|");
+            Assert.NotEqual(Color.White.ToArgb(), DrawnAt("plots.dxf", 1, 3).ToArgb());
+            Assert.NotEqual(Color.White.ToArgb(), DrawnAt("plots.dxf", 6, 7.5).ToArgb());
         }
 
         private Color DrawnAt(string file, double x, double y)
