@@ -46,7 +46,6 @@ namespace DraneVio.Content.MapInfo.MIF
             try
             {
                 reader.ReadFileHeader(ref output);
-                bool bounded = output.BBox != null;
                 if (File.Exists(midFile))
                     midReader.Open(midFile);
 
@@ -62,12 +61,11 @@ namespace DraneVio.Content.MapInfo.MIF
                         ReadMidRow(midReader.ReadNextLine(), reader, feature);
                     reader.ReadRecContent(ref feature, i);
                     output.Features.Add(feature);
-                    // Without a Bounds clause the layer's extent is the union of its geometries'
-                    // extents, as for KML.
-                    if (!bounded)
-                        foreach (ItemGeometry geometry in FeatureAnalysis.GetAllGeometries(feature) ?? new List<ItemGeometry>())
-                            output.BBox += geometry.GeometryObject.Extent;
                 }
+                // Without a Bounds clause the layer's extent is the union of its geometries'
+                // extents, as for KML.
+                if (output.BBox == null)
+                    output.BBox = FeatureAnalysis.GetBoundingBox(output.Features);
             }
             finally
             {

@@ -59,10 +59,9 @@ namespace DraneVio.Content.GoogleEarth.KmlKmz
                     feature.Items.Add(style);
 
                 output.Features.Add(member);
-                // The layer's extent is the union of its geometries' extents, in EPSG:4326.
-                foreach (ItemGeometry geometry in FeatureAnalysis.GetAllGeometries(feature))
-                    output.BBox += geometry.GeometryObject.Extent;
             }
+            // The layer's extent is the union of its geometries' extents, in EPSG:4326.
+            output.BBox = FeatureAnalysis.GetBoundingBox(output.Features);
             if (output.BBox != null)
                 output.BBox.CRS.SetToLatLong();
         }
