@@ -36,6 +36,17 @@ namespace DraneVio.Content.Autodesk.DXF
         }
 
         /// <summary>
+        /// Repeats the first point of a closed outline at its end, as the symbols draw the points as
+        /// they stand. An open line, or a ring of fewer than three points, stays as read.
+        /// </summary>
+        /// <param name="line">The line read from a polyline entity.</param>
+        public static void CloseRing(LineString line)
+        {
+            if (line is LinearRing && line.Points.Count > 2 && !line.IsClosed)
+                line.Complete();
+        }
+
+        /// <summary>
         /// Reads a three double value tuple from the input data stream.
         /// </summary>
         /// <param name="reader">The DXF data element reader helper class to get the input data from</param>

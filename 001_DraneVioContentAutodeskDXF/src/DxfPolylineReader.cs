@@ -78,10 +78,7 @@ namespace DraneVio.Content.Autodesk.DXF
                 }
             }
 
-            // A closed outline repeats its first point at the end, as the symbols draw the points as
-            // they stand.
-            if (line is LinearRing && line.Points.Count > 2 && !line.IsClosed)
-                line.Complete();
+            CommonDxfTasks.CloseRing(line);
             geometryItem.GeometryObject = line;
             if (geometryItem.GeometryObject is LinearRing)
                 geometryItem.Name = "LinearRing";
