@@ -53,14 +53,14 @@ namespace DraneVio.Content.Autodesk.DXF
                         ellipse = null; ellipse = new Arc();
                     }
 
-                    double deltaX = center.X - majorAxisStart.X;
+                    double deltaX = majorAxisStart.X;
                     double absoluteDeltaX = deltaX;
                     if (deltaX < 0.0)
                     {
                         absoluteDeltaX = -absoluteDeltaX;
                     }
                     
-                    double deltaY = center.Y - majorAxisStart.Y;
+                    double deltaY = majorAxisStart.Y;
                     double absoluteDeltaY = deltaY;
                     if (deltaY < 0.0)
                     {
@@ -84,13 +84,13 @@ namespace DraneVio.Content.Autodesk.DXF
                         ellipse.UpperRight = new Point(center.X + squaredMinorAxis, center.Y + squaredMajorAxis, center.Z);
                         break;
                     }
-                    double rotationAngle = -Math.Atan(absoluteDeltaY / absoluteDeltaX);
+                    double rotationAngle = -Math.Atan(deltaY / deltaX);
                     ellipse.Rotation = (rotationAngle * 360.0)/ (2 * Math.PI);
  
                    // Major and/or minor axis either or both can be vertically or horiontally oriented.
-                    double halfWidthMajorAxis = Math.Abs(squaredMajorAxis * Math.Sin(rotationAngle));
-                    double halfWidthMinorAxis = Math.Abs(squaredMinorAxis * Math.Cos(rotationAngle));
-                    double halfHeightMajorAxis = Math.Abs(squaredMajorAxis * Math.Cos(rotationAngle));
+                    double halfWidthMajorAxis = Math.Abs(squaredMajorAxis * Math.Cos(rotationAngle));
+                    double halfWidthMinorAxis = Math.Abs(squaredMinorAxis * Math.Sin(rotationAngle));
+                    double halfHeightMajorAxis = Math.Abs(squaredMajorAxis * Math.Sin(rotationAngle));
                     double halfHeightMinorAxis = Math.Abs(squaredMinorAxis * Math.Cos(rotationAngle));
 
                     // Get the larger of each, that gives the full dimensions of the enclosing extents rectangle.
