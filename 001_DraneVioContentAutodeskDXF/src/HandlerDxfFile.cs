@@ -71,6 +71,10 @@ namespace DraneVio.Content.Autodesk.DXF
             // Any read still in progress is aborted first so two reads never share the stream or
             // the feature set.
             Abort();
+            if (TestState.IsWorking(this.state))
+            {
+                throw new ApplicationException("A previous read is still in progress, cannot read.");
+            }
 
             try
             {
