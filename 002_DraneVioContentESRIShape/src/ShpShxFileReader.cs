@@ -679,19 +679,25 @@ namespace DraneVio.Content.ESRI.Shape
                         multiPolys.Add(poly);
                     }
 
-                    // A hole that lies inside several outer rings is added to each and counted
-                    // more than once, so the count check compares totals only.
+                    // A hole that lies inside several outer rings is added only to the innermost
+                    // of them, so each hole is counted once.
                     int counter = 0;
                     //find inner polygons within each outer polygon
-                    foreach (Polygon poly in multiPolys)
+                    foreach (LinearRing ring in ccwPolygons)
                     {
-                        foreach (LinearRing ring in ccwPolygons)
+                        Polygon owner = null;
+                        foreach (Polygon poly in multiPolys)
                         {
-                            if (IsLocationInRing(poly.Exterior, ring.FromPoint.X, ring.FromPoint.Y))
+                            if (IsLocationInRing(poly.Exterior, ring.FromPoint.X, ring.FromPoint.Y) &&
+                                (owner == null || IsLocationInRing(owner.Exterior, poly.Exterior.FromPoint.X, poly.Exterior.FromPoint.Y)))
                             {
-                                poly.Interior.Add(ring);
-                                counter++;
+                                owner = poly;
                             }
+                        }
+                        if (owner != null)
+                        {
+                            owner.Interior.Add(ring);
+                            counter++;
                         }
                     }
                     if (counter != ccwPolygons.Count)
