@@ -196,7 +196,8 @@ namespace DraneVio.Content.MapInfo.MIF
             //Symbology
             ItemMember symbologyMember = new ItemMember();
             symbologyMember.Parent = output;
-            this.ReadGeoSymbology(ref symbologyMember);
+            if (geometryMember.Name != "Collection" || geometryMember.Items.Count == 0)
+                this.ReadGeoSymbology(ref symbologyMember);
             // The Style member is attached only when at least one clause was read, so records
             // without style get no empty Style entry.
             if (symbologyMember.Items.Count > 0)
@@ -947,6 +948,7 @@ namespace DraneVio.Content.MapInfo.MIF
             // This relies on ReadRecContent having just added the Geometry member as the last item
             // of output.
             ItemMember lastGeometry = output.Items[output.Items.Count - 1] as ItemMember;
+            elemGeometry.GeometryObject = line;
             elemGeometry.Parent = lastGeometry;
             lastGeometry.Items.Add(elemGeometry);
 
