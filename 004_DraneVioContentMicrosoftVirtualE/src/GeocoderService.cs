@@ -111,9 +111,9 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
             Latitude = 0.0;
             Longitude = 0.0;
 
-            // The address is joined into the form body as it stands, so an '&' or '=' in it
-            // changes the fields that are sent.
-            string searchParams = "a=&b=" + Address + "&c=0.0&d=0.0&e=0.0&f=0.0&g=&i=&r=0";
+            // The address is escaped before it is joined into the form body, so characters such as
+            // '&' or '=' stay part of the address field.
+            string searchParams = "a=&b=" + Uri.EscapeDataString(Address ?? string.Empty) + "&c=0.0&d=0.0&e=0.0&f=0.0&g=&i=&r=0";
             string response = DoSearchRequest(searchParams);
 
             // DoSearchRequest returns an empty string when a WebException occurs, so a network
