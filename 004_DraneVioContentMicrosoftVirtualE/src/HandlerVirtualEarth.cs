@@ -487,7 +487,8 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 				if (resp != null && resp.ContentType.Contains("image"))
 				{
 					using (Stream stream = resp.GetResponseStream())
-						img = new System.Drawing.Bitmap(stream);
+					using (Bitmap decoded = new System.Drawing.Bitmap(stream))
+						img = new System.Drawing.Bitmap(decoded);
 				}
 			}
 			return img;
