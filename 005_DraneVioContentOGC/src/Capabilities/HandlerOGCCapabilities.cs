@@ -137,9 +137,12 @@ namespace DraneVio.Content.OGC.Capabilities
                 this.Progress++;
                 this.httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), this.requestState);
                 // In synchronous mode the caller blocks until the callback sets allDone, whether
-                // it succeeded or failed.
-                if (this.Synchronous)
-                    this.allDone.WaitOne();
+                // it succeeded or failed, or until Timeout elapses.
+                if (this.Synchronous && !this.allDone.WaitOne(this.Timeout, false))
+                {   // The request did not finish within the timeout; it is cut and marked failed.
+                    this.Abort();
+                    this.state = ThreadStates.FAILED;
+                }
             }
             catch (Exception e)
             {   this.Abort();
@@ -223,6 +226,10 @@ namespace DraneVio.Content.OGC.Capabilities
                 WebRequest webrequest = request.request;
                 try
                 {   request.httpResponse = (HttpWebResponse)(webrequest.EndGetResponse(result));
+                }
+                catch (WebException wex)
+                {   if (wex.Response != null) wex.Response.Close();
+                    throw;
                 }
                 catch
                 {   if (request.httpResponse == null)
