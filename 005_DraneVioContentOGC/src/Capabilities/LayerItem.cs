@@ -145,10 +145,10 @@ namespace DraneVio.Content.OGC.Capabilities
                 {   if (parentSrsTable.ContainsKey(newSRS.ToUpper()))
                         return; // no need to add
                     else
-                        this.srsTable = new Dictionary<string, bool>(parentSrsTable);
+                        this.srsTable = new Dictionary<string, bool>(parentSrsTable, StringComparer.OrdinalIgnoreCase);
                 }
                 else
-                    this.srsTable = new Dictionary<string, bool>();
+                    this.srsTable = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
             }
             try
             { this.srsTable.Add(newSRS, true); }
