@@ -12,11 +12,11 @@ namespace DraneVio.Content.OGC.Capabilities
     {
         static NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat;
         /// <summary>
-        /// Tile matrix sets are keyed by identifier and shared across every call to Parse, because
-        /// the class is static. A set parsed from one document stays visible to later documents
-        /// unless its identifier is reused, and the last set read under an identifier replaces any
-        /// earlier one.
+        /// Tile matrix sets are keyed by identifier. Each call to Parse starts a new dictionary on
+        /// the calling thread, so a set parsed from one document is not visible to other documents,
+        /// and the last set read under an identifier replaces any earlier one.
         /// </summary>
+        [ThreadStatic]
         static Dictionary<string, DraneVio.Content.OGC.WMTS.TileMatrixSet> tileMatrixSets = new Dictionary<string, DraneVio.Content.OGC.WMTS.TileMatrixSet>();
 
         /// <summary>
@@ -30,6 +30,7 @@ namespace DraneVio.Content.OGC.Capabilities
             // leaves the reader on the closing tag of its own element, so this outer loop carries
             // on with the next sibling.
             XmlTextReader reader = new XmlTextReader(stream);
+            tileMatrixSets = new Dictionary<string, DraneVio.Content.OGC.WMTS.TileMatrixSet>();
             // A null resolver keeps the reader from fetching external DTDs or entities that the
             // document references.
             reader.XmlResolver = null;
@@ -823,7 +824,7 @@ namespace DraneVio.Content.OGC.Capabilities
             // attribute give false.
             data.SupportSLD = (reader.GetAttribute("SupportSLD") == "1");
             data.UserLayer = (reader.GetAttribute("UserLayer") == "1");
-            data.UserLayer = (reader.GetAttribute("UserStyle") == "1");
+            data.UserStyle = (reader.GetAttribute("UserStyle") == "1");
             data.RemoteWFS = (reader.GetAttribute("RemoteWFS") == "1");
         }
 
@@ -1490,6 +1491,11 @@ namespace DraneVio.Content.OGC.Capabilities
                             // The value is reset so that a box from an earlier element cannot be
                             // reused when this one fails to parse.
                             bbox = null;
+                            string crs = reader.GetAttribute("SRS");
+                            if (crs == null)
+                                crs = reader.GetAttribute("srsName");
+                            if (crs == null)
+                                crs = reader.GetAttribute("crs");
                             try
                             {
                                 double minx = double.Parse(reader.GetAttribute("minx"), nfi);
@@ -1515,9 +1521,6 @@ namespace DraneVio.Content.OGC.Capabilities
                             }
                             if (bbox != null)
                             {
-                                string crs = reader.GetAttribute("SRS");
-                                if (crs == null)
-                                    crs = reader.GetAttribute("srsName");
                                 bbox.CRS.SetSRS(crs);
                                 layer.AddBoundingBox(bbox);
                                 if (layer.LLBoundingBox == null && bbox.CRS.GetSpatialReferenceId() == 4326)
@@ -1797,7 +1800,7 @@ namespace DraneVio.Content.OGC.Capabilities
                         case "boundingbox":
                             tileMatrixSet.BBox = ParseWGS84BoundingBox(reader);
                             if (tileMatrixSet.BBox != null && reverseCoords)
-                                tileMatrixSet.BBox = new BoundingBox(tileMatrixSet.BBox.MaxX, tileMatrixSet.BBox.MaxY, tileMatrixSet.BBox.MinX, tileMatrixSet.BBox.MinY);
+                                tileMatrixSet.BBox = new BoundingBox(tileMatrixSet.BBox.MinY, tileMatrixSet.BBox.MinX, tileMatrixSet.BBox.MaxY, tileMatrixSet.BBox.MaxX);
                             break;
                         case "tilematrix":
                             // The reverseCoords value in effect when each TileMatrix starts is the
@@ -1840,7 +1843,7 @@ namespace DraneVio.Content.OGC.Capabilities
                             // here after the fact. It can also come after the CRS element and be
                             // swapped at parse time. Either way it is swapped once.
                             if (tileMatrixSet.BBox != null && reverseCoords)
-                                tileMatrixSet.BBox = new BoundingBox(tileMatrixSet.BBox.MaxX, tileMatrixSet.BBox.MaxY, tileMatrixSet.BBox.MinX, tileMatrixSet.BBox.MinY);
+                                tileMatrixSet.BBox = new BoundingBox(tileMatrixSet.BBox.MinY, tileMatrixSet.BBox.MinX, tileMatrixSet.BBox.MaxY, tileMatrixSet.BBox.MaxX);
 
                             break;
                     }
@@ -2083,6 +2086,15 @@ namespace DraneVio.Content.OGC.Capabilities
                         newvalue = reader.GetAttribute("height");
                         if (newvalue != null)
                             legend.Height = int.Parse(newvalue, nfi);
+                        if (reader.IsEmptyElement)
+                        {
+                            // A self-closing LegendURL (WMTS) carries its address and format as
+                            // attributes and has no end tag.
+                            legend.Address = reader.GetAttribute("href", "http://www.w3.org/1999/xlink");
+                            legend.Format = reader.GetAttribute("format");
+                            style.Legends.Add(legend);
+                            includeLegend = false;
+                        }
                     }
                     else if (includeLegend && element == "onlineresource") // wms 1.3.
                         legend.Address = reader.GetAttribute("href", "http://www.w3.org/1999/xlink");
