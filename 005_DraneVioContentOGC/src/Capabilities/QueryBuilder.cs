@@ -45,6 +45,10 @@ namespace DraneVio.Content.OGC.Capabilities
                         sbQuery.Append(source.Version);
                         sbQuery.Append("/");
                     }
+                    else
+                    {
+                        sbQuery.Append("/");
+                    }
                     sbQuery.Append("WMTSCapabilities.xml");
                 }
             }
