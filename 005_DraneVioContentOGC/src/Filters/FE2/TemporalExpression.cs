@@ -22,6 +22,9 @@ namespace DraneVio.Content.OGC.Filters.FE2
 		public string GetXml()
 		{
 			string value = Value;
+			// A time instant or period is GML markup built from dates, so it is written as is.
+			if (this is LiteralTimeInstantExpression || this is LiteralTimePeriodExpression)
+				return "<fes:Literal>" + value + "</fes:Literal>";
 
 			// "&" is replaced first so the entities added afterwards are not escaped again. For
 			// example, "a<b" becomes "a&lt;b". A null Value throws here.
