@@ -200,8 +200,8 @@ namespace DraneVio.Content.OGC.Filters
                 if (singleChar != null)
                     filter.SingleChar = singleChar.Value[0];
 
-                // The escape character is read from the attribute named "escape".
-                XmlAttribute escape = node.Attributes["escape"];
+                // The escape character is read from the attribute named "escapeChar", or from "escape" when that is absent.
+                XmlAttribute escape = node.Attributes["escapeChar"] ?? node.Attributes["escape"];
 
                 if (escape != null)
                     filter.EscapeChar = escape.Value[0];
