@@ -592,7 +592,6 @@ namespace DraneVio.Content.OGC.GML
 
 		private static XmlNode GetGML(LinearRing ring, XmlNode node)
 		{
-			XmlDocument gmlDoc;
 			if (node == null)
 			{
 				ItemGeometry item = new ItemGeometry();
@@ -607,13 +606,8 @@ namespace DraneVio.Content.OGC.GML
 				item.Attributes.Add(attr);
 				return GetGML(item);
 			}
-			else if (node is XmlDocument)
-				gmlDoc = node as XmlDocument;
-			else
-				gmlDoc = node.OwnerDocument;
-			// The inner call receives a non-null node, so this branch calls itself again with the
-			// same arguments and never writes the ring's coordinates.
-			return GetGML(ring, gmlDoc);
+			// A ring's coordinates are written as those of a line string.
+			return GetGML((LineString)ring, node);
 		}
 
 		private static XmlNode GetGML(Polygon polygon, XmlNode node)
@@ -813,16 +807,16 @@ namespace DraneVio.Content.OGC.GML
 			// all nested members and rings. A CRS of null means no swap.
 			bool reverseCoords = geometry.CRS != null && CoordinateReferenceSystem.ShouldReverseCoordinates(geometry.CRS);
 
-			// This first GetDimesions call on a collection's first member does not affect the
-			// dimension passed on below, because that value comes only from g. For a collection
-			// that is not a Geometry, dimensions is therefore 0.
+			// A collection that is not a Geometry takes the dimension of its first member; an
+			// empty one gives 0.
+			int dimensions = 0;
 			if (g != null)
-				g.GetDimesions();
+				dimensions = g.GetDimesions();
 			else if (geometry is IList && ((IList)geometry).Count > 0 && ((IList)geometry)[0] is Geometry)
-				((Geometry)((IList)geometry)[0]).GetDimesions();
+				dimensions = ((Geometry)((IList)geometry)[0]).GetDimesions();
 
 			// A dimension count of 0 makes the writers leave out srsDimension and Z.
-			return GetGML3(geometry, node, g == null ? 0 : g.GetDimesions(), reverseCoords);
+			return GetGML3(geometry, node, dimensions, reverseCoords);
 		}
 
 		private static XmlNode GetGML3(IGeometryBase geometry, XmlNode node, int dimensions, bool reverseCoords)
@@ -1046,9 +1040,14 @@ namespace DraneVio.Content.OGC.GML
 		{
 			IGeometryBase geom = item.GeometryObject;
 			bool reverseCoords = geom.CRS != null && CoordinateReferenceSystem.ShouldReverseCoordinates(geom.CRS);
-			// Geometries that are not a Geometry instance get dimension 0, which suppresses
-			// srsDimension and Z output.
-			return GetGML3(item, node, !(geom is Geometry) ? 0 : ((Geometry)geom).GetDimesions(), reverseCoords);
+			// A collection that is not a Geometry takes the dimension of its first member; an
+			// empty one gives 0, which suppresses srsDimension and Z output.
+			int dimensions = 0;
+			if (geom is Geometry)
+				dimensions = ((Geometry)geom).GetDimesions();
+			else if (geom is IList && ((IList)geom).Count > 0 && ((IList)geom)[0] is Geometry)
+				dimensions = ((Geometry)((IList)geom)[0]).GetDimesions();
+			return GetGML3(item, node, dimensions, reverseCoords);
 		}
 
 		private static XmlNode GetGML3(ItemGeometry item, XmlNode node, int dimensions, bool reverseCoords)
@@ -1425,15 +1424,8 @@ namespace DraneVio.Content.OGC.GML
 				}
 				return GetGML3(item, null, dimensions, reverseCoords);
 			}
-			XmlDocument gmlDoc;
-			if (node is XmlDocument)
-				gmlDoc = node as XmlDocument;
-			else
-				gmlDoc = node.OwnerDocument;
-
-			// The inner call receives a non-null node, so this branch calls itself again with the
-			// same arguments and never writes the ring's coordinates.
-			return GetGML3(ring, gmlDoc, dimensions, reverseCoords);
+			// A ring's coordinates are written as those of a line string.
+			return GetGML3((LineString)ring, node, dimensions, reverseCoords);
 		}
 
 		private static XmlNode GetGML3(Polygon polygon, XmlNode node, int dimensions, bool reverseCoords)
