@@ -25,16 +25,16 @@ namespace DraneVio.Content.OGC.GML
             // apply.
             if (cs == '\0') cs = ',';
             if (ts == '\0') ts = ' ';
-            String[] tuples = coordinates.Trim().Split(ts);
+            String[] tuples = coordinates.Trim().Split(ts == ' ' ? new char[] { ' ', '\t', '\r', '\n' } : new char[] { ts }, StringSplitOptions.RemoveEmptyEntries);
             // With reverseCoords the first two ordinates are swapped, so "10,20" adds (20, 10); a
             // third ordinate always stays in place.
             int idx1 = reverseCoords ? 1 : 0;
             int idx2 = reverseCoords ? 0 : 1;
             for (int i = 0; i < tuples.Length; i++)
             {
-                // Tuples with more than three parts use only the first three; an empty tuple from
-                // doubled separators splits to one empty part and fails to parse.
-                String[] list = tuples[i].Trim().Split(cs);
+                // Tuples with more than three parts use only the first three; empty tuples and
+                // values from doubled spaces are dropped by the split.
+                String[] list = cs == ' ' ? tuples[i].Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries) : tuples[i].Trim().Split(cs);
                 if (list.Length == 2) geometry.AddCoord(Double.Parse(list[idx1], nfi), Double.Parse(list[idx2], nfi));
                 else if (list.Length >= 3) geometry.AddCoord(Double.Parse(list[idx1], nfi), Double.Parse(list[idx2], nfi), Double.Parse(list[2], nfi));
                 else if (list.Length == 1) geometry.AddCoord(Double.Parse(list[0], nfi));
@@ -50,7 +50,7 @@ namespace DraneVio.Content.OGC.GML
             }
             // Tokens are read in groups of dimension; a count that is not a multiple makes
             // Double.Parse or the index throw.
-            String[] tuples = coordinates.Trim().Split(' ');
+            String[] tuples = coordinates.Trim().Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             double x, y;
             for (int i = 0; i < tuples.Length; )
             {
