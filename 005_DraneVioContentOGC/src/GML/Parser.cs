@@ -610,6 +610,9 @@ namespace DraneVio.Content.OGC.GML
 							element.Value = reader.Value;
 							element.Prefix = reader.Prefix;
 							element.NamespaceURI = reader.NamespaceURI;
+							// A prefixed id, such as GML 3's gml:id, is taken when there is no fid or id.
+							if (geom.GeometryObject.Id == null && reader.LocalName == "id")
+								geom.GeometryObject.Id = reader.Value;
 
 							geom.Attributes.Add(element);
 						}
@@ -834,7 +837,7 @@ namespace DraneVio.Content.OGC.GML
 								// Marks the field as coming from an attribute.
 								attribField.IsFromAttribute = true;
 								int i1 = row.Fields.IndexOf(attribField);
-								row[i1] = ParseValueByType(reader, attribField.Type);
+								row[i1] = Convert.ChangeType(reader.Value, attribField.Type, nfi);
 							}
 						}
 
@@ -847,6 +850,7 @@ namespace DraneVio.Content.OGC.GML
                                 {
                                     // A geometry field takes the whole geometry found at this
                                     // element; failures are logged and the field is left unset.
+                                    reader.Read();
                                     ItemGeometry geom = ParseGeometry(reader, reverseCoords) as ItemGeometry;
                                     row[i] = geom.GeometryObject;
                                 }
