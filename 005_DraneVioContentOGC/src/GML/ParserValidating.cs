@@ -539,6 +539,8 @@ namespace DraneVio.Content.OGC.GML
 						current.GeometryObject.Id = reader.GetAttribute ("fid");
 						if (current.GeometryObject.Id == null)
 							current.GeometryObject.Id = reader.GetAttribute ("id");
+						if (current.GeometryObject.Id == null)
+							current.GeometryObject.Id = reader.GetAttribute ("id", reader.NamespaceURI);
 						
 						string srsname = reader.GetAttribute ("srsName");
 						if (srsname != null)
