@@ -80,6 +80,12 @@ namespace DraneVio.Content.OGC.WCS
                                     ParseRange(reader);
                                     break;
 
+                                case "Keywords":
+                                    // Keyword children are read by ParseKeywords up to the
+                                    // closing Keywords tag.
+                                    cd.Keywords = ParseKeywords(reader);
+                                    break;
+
                                 default:
                                     break;
                             }
@@ -98,13 +104,6 @@ namespace DraneVio.Content.OGC.WCS
 
                                 case "Abstract":
                                     cd.Abstract = reader.Value;
-                                    break;
-
-                                case "Keywords":
-                                    // ParseKeywords is entered on the first text node after a
-                                    // Keywords start tag, so it reads on from there up to the
-                                    // closing Keywords tag.
-                                    cd.Keywords = ParseKeywords(reader);
                                     break;
 
                                 case "SupportedCRS":
