@@ -168,9 +168,9 @@ namespace DraneVio.Content.OGC.WFS
 
             StringBuilder sb = new StringBuilder("<Query ");
             sb.AppendFormat("typeName=\"{0}\" ", featureType.Name);
-            // BBox and its CRS are read here without a null check, so every query needs a bounding
-            // box with a CRS even when the box filter is off.
-            if (!String.IsNullOrEmpty(source.BBox.CRS.GetSRS())) {
+            // BBox and its CRS may be unset, in which case no srsName is written.
+            if (source.BBox != null && source.BBox.CRS != null &&
+                !String.IsNullOrEmpty(source.BBox.CRS.GetSRS())) {
                 sb.AppendFormat("srsName=\"{0}\" ", source.BBox.CRS.GetSRS());
             }
             // AttributeAnnex is appended inside the open Query tag, so it must be attribute text
