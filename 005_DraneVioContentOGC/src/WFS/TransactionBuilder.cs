@@ -413,6 +413,7 @@ namespace DraneVio.Content.OGC.WFS {
                 List<Content.Features.ItemGeometry> geometries = Content.Features.FeatureAnalysis.GetAllGeometries(feature as Content.Features.ItemMember);
                 if (geometries != null) {
                     foreach (Content.Features.ItemGeometry geometry in geometries) {
+                        int start = xml.Length;
                         try {
                             // A geometry is sent only when its parent element is tagged true; a
                             // null parent is skipped when tags are used.
@@ -434,7 +435,7 @@ namespace DraneVio.Content.OGC.WFS {
                                 }
                                 xml.Append("</Property>");
                             }
-                        } catch { }
+                        } catch { xml.Length = start; }
                     }
                 }
 
