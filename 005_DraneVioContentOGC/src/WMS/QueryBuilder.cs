@@ -77,8 +77,12 @@ namespace DraneVio.Content.OGC.WMS
             }
             if (source.InfoFormat != null)
                 queryString.AppendFormat("&INFO_FORMAT={0}", source.InfoFormat);
-            // X and Y are written in invariant format, for example 10.5.
-            queryString.AppendFormat("&X={0}&Y={1}", source.InfoX.ToString(formatInfo), source.InfoY.ToString(formatInfo));
+            // X and Y (I and J from version 1.3) are written in invariant format, for example 10.5.
+            int[] infoVersionParts = Helper.VersionParts(source.Version);
+            if (infoVersionParts[0] > 1 || infoVersionParts[1] >= 3)
+                queryString.AppendFormat("&I={0}&J={1}", source.InfoX.ToString(formatInfo), source.InfoY.ToString(formatInfo));
+            else
+                queryString.AppendFormat("&X={0}&Y={1}", source.InfoX.ToString(formatInfo), source.InfoY.ToString(formatInfo));
             // FEATURE_COUNT is left out when it is 1.
             if (source.InfoFeatureCount != 1)
                 queryString.AppendFormat("&FEATURE_COUNT={0}", source.InfoFeatureCount.ToString(formatInfo));
@@ -159,9 +163,9 @@ namespace DraneVio.Content.OGC.WMS
                 queryString.Append(x.Value);
             }
             if (source.SLD != null)
-                queryString.AppendFormat("&SLD={0}", source.SLD);
+                queryString.AppendFormat("&SLD={0}", Uri.EscapeDataString(source.SLD));
             if (source.WFS != null)
-                queryString.AppendFormat("&WFS={0}", source.WFS);
+                queryString.AppendFormat("&WFS={0}", Uri.EscapeDataString(source.WFS));
             // QueryAnnex is appended raw, as the last parameter.
             if (source.QueryAnnex != null && source.QueryAnnex != "")
                 queryString.AppendFormat("&{0}", source.QueryAnnex);
