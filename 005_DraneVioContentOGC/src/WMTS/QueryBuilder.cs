@@ -37,7 +37,7 @@ namespace DraneVio.Content.OGC.WMTS
             StringBuilder url = new StringBuilder(baseUrl);
             if (!baseUrl.EndsWith("?") && !baseUrl.EndsWith("&"))
             {
-                url.Append("?");
+                url.Append(baseUrl.Contains("?") ? "&" : "?");
             }
             // Values are appended as they are, with no URL encoding, so names containing "&", "="
             // or spaces pass through unescaped.
