@@ -527,7 +527,7 @@ namespace DraneVio.Content
                                 {
                                     g.DrawImage(tileImage, new Rectangle(tilepos_x, tilepos_y, tilepos_w, nexttilepos_y - tilepos_y),
                                         0, i, tileImage.Width, this.MercatorProjectionCorrection,
-                                        GraphicsUnit.Pixel);
+                                        GraphicsUnit.Pixel, imgAttr);
                                 }
                             }
 
