@@ -74,7 +74,7 @@ namespace DraneVio.Content.Features
 
         public static bool operator ==(ItemGeometry item1, Item item2)
         {
-            // Both items need a non-null GeometryObject, since GetType is called on each.
+            // Items whose GeometryObject is null are equal only when both geometries are null.
             // Geometries whose type is not IComparable only need the same runtime type, while
             // comparable ones must also return 0 from CompareTo.
             return ReferenceEquals(item1, item2) ||
@@ -83,8 +83,10 @@ namespace DraneVio.Content.Features
                 && (object)item2 != null
                 && item2 is ItemGeometry
                 && (Item)item1 == item2
-                && item1.GeometryObject.GetType() == ((ItemGeometry)item2).GeometryObject.GetType()
-                && (!(item1.GeometryObject is IComparable) || ((IComparable)item1.GeometryObject).CompareTo(((ItemGeometry)item2).GeometryObject) == 0)
+                && (item1.GeometryObject == null || ((ItemGeometry)item2).GeometryObject == null
+                ? (object)item1.GeometryObject == (object)((ItemGeometry)item2).GeometryObject
+                : item1.GeometryObject.GetType() == ((ItemGeometry)item2).GeometryObject.GetType()
+                && (!(item1.GeometryObject is IComparable) || ((IComparable)item1.GeometryObject).CompareTo(((ItemGeometry)item2).GeometryObject) == 0))
                 );
         }
 
