@@ -246,7 +246,15 @@ namespace DraneVio.Content
 				}
 				// AutoReset is false, so each tick must restart the timer; TimerStop clears
 				// timerOn, which ends this cycle even if a tick is already under way.
-				TimerStart();
+				lock (LocalTimer)
+				{
+					if (timerOn)
+					{
+						LocalTimer.Interval = timerInterval;
+						LocalTimer.AutoReset = false;
+						LocalTimer.Start();
+					}
+				}
 			}
 		} // timer_Elapsed
 
@@ -274,8 +282,11 @@ namespace DraneVio.Content
 
 		public void TimerStop()
 		{ // TimerStop
-			timerOn = false;
-			LocalTimer.Stop();
+			lock (LocalTimer)
+			{
+				timerOn = false;
+				LocalTimer.Stop();
+			}
 		} // TimerStop
 
 		public event ElapsedEventHandler TimerElapsed
