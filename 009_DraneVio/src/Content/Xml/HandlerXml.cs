@@ -236,10 +236,10 @@ namespace DraneVio.Content.Xml
 
                     #endregion
 
-                    // In synchronous mode the call blocks with no timeout until a callback sets
-                    // allDone.
-                    if (Synchronous)
-                         allDone.WaitOne();
+                    // In synchronous mode the call blocks until a callback sets allDone or the
+                    // request timeout elapses.
+                    if (Synchronous && !allDone.WaitOne(this.Timeout, false))
+                        throw new WebException("The operation has timed out", WebExceptionStatus.Timeout);
 
                 }
                 catch (Exception ex)
@@ -363,6 +363,7 @@ namespace DraneVio.Content.Xml
                     if (agr.signalAbort)
                     {
                         agr.state = ThreadStates.FAILED;
+                        allDone.Set();
                         return;
                     }
                     agr.state = ThreadStates.WRITING;
@@ -377,9 +378,9 @@ namespace DraneVio.Content.Xml
                 }
                 catch
                 {
-                    // A request stream failure, such as one caused by Abort, ends silently without
-                    // signalling allDone or raising any event.
-                    return;
+                    // A request stream failure, such as one caused by Abort, is passed to the outer
+                    // catch, which marks the request as failed and signals allDone.
+                    throw;
                 }
                 byte[] query = System.Text.Encoding.UTF8.GetBytes(agr.query);
                 postStream.Write(query, 0, query.Length);
@@ -452,6 +453,11 @@ namespace DraneVio.Content.Xml
                 try
                 {
                     agr.httpResponse = (HttpWebResponse)request.EndGetResponse(result);
+                }
+                catch (WebException wex)
+                {
+                    if (wex.Response != null) wex.Response.Close();
+                    throw;
                 }
                 catch
                 {
