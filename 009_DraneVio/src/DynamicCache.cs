@@ -190,6 +190,7 @@ namespace DraneVio
         /// <param name="key"></param>
         public void RefreshItem(string key)
         {
+            lock (_StorageLocker)
             lock (_StorageLRU)
             {
                 // remove the old time stamp and add new one to track LRU and MRU
@@ -259,7 +260,9 @@ namespace DraneVio
 						_IsCleanupNeeded = true;
 
 					// The value might be different but share with the same key, we then replace with new one
-					RemoveDisposeFromStorage(itemKey);
+					V existing;
+					if (!_Storage.TryGetValue(itemKey, out existing) || !Object.ReferenceEquals(existing, itemValue))
+						RemoveDisposeFromStorage(itemKey);
 					_StorageKeyList.Remove(itemKey);
 					lock (_StorageLRU)
 					{
