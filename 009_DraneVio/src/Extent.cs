@@ -533,7 +533,7 @@ namespace DraneVio
 		/// Invariant culture makes parsing of the numeric code independent of the current culture.
 		/// </summary>
 		private static System.Globalization.NumberFormatInfo nfi = System.Globalization.CultureInfo.InvariantCulture.NumberFormat;
-		private static string urlSRS = "http://www.opengis.net/gml/srs/espg.xml#";
+		private static string urlSRS = "http://www.opengis.net/gml/srs/epsg.xml#";
 		private string srs;
 
 		/// <summary>
@@ -563,10 +563,10 @@ namespace DraneVio
 		/// <param name="srs"><see cref="string"/>Spatial Reference System Identifier</param>
 		public virtual void SetSRS(string srs)
 		{
-			// Any string that does not start with "urn:" and is at least as long as urlSRS is
-			// taken as that URL form. Its first urlSRS.Length characters are dropped and "EPSG:"
-			// is prefixed. Shorter strings, such as "EPSG:4326", are stored as given.
-			if ((srs != null) && (!srs.StartsWith("urn:")) && (srs.Length >= urlSRS.Length))
+			// Any string that does not start with "urn:" and starts with urlSRS is taken as that
+			// URL form. Its first urlSRS.Length characters are dropped and "EPSG:" is prefixed.
+			// Other strings, such as "EPSG:4326", are stored as given.
+			if ((srs != null) && (!srs.StartsWith("urn:")) && srs.StartsWith(urlSRS))
 			{
 				this.srs = srs.Remove(0, urlSRS.Length);
 				this.srs = "EPSG:" + this.srs;
