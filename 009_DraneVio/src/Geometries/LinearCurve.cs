@@ -26,7 +26,7 @@ namespace DraneVio.Geometries
         #region IComparable Members
 
         /// <summary>
-        /// Curves with different tension always compare as -1. Equal tension falls back to
+        /// Curves with different tension are ordered by tension. Equal tension falls back to
         /// comparing the points.
         /// </summary>
         public override int CompareTo(object obj)
@@ -40,7 +40,7 @@ namespace DraneVio.Geometries
                 }
                 else
                 {
-                    return -1;
+                    return this.Tension.CompareTo(temp.Tension);
                 }
             }
             else
