@@ -144,7 +144,7 @@ namespace DraneVio
                     // follow it are left out of the result.
                     node = tempDoc.ReadNode(reader);
                 }
-                catch  { } 
+                catch  { throw; } 
             }
 
 
@@ -160,9 +160,8 @@ namespace DraneVio
                 writerSettings.OmitXmlDeclaration = omitXmlDeclaration;
                 xmlWriter = XmlWriter.Create(strBildr, writerSettings);
 
-                // The catch above swallows parse errors and leaves node null, so when parsing
-                // fails the error surfaces here as a NullReferenceException instead of the
-                // XmlException itself.
+                // The catch above rethrows parse errors, so when parsing fails the caller
+                // receives the XmlException itself and this point is not reached.
                 node.WriteTo(xmlWriter);
                 xmlWriter.Flush();
                 //Return the indented xml
