@@ -86,8 +86,10 @@ namespace DraneVio.Drawing
 
     public object Clone()
     {
-      // The copy shares the same underlying colour storage as the original list.
-      return this.MemberwiseClone();
+      // The copy holds its own colour storage, separate from the original list.
+      ColorsList copy = new ColorsList();
+      copy.AddRange(this);
+      return copy;
     }
 
     #endregion
