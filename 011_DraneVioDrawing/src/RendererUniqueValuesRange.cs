@@ -226,7 +226,7 @@ namespace DraneVio.Drawing
                     step++;
 
                 double featureValue = FeatureAnalysis.GetValueAsDouble(ei);
-                while (start >= 0 && start < this.symbolValues.Length)
+                while (!double.IsNaN(featureValue) && start >= 0 && start < this.symbolValues.Length)
                 {
                     double currVal = Convert.ToDouble(this.symbolValues[start].Value, numbersFormat);
                     // Match when value[start] <= feature < value[start+1], or when start is the
@@ -247,7 +247,7 @@ namespace DraneVio.Drawing
                     start = 0;
                 else if (start >= this.symbolValues.Length)
                     start = this.symbolValues.Length - 1;
-                result = this.symbolValues[start].Symbol;
+                result = double.IsNaN(featureValue) ? this.defaultSymbol : this.symbolValues[start].Symbol;
             }
             if (useDynamicProperties)
             {
@@ -277,7 +277,7 @@ namespace DraneVio.Drawing
                     {
                         if (eiAdd[i + 4] != null)
                         {
-                            SymbolLabels.Symbols[i].Text = eiAdd[i + 4].Value.ToString();
+                            SymbolLabels.Symbols[i].Text = Convert.ToString(eiAdd[i + 4].Value);
                         }
                         else if (this.LabelsTextProperties[i] != null)
                         {
