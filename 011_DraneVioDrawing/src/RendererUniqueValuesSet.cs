@@ -183,7 +183,7 @@ namespace DraneVio.Drawing
                 {
                     for (int i = 0; i < Math.Min(dynamicPropertyNames.Length - 4, SymbolLabels.Symbols.Count); i++)
                     {
-                        if (eiAdd[i + 4] != null)
+                        if (eiAdd[i + 4] != null && eiAdd[i + 4].Value != null)
                         {
                             SymbolLabels.Symbols[i].Text = eiAdd[i + 4].Value.ToString();
                         }
