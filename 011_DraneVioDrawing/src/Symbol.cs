@@ -112,7 +112,7 @@ namespace DraneVio.Drawing
 			get { return alpha;}
 			set
 			{
-				if(alpha < 0 || alpha > 255)
+				if(value < 0 || value > 255)
 					throw new ArgumentException("Value must be between 0 and 255");
 				alpha=value;
 			}
