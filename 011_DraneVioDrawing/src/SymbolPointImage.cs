@@ -110,10 +110,13 @@ namespace DraneVio.Drawing {
             } else {
                 throw new DraneVioException("Parameter geometry must be of type Point or PointCollection or an ItemGeometry with a similar geometry reference");
             }
-            // Width follows the image's aspect ratio, with Size as the height in pixels. For
+            // Width follows the aspect ratio of the drawn region (SourceRect, or the whole image
+            // when it is empty), with Size as the height in pixels. For
             // example, Size 16 and a 64x32 image give 32 by 16 before scaling. A zero image height
             // makes the width infinite or NaN.
-            float imageWidth = (float) (scaleWidth * Size * image.Width / image.Height);
+            float imageWidth = sourceRect.Equals(Rectangle.Empty)
+                ? (float) (scaleWidth * Size * image.Width / image.Height)
+                : (float) (scaleWidth * Size * sourceRect.Width / sourceRect.Height);
             float imageHeight = (float) (scaleHeight * Size);
             Matrix oldMatrix = null, ratorMat;
             if (Rotation != 0) {
