@@ -68,6 +68,7 @@ namespace DraneVio.Drawing
         {
             // Iterates the field rather than the Symbols property, so no list is created here.
             // Children are drawn in list order, with later ones painting over earlier ones.
+            if (this.symbols == null) return;
             foreach (ISymbol symb in this.symbols)
             {
                 symb.Draw(graphics, geometry, ct);
