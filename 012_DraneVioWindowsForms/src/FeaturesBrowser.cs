@@ -111,8 +111,9 @@ namespace DraneVio.Windows.Forms
             get
             {
                 // Returns null for a null or empty list, or a null entry.
-                if (features == null || features.Count <= 0 || features[index] == null) return null;
-                return features[index];
+                int i = features == null ? -1 : Math.Min(index, features.Count - 1);
+                if (i < 0 || features[i] == null) return null;
+                return features[i];
             }
         }
 
