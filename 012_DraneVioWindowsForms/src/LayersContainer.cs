@@ -316,7 +316,7 @@ namespace DraneVio.Windows.Forms
 				return;
 
 			// transfer if available
-			DragDropEffects transfer = DoDragDrop(entity, DragDropEffects.Move);
+			DragDropEffects transfer = DoDragDrop(entity, DragDropEffects.Move | DragDropEffects.Copy);
 			// Move means another list took the entity, so only its layer is dropped here. Copy is
 			// what OnDragDrop reports after a reorder within this list, so only the stacking is
 			// rebuilt.
