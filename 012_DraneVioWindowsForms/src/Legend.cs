@@ -618,23 +618,23 @@ namespace DraneVio.Windows.Forms
 						// The dialog's symbol is cloned so later edits in the reused dialog do not
 						// alter the renderer.
 						rend.DefaultSymbol = (symbolSelectorDialog.Symbol as ICloneable).Clone() as ISymbol;
-						li.Tag = rend.DefaultSymbol;
+						li.Tag = symbol = rend.DefaultSymbol;
 					}
 					else if (rend is RendererUniqueValuesSet)
 					{
 						(rend as RendererUniqueValuesSet).Dictionary[(string)li.Tag] = (symbolSelectorDialog.Symbol as ICloneable).Clone() as ISymbol;
-						li.Tag = (rend as RendererUniqueValuesSet).Dictionary[(string)li.Tag];
+						symbol = (rend as RendererUniqueValuesSet).Dictionary[(string)li.Tag];
 					}
 					else if (rend is RendererUniqueValuesRange)
 					{
 						(rend as RendererUniqueValuesRange).SymbolValues[(int)li.Tag].Symbol = (symbolSelectorDialog.Symbol as ICloneable).Clone() as ISymbol;
-						li.Tag = (rend as RendererUniqueValuesRange).SymbolValues[(int)li.Tag].Symbol;
+						symbol = (rend as RendererUniqueValuesRange).SymbolValues[(int)li.Tag].Symbol;
 					}
 
 					// update symbol image
 					imageList1.Images[li.ImageIndex].Dispose();
 					// The image slot is replaced in place, so the item keeps its ImageIndex.
-					imageList1.Images[li.ImageIndex] = GetSymbolImage(li.Tag as ISymbol);
+					imageList1.Images[li.ImageIndex] = GetSymbolImage(symbol);
 					Rectangle rc = li.GetBounds(ItemBoundsPortion.Icon);
 					// The icon bounds are inflated slightly so the repaint also covers the
 					// selection border drawn around the icon.
