@@ -129,7 +129,7 @@ namespace DraneVio.Windows.Forms
             Longitude = 0;
             // The address fills the b field of the form body. The other fields are sent with fixed
             // values.
-            string postData = "a=&b=" + Address + "&c=0.0&d=0.0&e=0.0&f=0.0&g=&i=&r=0";
+            string postData = "a=&b=" + Uri.EscapeDataString(Address ?? string.Empty) + "&c=0.0&d=0.0&e=0.0&f=0.0&g=&i=&r=0";
 
             string PageHTML = DoSearchRequest(postData);
             // A swallowed WebException in DoSearchRequest leaves an empty result, which is
