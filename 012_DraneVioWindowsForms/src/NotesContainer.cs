@@ -513,12 +513,13 @@ namespace DraneVio.Windows.Forms
             // The result returned by the drop target tells this source what happened. Move means
             // another container took the entity. Copy means the rows were reordered inside this
             // one.
-            DragDropEffects dde = this.DoDragDrop(entity, DragDropEffects.Move);
+            DragDropEffects dde = this.DoDragDrop(entity, DragDropEffects.Move | DragDropEffects.Copy);
             if (dde == DragDropEffects.Move)
             {
                 this.SuspendLayout();
-                // The row is dropped from this container's controls. If the target already removed
-                // it from Controls, the search finds nothing.
+                // The note is dropped from this container's Notes and its row from its controls. If
+                // the target already removed the row from Controls, the search finds nothing.
+                this.FindAndRemoveNoteItem(entity.Note);
                 this.FindAndDisposeNoteControl(entity.Note);
                 this.UpdateOrderOfLayerEntities();
                 this.ResumeLayout(true);
