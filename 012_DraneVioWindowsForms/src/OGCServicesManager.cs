@@ -128,7 +128,7 @@ namespace DraneVio.Windows.Forms {
                 if (!String.IsNullOrEmpty(item.username)) {
                     source.Credentials = new System.Net.NetworkCredential(item.username, item.password);
                 }
-                item.authenticationNeeded = !String.IsNullOrEmpty(item.username);
+                item.authenticationNeeded = item.authenticationNeeded || !String.IsNullOrEmpty(item.username);
                 return source;
             }
         }
@@ -434,7 +434,7 @@ namespace DraneVio.Windows.Forms {
                 FormCredentials form = new FormCredentials(item);
                 form.ShowDialog();
             }
-            return String.IsNullOrEmpty(item.username) || String.IsNullOrEmpty(item.password);
+            return !(String.IsNullOrEmpty(item.username) || String.IsNullOrEmpty(item.password));
         }
 
         public void ClearSelectedItemPassword() {
