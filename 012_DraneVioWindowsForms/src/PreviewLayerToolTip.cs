@@ -79,6 +79,15 @@ namespace DraneVio.Windows.Forms
             return extendee is Control;
         }
 
+        private void RemoveActiveLayers()
+        {
+            GeoObjectList golist = m_goLists[m_ActiveControl] as GeoObjectList;
+            if (golist != null && golist.Count > 0 && FormPreviewToolTip.Instance.MultiMap.Layers.Count > 0)
+                foreach (GeoObject go in golist)
+                    FormPreviewToolTip.Instance.MultiMap.RemoveLayer(go);
+            m_ActiveControl = null;
+        }
+
         public GeoObjectList GetLayers(Control control)
         {
             return m_goLists[control] as GeoObjectList;
@@ -92,6 +101,8 @@ namespace DraneVio.Windows.Forms
             {
                 if (m_goLists.Contains(control))
                 {
+                    if (m_ActiveControl == control)
+                        RemoveActiveLayers();
                     m_goLists.Remove(control);
                     control.MouseEnter -= new EventHandler(control_MouseEnter);
                     control.MouseLeave -= new EventHandler(control_MouseLeave);
@@ -108,11 +119,11 @@ namespace DraneVio.Windows.Forms
                     control.MouseLeave += new EventHandler(control_MouseLeave);
                     control.MouseMove += new MouseEventHandler(control_MouseMove);
                 }
-                m_goLists[control] = value;
                 // Forgetting the active control forces the next MouseEnter to load the new list
                 // instead of keeping the old layers on the map.
                 if (m_ActiveControl == control)
-                    m_ActiveControl = null;
+                    RemoveActiveLayers();
+                m_goLists[control] = value;
             }
         }
 
