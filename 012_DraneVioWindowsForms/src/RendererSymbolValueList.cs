@@ -188,7 +188,7 @@ namespace DraneVio.Windows.Forms
                         {
                             m_s = data[i].Value.ToString() + " - " + data[i + 1].Value.ToString();
                         }
-                        this.Items.Add(m_s, i);
+                        this.Items.Add(m_s, this.images.Images.Count - 1);
                     }
                 }
             }
@@ -230,16 +230,30 @@ namespace DraneVio.Windows.Forms
             }
             if (symbolSelectorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                this.images.Images[m_currentItem.ImageIndex].Dispose();
+                System.Drawing.Image m_im = null;
                 if (renderer is RendererUniqueValuesSet)
                 {
                     ((RendererUniqueValuesSet)renderer).Dictionary[m_currentItem.Text] = symbolSelectorDialog.Symbol.Clone() as ISymbol;
-                    this.images.Images[m_currentItem.ImageIndex] = GetImage(((RendererUniqueValuesSet)renderer).Dictionary[m_currentItem.Text]);
+                    m_im = GetImage(((RendererUniqueValuesSet)renderer).Dictionary[m_currentItem.Text]);
                 }
                 else if (renderer is RendererUniqueValuesRange)
                 {
                     ((RendererUniqueValuesRange)renderer).SymbolValues[m_currentItem.Index].Symbol = symbolSelectorDialog.Symbol.Clone() as ISymbol;
-                    this.images.Images[m_currentItem.ImageIndex] = GetImage(((RendererUniqueValuesRange)renderer).SymbolValues[m_currentItem.Index].Symbol);
+                    m_im = GetImage(((RendererUniqueValuesRange)renderer).SymbolValues[m_currentItem.Index].Symbol);
+                }
+                if (m_im == null)
+                {
+                    m_currentItem.ImageIndex = -1;
+                }
+                else if (m_currentItem.ImageIndex >= 0)
+                {
+                    this.images.Images[m_currentItem.ImageIndex].Dispose();
+                    this.images.Images[m_currentItem.ImageIndex] = m_im;
+                }
+                else
+                {
+                    this.images.Images.Add(m_im);
+                    m_currentItem.ImageIndex = this.images.Images.Count - 1;
                 }
 
                 // Only the item's icon area is repainted.
