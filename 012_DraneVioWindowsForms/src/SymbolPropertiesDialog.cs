@@ -239,12 +239,14 @@ namespace DraneVio.Windows.Forms
             if (symbol is SymbolPoint)
             {
             SymbolPoint style = symbol as SymbolPoint;
-            // This overwrites the part's own Size with 30 for a 32-pixel thumbnail. The change
-            // stays on the part after the thumbnail is drawn.
+            // This sets the part's Size to 30 for a 32-pixel thumbnail. The part's own Size is
+            // restored after the thumbnail is drawn.
+            int partSize = style.Size;
             style.Size = imageListSymbolParts.ImageSize.Width - 2;
             // The offsets are subtracted from the centre so the part's own offset does not push it
             // out of the thumbnail. For example, with width 32 and OffsetX 4, x is 16 - 4 = 12.
             symbol.Draw(Graphics.FromImage(image), new DraneVio.Geometries.Point((int)(imageListSymbolParts.ImageSize.Width / 2 - style.OffsetX), (int)(imageListSymbolParts.ImageSize.Height / 2 - style.OffsetY)), tr);
+            style.Size = partSize;
             } else if (symbol is SymbolLine){
                 symbol.Draw(Graphics.FromImage(image), linePreview, tr);
             }
@@ -894,6 +896,9 @@ namespace DraneVio.Windows.Forms
         private void listViewSelectCharacter_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (listViewSymbolParts.SelectedItems.Count <= 0 || listViewSelectCharacter.SelectedItems.Count <= 0) 
+                return;
+
+            if (listViewSelectCharacter.SelectedItems[0].Text.Length != 1)
                 return;
 
             SymbolPointCharacter spc=new SymbolPointCharacter();
