@@ -145,8 +145,9 @@ namespace DraneVio.Windows.Forms
           // Both fields hold separate clones, so edits never touch the caller's instance.
           // originalSymbol is the state Cancel goes back to.
           this.originalSymbol = ((Symbol)symbol).Clone() as Symbol;
+          Symbol newWorkSymbol = ((Symbol)symbol).Clone() as Symbol;
           if (this.workSymbol != null) workSymbol.Dispose();
-          this.workSymbol = ((Symbol)symbol).Clone() as Symbol;
+          this.workSymbol = newWorkSymbol;
         }
       this.groupNameFilter = groupName;
       if (library == null)
@@ -252,7 +253,8 @@ namespace DraneVio.Windows.Forms
       if (this.workSymbol == null)
       {
         // select first
-        this.listViewSymbols.Items[0].Selected = true;
+        if (this.listViewSymbols.Items.Count > 0)
+          this.listViewSymbols.Items[0].Selected = true;
         return;
       }
       this.DrawPreview(this.workSymbol);
@@ -698,7 +700,7 @@ namespace DraneVio.Windows.Forms
       // preview a blank bitmap.
       if (this.workSymbol != null) this.workSymbol.Dispose();
       lock (syncControl)
-        this.workSymbol = this.originalSymbol.Clone() as Symbol;
+        this.workSymbol = this.originalSymbol != null ? this.originalSymbol.Clone() as Symbol : null;
 
       this.pictureBoxPreview.Image.Dispose();
       this.pictureBoxPreview.Image = new Bitmap(this.pictureBoxPreview.Width, this.pictureBoxPreview.Height);
