@@ -245,10 +245,10 @@ namespace DraneVio.Windows.Forms
         {
             // The limit counts top-level nodes already present, so AddData adds up to
             // MaximumFeatureNodes more on top of them. With 3 existing nodes and a limit of 10,
-            // counterMax is 13. A limit of -1 makes counterMax one less than counter, so the first
-            // increment already stops.
+            // counterMax is 13. A limit of -1 means no limit, so counterMax is set to
+            // int.MaxValue.
             counter = Nodes.Count;
-            counterMax = counter + MaximumFeatureNodes;
+            counterMax = MaximumFeatureNodes < 0 ? int.MaxValue : counter + MaximumFeatureNodes;
         }
 
         /// <summary>
