@@ -313,10 +313,18 @@ namespace DraneVio.Windows.Forms
 		/// <param name="filename">Name of the file to read capabilities from.</param>
 		public virtual void GetCapabilities(string filename)
 		{
-			// This replaces the handler with a new one that has no event subscriptions and leaves
-			// any earlier handler running. The file is read synchronously and the tree is then
+			// This stops any earlier handler and replaces it with a new one that has the same
+			// event subscriptions. The file is read synchronously and the tree is then
 			// filled directly.
+			if(handler != null)
+			{
+				handler.Abort();
+				handler.OperationDone -= handler_OperationDone;
+				handler.ProgressChanged -= handler_ProgressChanged;
+			}
 			handler = new HandlerOGCCapabilities();
+			handler.OperationDone += handler_OperationDone;
+			handler.ProgressChanged += handler_ProgressChanged;
 			using(Stream file = new FileStream(filename, FileMode.Open, FileAccess.Read))
 			handler.GetCapabilities(file);
 			handler_OperationDone(null, EventArgs.Empty);
