@@ -180,11 +180,14 @@ namespace DraneVio.Windows.Forms
 					return;
 				}
 				this.selectedScaleNotch = value;
-				ZoomChangedEventArgs e = new ZoomChangedEventArgs();
-				// Needs Scales to hold at least value+1 entries; -1 or a short list makes the
-				// indexer throw after the field is already set.
-				e.Scale = this.scales[this.selectedScaleNotch];
-				this.OnZoomChanged(e);
+				// The event is raised only when Scales holds an entry for the notch; -1 or a
+				// short list just repaints.
+				if (this.scales != null && value >= 0 && value < this.scales.Count)
+				{
+					ZoomChangedEventArgs e = new ZoomChangedEventArgs();
+					e.Scale = this.scales[this.selectedScaleNotch];
+					this.OnZoomChanged(e);
+				}
 				this.InvalidateEx();
 			}
 		}
@@ -227,12 +230,13 @@ namespace DraneVio.Windows.Forms
 			}
 			if (index == this.selectedScaleNotch)
 				return;
-			// Unlike the SelectedScaleNotch setter, a click does not invalidate, so the highlight
-			// is not redrawn at once.
+			// Like the SelectedScaleNotch setter, a click invalidates, so the highlight is
+			// redrawn at once.
 			this.selectedScaleNotch = index;
 			ZoomChangedEventArgs args = new ZoomChangedEventArgs();
 			args.Scale = this.scales[this.selectedScaleNotch];
 			this.OnZoomChanged(args);
+			this.InvalidateEx();
 		}
 		#region ZoomChanged
 		private ZoomChangedEventHandler ZoomChangedEvent;
