@@ -149,7 +149,7 @@ namespace Gaia {
             string[] temp = Gaia.Properties.Settings.Default.ExtendersUpgrade.Split(',');
             Dictionary<string, bool> files = new Dictionary<string, bool>(temp.Length);
             foreach (string str in temp)
-                files[str] = true;
+                files[str.TrimStart('\n')] = true;
             foreach (string file in files.Keys) {
                 if (File.Exists(file)) {
                     try {
