@@ -174,7 +174,7 @@ namespace Gaia
 				{
 					// Adds a scheme when none is typed, because the Uri constructor rejects a bare
 					// host name.
-					if (!textBoxOpenStreetURL.Text.StartsWith("http://"))
+					if (!textBoxOpenStreetURL.Text.StartsWith("http://") && !textBoxOpenStreetURL.Text.StartsWith("https://"))
 						textBoxOpenStreetURL.Text = "http://" + textBoxOpenStreetURL.Text;
 
 					sMaps.Address = new Uri(textBoxOpenStreetURL.Text);
