@@ -192,9 +192,11 @@ namespace Gaia
 
 		void FormAddLayer_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Closing only hides the form so the service list, capabilities tree and preview stay
-			// loaded for the next time it is shown; disableUpdate stops selection events firing
-			// while hidden until RestoreVisibility clears it.
+			// Closing by the user only hides the form so the service list, capabilities tree and
+			// preview stay loaded for the next time it is shown; disableUpdate stops selection
+			// events firing while hidden until RestoreVisibility clears it.
+			if (e.CloseReason != CloseReason.UserClosing)
+				return;
 			e.Cancel = true;
 			disableUpdate = true;
 			this.Hide();
@@ -216,10 +218,11 @@ namespace Gaia
 		  		int index = url.ToLower().IndexOf("service=");
 		  		if (index < 0)
 		  			return false;
-				// Takes exactly the three characters after "service=", so "SERVICE=WFS&..." yields
-				// "WFS"; a URL that ends fewer than three characters after the key makes Substring
-				// throw instead of returning false.
-				type = url.Substring(index + "service=".Length, 3);
+				// Takes the characters after "service=" up to the next '&' or the end of the URL,
+				// so "SERVICE=WFS&..." yields "WFS".
+				int start = index + "service=".Length;
+				int end = url.IndexOf('&', start);
+				type = end < 0 ? url.Substring(start) : url.Substring(start, end - start);
 		  		if (String.IsNullOrEmpty(type))
 		  			return false;
 			}
