@@ -591,7 +591,6 @@ namespace Gaia
         toolStripProgressBar1.PerformStep();
         package.Save(saveFileDialog1.FileName);
         toolStripProgressBar1.PerformStep();
-        gsfChanged = false;
         toolStripStatusLabel1.Text = "Saved layers to \"" + saveFileDialog1.FileName + "\"";
         return true;
       }
