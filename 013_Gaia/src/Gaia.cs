@@ -49,7 +49,7 @@ namespace Gaia
             try
             {
                 Stream stream = null;
-                using (stream = new FileStream(filename, FileMode.Open))
+                using (stream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     XmlSerializer xmlLayerPackage = new XmlSerializer(typeof(GaiaSessionStart));
                     result = xmlLayerPackage.Deserialize(stream) as GaiaSessionStart;
