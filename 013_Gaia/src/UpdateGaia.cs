@@ -55,7 +55,7 @@ namespace Gaia
                             (downloadUri.Scheme == Uri.UriSchemeHttp || downloadUri.Scheme == Uri.UriSchemeHttps))
                         {
                             System.Diagnostics.Process.Start(downloadUri.AbsoluteUri);
-                            main.Close();
+                            main.BeginInvoke(new MethodInvoker(main.Close));
                         }
                     }
                 }
