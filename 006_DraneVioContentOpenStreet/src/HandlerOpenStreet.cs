@@ -381,7 +381,8 @@ namespace DraneVio.Content.OpenStreet
         if ((wRes != null)&& (wRes.ContentType.Contains("image")))
         {
           using (Stream stream = wRes.GetResponseStream())
-            imgOSMTile = new Bitmap(stream);
+          using (Bitmap decoded = new Bitmap(stream))
+            imgOSMTile = new Bitmap(decoded);
         }
       }
       return imgOSMTile;
