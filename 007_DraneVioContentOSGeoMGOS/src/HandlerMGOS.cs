@@ -554,8 +554,9 @@ namespace DraneVio.Content.OSGeo.MGOS
                 if (webResponse != null && webResponse.ContentType.Contains("image"))
                 {
                     using ( Stream webStream = webResponse.GetResponseStream())
+                    using ( Bitmap decoded = new Bitmap( webStream ))
                     {
-                        return new Bitmap( webStream );
+                        return new Bitmap( decoded );
                     }
                 }
             }
@@ -1243,7 +1244,9 @@ namespace DraneVio.Content.OSGeo.MGOS
                     
                     if (state.httpResponse.ContentType.Contains("image"))
                     {
-                        Image image = new Bitmap(webStream);
+                        Image image;
+                        using (Bitmap decoded = new Bitmap(webStream))
+                            image = new Bitmap(decoded);
                         if (image != null)
                         {
                             // Update the progress - each time a tile is returned, the progress bar is updated
