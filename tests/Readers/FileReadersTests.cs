@@ -453,5 +453,20 @@ namespace DraneVio.Tests.Readers
             AssertPoint(7, 6, flat.UpperRight);
             Assert.Equal(45, ((Ellipse)Geometry(features[1], 0)).Rotation, 6);
         }
+
+        [Fact]
+        public void AHoleInAnIslandInAHoleBelongsToTheIslandOnly()
+        {
+            double[] outer = { 0, 0, 0, 10, 10, 10, 10, 0, 0, 0 };
+            double[] hole = { 1, 1, 9, 1, 9, 9, 1, 9, 1, 1 };
+            double[] island = { 2, 2, 2, 8, 8, 8, 8, 2, 2, 2 };
+            double[] pond = { 4, 4, 6, 4, 6, 6, 4, 6, 4, 4 };
+            WriteShape("lake", 5, new string[] { "Lake" }, new double[] { 1 }, new double[][] { outer, hole, island, pond });
+            PolygonCollection parts = (PolygonCollection)Geometry(Features("lake.shp")[0], 1);
+
+            Assert.Equal(2, parts.Count);
+            AssertPoint(1, 1, Assert.Single(parts[0].Interior).FromPoint);
+            AssertPoint(4, 4, Assert.Single(parts[1].Interior).FromPoint);
+        }
     }
 }
