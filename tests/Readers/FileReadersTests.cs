@@ -468,5 +468,18 @@ namespace DraneVio.Tests.Readers
             AssertPoint(1, 1, Assert.Single(parts[0].Interior).FromPoint);
             AssertPoint(4, 4, Assert.Single(parts[1].Interior).FromPoint);
         }
+
+        [Fact]
+        public void MifRecordsAfterACollectionAndTextCornersAreRead()
+        {
+            Write("site.mif", "Version 300|Columns 1|  ID Integer|Data||Collection 2|Region 1|  4|0 0|0 5|5 5|0 0|    Brush (2,65280,0)|" +
+                "Pline 2|0 0|1 1|    Pen (1,2,0)|Point 3 4|    Symbol (35,255,12)|Text \"Gate\"|  1 1 3 2|");
+            ItemList features = Features("site.mif");
+
+            Assert.Equal(3, features.Count);
+            AssertPoint(3, 4, (Point)Geometry(features[1], 0));
+            Envelope corners = (Envelope)Geometry(features[2], 0);
+            AssertPoint(3, 2, corners.UpperRight);
+        }
     }
 }
