@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using DraneVio.Content.OGC;
 using DraneVio.Content.OGC.Capabilities;
 using DraneVio.Content.OGC.WMTS;
@@ -173,6 +177,39 @@ namespace DraneVio.Tests.OGC
             Assert.Equal(2, matrix.MatrixWidth);
             Assert.Equal(-180, matrix.TopLeftCorner.X);
             Assert.Equal(90, matrix.TopLeftCorner.Y);
+        }
+
+        [Fact]
+        public void SynchronousRequestToAServerThatStallsFailsAfterTheTimeout()
+        {
+            TcpListener stalled = new TcpListener(IPAddress.Loopback, 0);
+            stalled.Start();
+            Socket client = null;
+            new Thread(() =>
+            {
+                client = stalled.AcceptSocket();
+                client.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/xml\r\nContent-Length: 1000\r\n\r\n<WMS_Capabilities version='1.3.0'>"));
+            }) { IsBackground = true }.Start();
+            try
+            {
+                SourceOGCCapabilities source = new SourceOGCCapabilities();
+                source.Address = new Uri("http://127.0.0.1:" + ((IPEndPoint)stalled.LocalEndpoint).Port + "/ows");
+                source.ServiceType = OGCServiceTypes.WMS;
+                source.Version = "1.3.0";
+                HandlerOGCCapabilities handler = new HandlerOGCCapabilities(source);
+                handler.Synchronous = true;
+                handler.Timeout = 1000;
+                Thread call = new Thread(() => handler.GetCapabilities()) { IsBackground = true };
+                call.Start();
+                Assert.True(call.Join(20000));
+                Assert.True(handler.IsError);
+            }
+            finally
+            {
+                stalled.Stop();
+                if (client != null)
+                    client.Close();
+            }
         }
     }
 }
