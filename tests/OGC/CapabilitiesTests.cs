@@ -211,5 +211,14 @@ namespace DraneVio.Tests.OGC
                     client.Close();
             }
         }
+
+        [Fact]
+        public void WmtsLayerKeepsItsOwnTileMatrixSetWhenAnotherServerReusesTheIdentifier()
+        {
+            DataOGCCapabilities first = FromFile(Wmts100);
+            FromFile(Wmts100.Replace("<MatrixWidth>2</MatrixWidth>", "<MatrixWidth>4</MatrixWidth>"));
+            LayerItemWMTS ortho = Layer<LayerItemWMTS>(first, "ortho");
+            Assert.Equal(2, ortho.TileMatrixSetList["ortho84"].TileMatrixes[0].MatrixWidth);
+        }
     }
 }
