@@ -260,5 +260,24 @@ namespace DraneVio.Tests.OGC
                 Assert.Contains(Enumerable.Range(logged, MessagesLog.Count - logged), i => MessagesLog.GetMessage(i).Contains("No layer roads"));
             }
         }
+
+        [Theory]
+        [InlineData("1.3.0", "&I=3&J=1")]
+        [InlineData("1.1.1", "&X=3&Y=1")]
+        public void GetFeatureInfoSendsThePixelUnderTheVersionsKeys(string version, string pixel)
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                HandlerWMS handler = WmsFromCapabilities(server, version);
+                SourceWMS source = (SourceWMS)handler.Source;
+                source.InfoX = 3;
+                source.InfoY = 1;
+                server.Reply("text/plain", "roads: Main");
+                handler.GetFeatureInfo();
+
+                Assert.Contains(pixel, server.LastUrl);
+                Assert.Contains("roads: Main", handler.GetFeatureInfoData());
+            }
+        }
     }
 }
