@@ -250,11 +250,14 @@ namespace DraneVio.Content.OGC.WMS
                     requestState.state = ThreadStates.READING;
                     Progress++;
                     // AsyncReader runs on another thread. In Synchronous mode this thread blocks
-                    // on allDone, which the reader's finally block always sets, on error too.
+                    // on allDone, which the reader's finally block always sets, on error too, or
+                    // until Timeout elapses.
                     httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), requestState);
-                    if (Synchronous)
+                    if (Synchronous && !allDone.WaitOne(Timeout, false))
                     {
-                        allDone.WaitOne();
+                        // The request did not finish within Timeout; it is cut and marked failed.
+                        Abort();
+                        state = ThreadStates.FAILED;
                     }
                 }
                 catch (Exception ee)
@@ -346,9 +349,11 @@ namespace DraneVio.Content.OGC.WMS
                     requestState.state = ThreadStates.READING;
                     Progress++;
                     httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), requestState);
-                    if (Synchronous)
+                    if (Synchronous && !allDone.WaitOne(Timeout, false))
                     {
-                        allDone.WaitOne();
+                        // The request did not finish within Timeout; it is cut and marked failed.
+                        Abort();
+                        state = ThreadStates.FAILED;
                     }
                 }
                 catch (Exception ee)
@@ -438,9 +443,11 @@ namespace DraneVio.Content.OGC.WMS
                     // The body is sent first: AsyncWriter writes the XML, then starts
                     // BeginGetResponse with the same state.
                     httpRequest.BeginGetRequestStream(new AsyncCallback(AsyncWriter), requestState);
-                    if (Synchronous)
+                    if (Synchronous && !allDone.WaitOne(Timeout, false))
                     {
-                        allDone.WaitOne();
+                        // The request did not finish within Timeout; it is cut and marked failed.
+                        Abort();
+                        state = ThreadStates.FAILED;
                     }
                 }
                 catch (Exception ee)
@@ -630,7 +637,9 @@ namespace DraneVio.Content.OGC.WMS
                     // together.
                     lock (request.data)
                     {
-                        Bitmap tmpImg = new Bitmap(responseStream);
+                        Bitmap tmpImg;
+                        using (Bitmap streamImg = new Bitmap(responseStream))
+                            tmpImg = new Bitmap(streamImg);
                         request.data.ClearData();
                         request.data.BBox = request.srcBBox;
                         request.data.Map = tmpImg;
