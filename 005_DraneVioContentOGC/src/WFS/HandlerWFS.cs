@@ -397,8 +397,12 @@ namespace DraneVio.Content.OGC.WFS
 					Progress++;
 
 					// If we are in a synchronous operation, hold until the asynchronous operation is finished
-					if (this.Synchronous)
-						allDone.WaitOne();
+					// or Timeout elapses; a request still running then is cut and marked failed.
+					if (this.Synchronous && !allDone.WaitOne(this.Timeout, false))
+					{
+						Abort();
+						state = ThreadStates.FAILED;
+					}
 				}
 				catch (Exception e)
 				{
