@@ -134,5 +134,18 @@ namespace DraneVio.Tests.OGC
             Assert.StartsWith("<ogc:Intersects><ogc:PropertyName>app:geom</ogc:PropertyName><gml:Point", xml);
             Assert.Contains(">10 20</gml:pos>", xml);
         }
+
+        [Fact]
+        public void Fe2TemporalFilterWritesItsTimePeriodAsGmlInsideTheLiteral()
+        {
+            string fes =
+                "<fes:Filter xmlns:fes='http://www.opengis.net/fes/2.0' xmlns:gml='http://www.opengis.net/gml/3.2'>" +
+                "<fes:During><fes:ValueReference>app:time</fes:ValueReference><gml:TimePeriod><gml:beginPosition>2020-01-01T00:00:00Z</gml:beginPosition>" +
+                "<gml:endPosition>2020-02-01T00:00:00Z</gml:endPosition></gml:TimePeriod></fes:During></fes:Filter>";
+            string xml = FilterParser.Parse(fes, GmlVersions.GML3_2).GetXml(GmlVersions.GML3_2);
+            Assert.Equal("<fes:During><fes:ValueReference>app:time</fes:ValueReference><fes:Literal><gml:TimePeriod>" +
+                "<gml:beginPosition>2020-01-01T00:00:00.0000000Z</gml:beginPosition><gml:endPosition>2020-02-01T00:00:00.0000000Z</gml:endPosition>" +
+                "</gml:TimePeriod></fes:Literal></fes:During>", xml);
+        }
     }
 }
