@@ -147,5 +147,15 @@ namespace DraneVio.Tests.OGC
                 "<gml:beginPosition>2020-01-01T00:00:00.0000000Z</gml:beginPosition><gml:endPosition>2020-02-01T00:00:00.0000000Z</gml:endPosition>" +
                 "</gml:TimePeriod></fes:Literal></fes:During>", xml);
         }
+
+        [Fact]
+        public void Gml3OfA3DPointCollectionKeepsTheHeights()
+        {
+            PointCollection points = new PointCollection();
+            points.Add(new Point(1, 2, 3));
+            points.Add(new Point(4, 5, 6));
+            Assert.Contains(">1 2 3</gml:pos>", FeaturesToGML.GetGML3(points).OuterXml);
+            Assert.Contains(">4 5 6</gml:pos>", FeaturesToGML.GetGML3(new ItemGeometry(points)).OuterXml);
+        }
     }
 }
