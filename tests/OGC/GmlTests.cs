@@ -157,5 +157,14 @@ namespace DraneVio.Tests.OGC
             Assert.Contains(">1 2 3</gml:pos>", FeaturesToGML.GetGML3(points).OuterXml);
             Assert.Contains(">4 5 6</gml:pos>", FeaturesToGML.GetGML3(new ItemGeometry(points)).OuterXml);
         }
+
+        [Fact]
+        public void CoordinatesWrappedOverLinesOrWithDoubledSpacesAreRead()
+        {
+            Assert.Equal(Describe(ReadFile(Gml2, GmlVersions.GML2).Features),
+                Describe(ReadFile(Gml2.Replace("0,0 5,5 10,0", "0,0  5,5\n 10,0"), GmlVersions.GML2).Features));
+            Assert.Equal(Describe(ReadFile(Gml32, GmlVersions.GML3_2).Features),
+                Describe(ReadFile(Gml32.Replace("0 0 5 5", "0 0\n  5 5").Replace("1.5 2", "1.5  2"), GmlVersions.GML3_2).Features));
+        }
     }
 }
