@@ -3,6 +3,10 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using System.Xml;
 using DraneVio.Content;
 using DraneVio.Content.Features;
 using DraneVio.Content.OGC;
@@ -12,6 +16,7 @@ using DraneVio.Content.OGC.GML;
 using DraneVio.Content.OGC.WCS;
 using DraneVio.Content.OGC.WFS;
 using DraneVio.Content.OGC.WMS;
+using DraneVio.Content.Xml;
 using Xunit;
 
 namespace DraneVio.Tests.OGC
@@ -278,6 +283,26 @@ namespace DraneVio.Tests.OGC
                 Assert.Contains(pixel, server.LastUrl);
                 Assert.Contains("roads: Main", handler.GetFeatureInfoData());
             }
+        }
+
+        [Fact]
+        public void SynchronousXmlPostToAClosedPortEndsInTheErrorPath()
+        {
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            SourceXml source = new SourceXml();
+            source.Xml = new XmlDocument();
+            source.Xml.LoadXml("<GetCapabilities/>");
+            source.Address = new System.Uri("http://127.0.0.1:" + port + "/ows");
+            HandlerXml handler = new HandlerXml(source);
+            handler.Synchronous = true;
+            int errors = 0;
+            handler.OperationError += delegate { errors++; };
+            Assert.True(Task.Run(() => handler.GetWithHttpPost()).Wait(10000));
+            Assert.True(handler.IsError);
+            Assert.Equal(1, errors);
         }
     }
 }
