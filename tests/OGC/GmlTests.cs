@@ -166,5 +166,17 @@ namespace DraneVio.Tests.OGC
             Assert.Equal(Describe(ReadFile(Gml32, GmlVersions.GML3_2).Features),
                 Describe(ReadFile(Gml32.Replace("0 0 5 5", "0 0\n  5 5").Replace("1.5 2", "1.5  2"), GmlVersions.GML3_2).Features));
         }
+
+        [Fact]
+        public void Gml2SrsNamesInUrlFormsKeepTheirCode()
+        {
+            string[] srsNames = { "http://www.opengis.net/gml/srs/epsg.xml#4326", "http://www.opengis.net/def/crs/EPSG/0/4326" };
+            string[] expected = { "EPSG:4326", "http://www.opengis.net/def/crs/EPSG/0/4326" };
+            for (int i = 0; i < srsNames.Length; i++)
+            {
+                DataFeatures data = ReadFile(Gml2.Replace("srsName='EPSG:4326'", "srsName='" + srsNames[i] + "'"), GmlVersions.GML2);
+                Assert.Equal(expected[i], FeatureAnalysis.GetGeometry((ItemMember)data.Features[0]).GeometryObject.CRS.GetSRS());
+            }
+        }
     }
 }
