@@ -63,5 +63,29 @@ namespace DraneVio.Tests.Core
                 MessagesLog.MessageAdded -= handler;
             }
         }
+
+        private class StoppedWhileRefreshing : DraneVio.Content.HandlerObject
+        {
+            public readonly ManualResetEvent Refreshed = new ManualResetEvent(false);
+            public override DraneVio.Content.IData Data { get { return null; } }
+            public override DraneVio.Content.ISource Source { get; set; }
+            public override void Abort() { }
+            public override void Refresh()
+            {
+                TimerStop();
+                Refreshed.Set();
+            }
+        }
+
+        [Fact]
+        public void TimerStoppedDuringARefreshStaysStopped()
+        {
+            StoppedWhileRefreshing handler = new StoppedWhileRefreshing();
+            handler.TimerInterval = 50;
+            handler.TimerStart();
+            Assert.True(handler.Refreshed.WaitOne(5000));
+            Thread.Sleep(200);
+            Assert.False(handler.TimerOn);
+        }
     }
 }
