@@ -250,15 +250,11 @@ namespace DraneVio.Content.OGC.WMS
                     requestState.state = ThreadStates.READING;
                     Progress++;
                     // AsyncReader runs on another thread. In Synchronous mode this thread blocks
-                    // on allDone, which the reader's finally block always sets, on error too, or
-                    // until Timeout elapses.
+                    // on allDone, which the reader's finally block always sets, on error too, for
+                    // at most Timeout.
                     httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), requestState);
                     if (Synchronous && !allDone.WaitOne(Timeout, false))
-                    {
-                        // The request did not finish within Timeout; it is cut and marked failed.
-                        Abort();
-                        state = ThreadStates.FAILED;
-                    }
+                        throw new WebException("The operation has timed out", WebExceptionStatus.Timeout);
                 }
                 catch (Exception ee)
                 {
@@ -350,11 +346,7 @@ namespace DraneVio.Content.OGC.WMS
                     Progress++;
                     httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), requestState);
                     if (Synchronous && !allDone.WaitOne(Timeout, false))
-                    {
-                        // The request did not finish within Timeout; it is cut and marked failed.
-                        Abort();
-                        state = ThreadStates.FAILED;
-                    }
+                        throw new WebException("The operation has timed out", WebExceptionStatus.Timeout);
                 }
                 catch (Exception ee)
                 {
@@ -444,11 +436,7 @@ namespace DraneVio.Content.OGC.WMS
                     // BeginGetResponse with the same state.
                     httpRequest.BeginGetRequestStream(new AsyncCallback(AsyncWriter), requestState);
                     if (Synchronous && !allDone.WaitOne(Timeout, false))
-                    {
-                        // The request did not finish within Timeout; it is cut and marked failed.
-                        Abort();
-                        state = ThreadStates.FAILED;
-                    }
+                        throw new WebException("The operation has timed out", WebExceptionStatus.Timeout);
                 }
                 catch (Exception ee)
                 {
@@ -512,17 +500,15 @@ namespace DraneVio.Content.OGC.WMS
                     if (request.signalAbort)
                     {
                         request.state = ThreadStates.FAILED;
+                        allDone.Set();
                         return;
                     }
                     request.state = ThreadStates.WRITING;
                     Progress++;
                 }
                 WebRequest webRequest = request.request;
-                try
-                {
-                    strWriter = webRequest.EndGetRequestStream(result);
-                }
-                catch { return; } // Expect WebExeptions from EndGetRequestStream
+                // WebExceptions from EndGetRequestStream go to the outer catch.
+                strWriter = webRequest.EndGetRequestStream(result);
                 Byte[] byteQuery = Encoding.ASCII.GetBytes(request.query);
                 strWriter.Write(byteQuery, 0, byteQuery.Length);
                 strWriter.Close();
@@ -605,6 +591,11 @@ namespace DraneVio.Content.OGC.WMS
                     // EndGetResponse throws on HTTP errors and on abort. The rethrow goes to the
                     // outer catch, which logs the error and marks the request Error.
                     request.httpResponse = (HttpWebResponse)webRequest.EndGetResponse(result);
+                }
+                catch (WebException wex)
+                {
+                    if (wex.Response != null) wex.Response.Close();
+                    throw;
                 }
                 catch
                 {
