@@ -934,6 +934,7 @@ namespace DraneVio.Content.OGC.WFS
 					if (state.signalAbort)
 					{
 						state.state = ThreadStates.FAILED;
+						allDone.Set();
 						return;
 					}
 					state.state = ThreadStates.WRITING;
@@ -1033,6 +1034,11 @@ namespace DraneVio.Content.OGC.WFS
 				try
 				{
 					state.httpResponse = (HttpWebResponse)request.EndGetResponse(result);
+				}
+				catch (WebException wex)
+				{
+					if (wex.Response != null) wex.Response.Close();
+					throw;
 				}
 				catch
 				{
