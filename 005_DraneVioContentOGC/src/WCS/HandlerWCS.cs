@@ -438,6 +438,11 @@ namespace DraneVio.Content.OGC.WCS
                 {
                     requestState.httpResponse = (HttpWebResponse)request.EndGetResponse(result);
                 }
+                catch (WebException wex)
+                {
+                    if (wex.Response != null) wex.Response.Close();
+                    throw;
+                }
                 catch
                 {
                     if (requestState.httpResponse == null) // an abort occured 
