@@ -1213,6 +1213,11 @@ namespace DraneVio.Content.OSGeo.MGOS
                 {
                     state.httpResponse = state.request.EndGetResponse(result) as HttpWebResponse;
                 }
+                catch (WebException wex)
+                {
+                    if (wex.Response != null) wex.Response.Close();
+                    throw;
+                }
                 catch
                 {
                     /*
