@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Drawing;
+using System.Threading.Tasks;
 using DraneVio.Content.Features;
 using DraneVio.Drawing;
 using DraneVio.Geometries;
@@ -221,6 +223,36 @@ namespace DraneVio.Tests.Drawing
             Assert.Equal(250, back.Y);
             Assert.Equal(new System.Drawing.Point(0, 100), ct.TransformToImage(new Point(100, 200)));
             Assert.Equal(new Point(300, 400), ct.TransformToRegion(new System.Drawing.Point(200, 0)));
+        }
+
+        private static SymbolPointSimple Dot(Color colour)
+        {
+            SymbolPointSimple dot = new SymbolPointSimple();
+            dot.DrawBrush = new SolidBrush(colour);
+            dot.Size = 10;
+            return dot;
+        }
+
+        [Fact]
+        public void ValueRangeDrawsFeaturesWithNoNumberOrAnEmptyLabel()
+        {
+            RendererUniqueValuesRange renderer = new RendererUniqueValuesRange();
+            renderer.UniqueValueProperty = "height";
+            renderer.DefaultSymbol = Dot(Color.Red);
+            renderer.SymbolValues = new[] { new SymbolValue(Dot(Color.Blue), 0), new SymbolValue(Dot(Color.Blue), 10) };
+            renderer.LabelsTextProperties = new List<string> { "name" };
+            renderer.SymbolLabels = new SymbolTextStack();
+            renderer.SymbolLabels.Symbols.Add(new SymbolTextSimple());
+            ItemMember unmeasured = Feature(new Point(25, 50), null);
+            unmeasured.Items.Add(Element("height", double.NaN));
+            ItemMember unnamed = Feature(new Point(75, 50), null);
+            unnamed.Items.Add(Element("height", 5));
+            unnamed.Items.Add(Element("name", null));
+            Task<Bitmap> drawing = Task.Run(() => Draw(renderer, Layer(unmeasured, unnamed)));
+
+            Assert.True(drawing.Wait(10000));
+            AssertColour(Color.Red, drawing.Result, 25, 50);
+            AssertColour(Color.Blue, drawing.Result, 75, 50);
         }
     }
 }
