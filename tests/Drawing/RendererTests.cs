@@ -254,5 +254,22 @@ namespace DraneVio.Tests.Drawing
             AssertColour(Color.Red, drawing.Result, 25, 50);
             AssertColour(Color.Blue, drawing.Result, 75, 50);
         }
+
+        [Fact]
+        public void ValueSetDrawsAFeatureWithAnEmptyLabel()
+        {
+            RendererUniqueValuesSet renderer = new RendererUniqueValuesSet();
+            renderer.UniqueValueProperty = "kind";
+            renderer.DefaultSymbol = Dot(Color.Red);
+            renderer.Dictionary["well"] = Dot(Color.Blue);
+            renderer.LabelsTextProperties = new List<string> { "name" };
+            renderer.SymbolLabels = new SymbolTextStack();
+            renderer.SymbolLabels.Symbols.Add(new SymbolTextSimple());
+            ItemMember unnamed = Feature(new Point(50, 50), null);
+            unnamed.Items.Add(Element("kind", "well"));
+            unnamed.Items.Add(Element("name", null));
+
+            AssertColour(Color.Blue, Draw(renderer, Layer(unnamed)), 50, 50);
+        }
     }
 }
