@@ -271,5 +271,23 @@ namespace DraneVio.Tests.Drawing
 
             AssertColour(Color.Blue, Draw(renderer, Layer(unnamed)), 50, 50);
         }
+
+        [Fact]
+        public void StyledRendererDrawsFeaturesWithAnEmptyLabel()
+        {
+            RendererStyledFeatures renderer = new RendererStyledFeatures();
+            renderer.SymbolPoints.DrawBrush = new SolidBrush(Color.Red);
+            renderer.LabelsTextProperties = new List<string> { "name" };
+            renderer.SymbolLabels = new SymbolTextStack();
+            renderer.SymbolLabels.Symbols.Add(new SymbolTextSimple());
+            ItemMember plain = Feature(new Point(50, 50), null);
+            plain.Items.Add(Element("name", null));
+            ItemMember styled = Feature(new Point(20, 40), Member("Style", Member("Symbol", Element("Shape", 4))));
+            styled.Items.Add(Element("name", null));
+            Bitmap image = Draw(renderer, Layer(plain, styled));
+
+            AssertColour(Color.Red, image, 50, 50);
+            AssertColour(Color.LightBlue, image, 20, 40);
+        }
     }
 }
