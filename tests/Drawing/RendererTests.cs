@@ -289,5 +289,28 @@ namespace DraneVio.Tests.Drawing
             AssertColour(Color.Red, image, 50, 50);
             AssertColour(Color.LightBlue, image, 20, 40);
         }
+
+        [Fact]
+        public void ImageSymbolDrawsPartOfItsImageInThatPartsShape()
+        {
+            Bitmap sheet = new Bitmap(64, 32);
+            using (Graphics g = Graphics.FromImage(sheet))
+                g.Clear(Color.Blue);
+            SymbolPointImage symbol = new SymbolPointImage();
+            symbol.Image = sheet;
+            symbol.SourceRect = new Rectangle(0, 0, 16, 32);
+            symbol.Size = 40;
+            Bitmap image = new Bitmap(200, 200);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                symbol.Draw(g, new Point(50, 50), Ct);
+            }
+
+            // A 16 x 32 part drawn 40 pixels high is 20 wide, around pixel (100, 100).
+            Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(100, 85).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), image.GetPixel(115, 100).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), image.GetPixel(85, 100).ToArgb());
+        }
     }
 }
