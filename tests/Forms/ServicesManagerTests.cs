@@ -109,5 +109,25 @@ namespace DraneVio.Tests.Forms
             }
             System.IO.File.Delete(file);
         }
+
+        [Fact]
+        public void AServiceThatAlwaysAsksForCredentialsKeepsTheFlagWhenSaved()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "<ServersList><Server><Name>Secured</Name><WMS Version='1.3.0'/><Url>http://127.0.0.1/wms</Url>"
+                + "<Authorization AlwaysRequest='true'/></Server></ServersList>");
+            using (Form host = new Form())
+            {
+                OGCServicesManager manager = new OGCServicesManager();
+                host.Controls.Add(manager);
+                host.Show();
+                manager.LoadFromFile(file, false);
+                manager.ListViewControl.Items[0].Selected = true;
+                Assert.NotNull(manager.SelectedService);
+                manager.SaveToFile(file, false);
+            }
+            Assert.Contains("AlwaysRequest=\"true\"", System.IO.File.ReadAllText(file));
+            System.IO.File.Delete(file);
+        }
     }
 }
