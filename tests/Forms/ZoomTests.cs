@@ -47,6 +47,10 @@ namespace DraneVio.Tests.Forms
                 Assert.Equal(255, image.GetPixel(zoom.Width / 2, 7 * 14 + 7).A);
                 Assert.Equal(0, image.GetPixel(zoom.Width / 2, 7 * 14).A);
             }
+            // Back to no notch, the declared default: nothing is selected and no scale is sent.
+            zoom.SelectedScaleNotch = -1;
+            Assert.Equal(-1, zoom.SelectedScaleNotch);
+            Assert.Equal(4, scale);
         }
     }
 }
