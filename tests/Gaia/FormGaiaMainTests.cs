@@ -487,5 +487,31 @@ namespace DraneVio.Tests.Gaia
                 Settings.Save();
             }
         }
+
+        [Fact]
+        public void ExportingLayersOnlyLeavesTheSessionToBeSaved()
+        {
+            Call(form, "formAddLayer_AddLayer", form, new AddLayerEventArgs(FormAddLayer.CreateLayerFromFile(Write("rivers.gml", Gml))));
+            AddNote("Bridge", new SymbolNote(), 6, 45);
+            Get<SaveFileDialog>(form, "saveFileDialog1").FileName = Path.Combine(dir, "layers.gsf");
+            // the file dialog is answered with its Save button once it is shown
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms)
+                    if (open.Modal)
+                    {
+                        timer.Stop();
+                        open.AcceptButton.PerformClick();
+                        break;
+                    }
+            };
+            timer.Start();
+            Assert.True((bool)Call(form, "SaveCurrentLayersToGsf"));
+            timer.Dispose();
+            // the notes are in no file yet, so closing still asks to save the session
+            Assert.True(Get<bool>(form, "gsfChanged"));
+        }
     }
 }
