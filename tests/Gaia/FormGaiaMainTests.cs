@@ -513,5 +513,26 @@ namespace DraneVio.Tests.Gaia
             // the notes are in no file yet, so closing still asks to save the session
             Assert.True(Get<bool>(form, "gsfChanged"));
         }
+
+        [Fact]
+        public void PlugInLeftFromAFailedUpgradeIsCopiedAtTheNextStart()
+        {
+            string source = Write("Plug17Upgrade.dll", "new");
+            string target = Path.Combine(Path.GetDirectoryName(typeof(FormGaiaMain).Assembly.Location), "Plug17Upgrade.dll");
+            object upgrade = Settings["ExtendersUpgrade"];
+            try
+            {
+                // as a failed copy leaves the setting
+                Settings["ExtendersUpgrade"] = "\n" + source + ",";
+                typeof(FormGaiaMain).Assembly.GetType("Gaia.ExtendersManager").GetMethod("Upgrade").Invoke(null, null);
+                Assert.Equal("new", File.ReadAllText(target));
+            }
+            finally
+            {
+                Settings["ExtendersUpgrade"] = upgrade;
+                Settings.Save();
+                File.Delete(target);
+            }
+        }
     }
 }
