@@ -27,8 +27,8 @@ namespace Gaia
         #region *** Events
         public event AddLayerEventHandler AddLayer
         {
-            add { b += value; }
-            remove { b -= value; }
+            add { addLayer += value; }
+            remove { addLayer -= value; }
         }
         #endregion //*************************************************** Events
 
@@ -273,10 +273,10 @@ namespace Gaia
         protected virtual void OnAddLayer(AddLayerEventArgs e)
         {
             // With no subscribers the field is null, so raising the event does nothing.
-            if (b != null) 
+            if (addLayer != null) 
             {
                 // call the event handler
-                this.b(this, e);
+                this.addLayer(this, e);
             }
         }
 

@@ -24,7 +24,7 @@ namespace Gaia
 		static List<ExtenderHelper.DataExtenderFile> _dataExtenderFiles = new List<ExtenderHelper.DataExtenderFile>();
 		
 		/// <summary>To be raised when the user press one button (Add Layer or Ok) to add one layer.</summary>		
-		private AddLayerEventHandler b;
+		private AddLayerEventHandler addLayer;
 		
 		private IContainer components;
 		private OGCServicesManager ogcServicesManager1;
