@@ -351,26 +351,26 @@ namespace DraneVio.Content.Xml
         {
 
             System.IO.Stream postStream = null;
-            RequestState agr = null;
+            RequestState state = null;
 
             try
             {
-                agr = (RequestState)result.AsyncState;
+                state = (RequestState)result.AsyncState;
                 // Checked under the lock, so an Abort that sets signalAbort either stops the
                 // writer here or is seen later by the reader.
-                lock (agr)
+                lock (state)
                 {
-                    if (agr.signalAbort)
+                    if (state.signalAbort)
                     {
-                        agr.state = ThreadStates.FAILED;
+                        state.state = ThreadStates.FAILED;
                         allDone.Set();
                         return;
                     }
-                    agr.state = ThreadStates.WRITING;
+                    state.state = ThreadStates.WRITING;
                     this.Progress++;
                 }
 
-                WebRequest request = agr.request;
+                WebRequest request = state.request;
 
                 try
                 {
@@ -382,29 +382,29 @@ namespace DraneVio.Content.Xml
                     // catch, which marks the request as failed and signals allDone.
                     throw;
                 }
-                byte[] query = System.Text.Encoding.UTF8.GetBytes(agr.query);
+                byte[] query = System.Text.Encoding.UTF8.GetBytes(state.query);
                 postStream.Write(query, 0, query.Length);
                 postStream.Close();
                 // The response is read only after the whole body has been written and the stream
                 // closed.
-                httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), agr);
+                httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), state);
             }
             catch (Exception ex)
             {
                 MessagesLog.Add(new DraneVioException("Failed to write query to server", ex), this, 0);
-                lock (agr)
+                lock (state)
                 {
-                    if (agr != null && agr.httpResponse != null)
+                    if (state != null && state.httpResponse != null)
                     {
-                        try { agr.httpResponse.Close(); }
+                        try { state.httpResponse.Close(); }
                         catch { }
                     }
 
                     try
                     {
-                        agr.state = ThreadStates.FAILED;
+                        state.state = ThreadStates.FAILED;
                         this.Progress = this.ProgressMax;
-                        if (!agr.signalAbort)
+                        if (!state.signalAbort)
                         {
                             OnOperationError(System.EventArgs.Empty);
                             OnOperationDone(System.EventArgs.Empty);
@@ -433,26 +433,26 @@ namespace DraneVio.Content.Xml
         private void AsyncReader(System.IAsyncResult result)
         {
             System.IO.Stream streamResponse = null;
-            RequestState agr = null;
+            RequestState state = null;
 
             try
             {
-                agr = (RequestState)result.AsyncState;
-                lock (agr)
+                state = (RequestState)result.AsyncState;
+                lock (state)
                 {
-                    if (agr.signalAbort)
+                    if (state.signalAbort)
                     {
-                        agr.state = ThreadStates.FAILED;
+                        state.state = ThreadStates.FAILED;
                         return;
                     }
-                    agr.state = ThreadStates.READING;
+                    state.state = ThreadStates.READING;
                     this.Progress++;
                 }
-                WebRequest request = agr.request;
+                WebRequest request = state.request;
 
                 try
                 {
-                    agr.httpResponse = (HttpWebResponse)request.EndGetResponse(result);
+                    state.httpResponse = (HttpWebResponse)request.EndGetResponse(result);
                 }
                 catch (WebException wex)
                 {
@@ -463,29 +463,29 @@ namespace DraneVio.Content.Xml
                 {
                     // When no response was received, the error is rethrown to the outer catch,
                     // which marks the request as failed.
-                    if (agr.httpResponse == null) throw;
+                    if (state.httpResponse == null) throw;
 
                     return;
                 }
 
                 // Abort is checked again because it may have been requested while the response was
                 // pending.
-                lock (agr)
+                lock (state)
                 {
-                    if (agr.signalAbort)
+                    if (state.signalAbort)
                     {
-                        agr.state = ThreadStates.FAILED;
+                        state.state = ThreadStates.FAILED;
                         return;
                     }
 
-                    streamResponse = agr.httpResponse.GetResponseStream();
-                    agr.state = ThreadStates.PROCESSING;
+                    streamResponse = state.httpResponse.GetResponseStream();
+                    state.state = ThreadStates.PROCESSING;
                     this.Progress++;
                 }
 
-                if (agr.filename != null)
+                if (state.filename != null)
                 {
-                    System.IO.FileStream filestream = new System.IO.FileStream(agr.filename, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 1024);
+                    System.IO.FileStream filestream = new System.IO.FileStream(state.filename, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 1024);
                     BinaryWriter bs = new BinaryWriter(filestream);
                     BinaryReader ds = new BinaryReader(streamResponse);
 
@@ -500,17 +500,17 @@ namespace DraneVio.Content.Xml
                 }
                 else
                 {
-                    if (agr.data == null) throw new DraneVioException("Target data object is empty");
+                    if (state.data == null) throw new DraneVioException("Target data object is empty");
 
                     System.IO.StreamReader reader = null;
                     try
                     {
-                        if (agr.data.Xml == null) agr.data.Xml = new XmlDocument();
+                        if (state.data.Xml == null) state.data.Xml = new XmlDocument();
                         // A null resolver keeps Load from fetching external DTDs or entities that
                         // the reply refers to.
-                        agr.data.Xml.XmlResolver = null;
+                        state.data.Xml.XmlResolver = null;
                         reader = new System.IO.StreamReader(streamResponse);
-                        agr.data.Xml.Load(reader);
+                        state.data.Xml.Load(reader);
                     }
                     finally
                     {
@@ -523,7 +523,7 @@ namespace DraneVio.Content.Xml
                 try
                 {
                     // On failure, partly loaded XML is dropped so HasData reports false.
-                    if (agr != null && agr.data != null) agr.data.ClearData();
+                    if (state != null && state.data != null) state.data.ClearData();
 
                     string msg = "Reading from server failed";
                     if (source != null) msg += "\n[Source URL = " + source.Address + "]";
@@ -532,32 +532,32 @@ namespace DraneVio.Content.Xml
                 }
                 finally
                 {
-                    agr.state = ThreadStates.FAILED;
+                    state.state = ThreadStates.FAILED;
                 }
             }
             finally
             {
 
-                if (agr != null && agr.httpResponse != null)
+                if (state != null && state.httpResponse != null)
                 {
                     try
                     {
                         if (streamResponse != null) streamResponse.Close();
-                        agr.httpResponse.Close();
+                        state.httpResponse.Close();
                     }
                     catch { }
                 }
                 // Every path through the reader ends here, so progress is completed and allDone is
                 // always released.
-                lock (agr)
+                lock (state)
                 {
                     try
                     {
  
                         this.Progress = this.ProgressMax;
-                        if (agr.state != ThreadStates.FAILED)
+                        if (state.state != ThreadStates.FAILED)
                         {
-                            agr.state = ThreadStates.READY;
+                            state.state = ThreadStates.READY;
                         }
                         else
                         {
@@ -566,7 +566,7 @@ namespace DraneVio.Content.Xml
 
                         // An aborted request gets no Done event; a failed one gets both Error and
                         // Done.
-                        if (!agr.signalAbort)
+                        if (!state.signalAbort)
                             OnOperationDone(System.EventArgs.Empty);
                     }
                     finally
