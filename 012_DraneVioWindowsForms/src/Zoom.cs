@@ -149,8 +149,8 @@ namespace DraneVio.Windows.Forms
 		{
 			if (this.image != null)
 			{
-				Bitmap diying = this.image.Clone() as Bitmap;
-				Graphics drawingGraphics = Graphics.FromImage(diying);
+				Bitmap imageCopy = this.image.Clone() as Bitmap;
+				Graphics drawingGraphics = Graphics.FromImage(imageCopy);
 				System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes();
 				attributes.SetGamma(5);
 					// Redraws only the selected notch band with gamma 5 on a copy, making the
@@ -158,8 +158,8 @@ namespace DraneVio.Windows.Forms
 					drawingGraphics.DrawImage(this.image, new Rectangle(0, this.selectedScaleNotch * this.scaleNotchHeight, this.Width, this.scaleNotchHeight), 0, this.selectedScaleNotch * this.scaleNotchHeight, this.Width, this.scaleNotchHeight, GraphicsUnit.Pixel, attributes);
 				attributes.Dispose();
 				drawingGraphics.Dispose();
-				pe.Graphics.DrawImage(diying, 0, 0);
-				diying.Dispose();
+				pe.Graphics.DrawImage(imageCopy, 0, 0);
+				imageCopy.Dispose();
 			}
 		}
 		#endregion
