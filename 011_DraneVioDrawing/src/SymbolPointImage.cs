@@ -118,15 +118,15 @@ namespace DraneVio.Drawing {
                 ? (float) (scaleWidth * Size * image.Width / image.Height)
                 : (float) (scaleWidth * Size * sourceRect.Width / sourceRect.Height);
             float imageHeight = (float) (scaleHeight * Size);
-            Matrix oldMatrix = null, ratorMat;
+            Matrix oldMatrix = null, rotationMatrix;
             if (Rotation != 0) {
                 // The transform is saved so that it can be restored after drawing. The rotation
                 // matrix replaces it and is not combined with it, so any existing transform is
                 // ignored while the image is drawn.
                 oldMatrix = graphics.Transform;
-                ratorMat = new Matrix();
-                ratorMat.RotateAt(Rotation, new PointF(x, y));
-                graphics.Transform = ratorMat;
+                rotationMatrix = new Matrix();
+                rotationMatrix.RotateAt(Rotation, new PointF(x, y));
+                graphics.Transform = rotationMatrix;
             }
             if (Alpha < 255 || !tint.IsEmpty) {
                 ColorMatrix CMPointImage;
