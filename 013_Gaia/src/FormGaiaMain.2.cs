@@ -546,7 +546,7 @@ namespace Gaia
         /// <summary>
         /// Sets previous bbox 
         /// </summary>
-        private void GetPreviousBBox()
+        private void GoToPreviousBBox()
         {
             // The top of prevBBox is always the current view, so going back needs at least two
             // entries.
@@ -566,7 +566,7 @@ namespace Gaia
         /// <summary>
         /// Sets next bbox 
         /// </summary>
-        private void GetNextBBox()
+        private void GoToNextBBox()
         {
             if (nextBBox.Count <= 0) return;
 

@@ -607,12 +607,12 @@ namespace Gaia
 
         private void toolStripButtonPrevBBox_Click(object sender, EventArgs e)
         {
-            GetPreviousBBox();
+            GoToPreviousBBox();
         }
 
         private void toolStripButtonNextBBox_Click(object sender, EventArgs e)
         {
-            GetNextBBox();
+            GoToNextBBox();
         }
 
         private void toolStripButtonInfo_Click(object sender, EventArgs e)

@@ -377,20 +377,20 @@ namespace DraneVio.Tests.Gaia
             // the same view again is no new step
             Call(form, "AddNewBBox");
 
-            Call(form, "GetPreviousBBox");
-            Call(form, "GetPreviousBBox");
+            Call(form, "GoToPreviousBBox");
+            Call(form, "GoToPreviousBBox");
             AssertBox(views[0], Map.BBox);
-            Call(form, "GetPreviousBBox");
+            Call(form, "GoToPreviousBBox");
             AssertBox(views[0], Map.BBox);
-            Call(form, "GetNextBBox");
+            Call(form, "GoToNextBBox");
             AssertBox(views[1], Map.BBox);
 
             Map.BBox = new BoundingBox(10, 10, 12, 12, "EPSG:4326");
             BoundingBox branch = Map.BBox.Clone() as BoundingBox;
             Call(form, "AddNewBBox");
-            Call(form, "GetNextBBox");
+            Call(form, "GoToNextBBox");
             AssertBox(branch, Map.BBox);
-            Call(form, "GetPreviousBBox");
+            Call(form, "GoToPreviousBBox");
             AssertBox(views[1], Map.BBox);
         }
 
