@@ -34,8 +34,8 @@ namespace Gaia
 		/// </summary>
 		private static NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat;
 
-		// Configuration file in user's application directory.	
-		private static readonly string userLocalApplicationDir = 
+		// Per-user folder under the roaming application data folder.	
+		private static readonly string userApplicationDir = 
 			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
 			"Northwind Labs", "Gaia 3");
 		/// <summary>
@@ -43,7 +43,7 @@ namespace Gaia
 		/// directory.
 		/// </summary>
 		private static readonly string filesFilename =
-			Path.Combine(userLocalApplicationDir, "files.xml");
+			Path.Combine(userApplicationDir, "files.xml");
 
 		// Services configuration.
 		private static readonly string defaultApplicationDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
@@ -52,7 +52,7 @@ namespace Gaia
 		/// name, so the two differ only by folder.
 		/// </summary>
 		private static readonly string defaultServicesFilename = Path.Combine(defaultApplicationDir, "services.xml");
-		internal static readonly string ogcServicesFilename = Path.Combine(userLocalApplicationDir, "services.xml");
+		internal static readonly string ogcServicesFilename = Path.Combine(userApplicationDir, "services.xml");
 		
 		// For random file names (local images).
 		private static Random rand = new Random();
