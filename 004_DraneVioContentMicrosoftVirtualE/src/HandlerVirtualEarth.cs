@@ -331,7 +331,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		private void GetTiledMapAsync()
 		{
-			int x, y, xosi, yosi;
+			int x, y, tileCol, tileRow;
 			int zl = TilingParameter.ZoomLevel;
 
 			int gridCount = GetGridTileCount();
@@ -361,17 +361,17 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 
 					x = gridPoint.X;
 					y = TilingParameter.GridPoints[gridIndex].Y;
-					xosi = TilingParameter.CentroidColumn + x;
-					yosi = TilingParameter.CentroidRow + y;
+					tileCol = TilingParameter.CentroidColumn + x;
+					tileRow = TilingParameter.CentroidRow + y;
 
 					// Rows outside 0..MaxRow-1 and tiles already cached are skipped; columns are
 					// not range-checked here.
-					if (yosi < 0 || yosi >= TilingParameter.MaxRow ||
-						IsTileExists(xosi, yosi, zl)) { continue; }
+					if (tileRow < 0 || tileRow >= TilingParameter.MaxRow ||
+						IsTileExists(tileCol, tileRow, zl)) { continue; }
 
 					// RequestMapImage parses this exact format, for example "x12_y7_z5" gives
 					// column 12, row 7, zoom 5.
-					tileID = String.Format("x{0}_y{1}_z{2}", xosi, yosi, zl);
+					tileID = String.Format("x{0}_y{1}_z{2}", tileCol, tileRow, zl);
 
 					GlobalThreadPool.PostRequest(_RequestMapImageDelegate, tileID, out wr);
 					_RequestQue.Enqueue(wr);
