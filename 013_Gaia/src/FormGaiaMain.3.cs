@@ -353,17 +353,17 @@ namespace Gaia
         {
             var lec = (sender as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null || lec.Layer == null) return;
-            var hvve = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
-            if (hvve == null) return;
-            var svve = hvve.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
-            if (svve == null) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
+            if (source == null) return;
 
             this.showAsRoadsToolStripMenuItem.Checked = false;
             this.showAsAerialToolStripMenuItem.Checked = false;
             this.showAsHybridToolStripMenuItem.Checked = false;
             this.showAsHillshadeToolStripMenuItem.Checked = false;
 
-            switch (svve.MapStyle)
+            switch (source.MapStyle)
             {
                 case DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Road:
                     this.showAsRoadsToolStripMenuItem.Checked = true;
@@ -384,25 +384,25 @@ namespace Gaia
         {
             var lec = ((sender as ToolStripMenuItem).Owner as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null) return;
-            var hvve = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
-            if (hvve == null) return;
-            var svve = hvve.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
-            if (svve == null) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
+            if (source == null) return;
             // Picking the style already in use does nothing, which avoids throwing away tiles that
             // are still valid.
-            if (svve.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Road) return;
+            if (source.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Road) return;
 
             this.showAsRoadsToolStripMenuItem.Checked = true;
             this.showAsAerialToolStripMenuItem.Checked = false;
             this.showAsHybridToolStripMenuItem.Checked = false;
             this.showAsHillshadeToolStripMenuItem.Checked = false;
-            svve.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Road;
+            source.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Road;
             // Cached tiles belong to the previous style. They are cleared before Refresh so old
             // and new tiles do not mix.
-            hvve.Data.ClearData();
-            hvve.Refresh();
+            handler.Data.ClearData();
+            handler.Refresh();
             // The layer's comment and tooltip show the style name taken from the enum value.
-            lec.Layer.Comments = "Bing Maps for Enterprise (" + svve.MapStyle + ")";
+            lec.Layer.Comments = "Bing Maps for Enterprise (" + source.MapStyle + ")";
             this.toolTip1.SetToolTip(lec.LabelLayerText, lec.Layer.Comments);
         }
 
@@ -410,20 +410,20 @@ namespace Gaia
         {
             var lec = ((sender as ToolStripMenuItem).Owner as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null) return;
-            var hvve = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
-            if (hvve == null) return;
-            var svve = hvve.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
-            if (svve == null) return;
-            if (svve.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Aerial) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
+            if (source == null) return;
+            if (source.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Aerial) return;
 
             this.showAsRoadsToolStripMenuItem.Checked = false;
             this.showAsAerialToolStripMenuItem.Checked = true;
             this.showAsHybridToolStripMenuItem.Checked = false;
             this.showAsHillshadeToolStripMenuItem.Checked = false;
-            svve.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Aerial;
-            hvve.Data.ClearData();
-            hvve.Refresh();
-            lec.Layer.Comments = "Bing Maps for Enterprise (" + svve.MapStyle + ")";
+            source.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Aerial;
+            handler.Data.ClearData();
+            handler.Refresh();
+            lec.Layer.Comments = "Bing Maps for Enterprise (" + source.MapStyle + ")";
             this.toolTip1.SetToolTip(lec.LabelLayerText, lec.Layer.Comments);
         }
 
@@ -431,20 +431,20 @@ namespace Gaia
         {
             var lec = ((sender as ToolStripMenuItem).Owner as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null) return;
-            var hvve = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
-            if (hvve == null) return;
-            var svve = hvve.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
-            if (svve == null) return;
-            if (svve.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hybrid) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
+            if (source == null) return;
+            if (source.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hybrid) return;
             
             this.showAsRoadsToolStripMenuItem.Checked = false;
             this.showAsAerialToolStripMenuItem.Checked = false;
             this.showAsHybridToolStripMenuItem.Checked = true;
             this.showAsHillshadeToolStripMenuItem.Checked = false;
-            svve.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hybrid;
-            hvve.Data.ClearData();
-            hvve.Refresh();
-            lec.Layer.Comments = "Bing Maps for Enterprise (" + svve.MapStyle + ")";
+            source.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hybrid;
+            handler.Data.ClearData();
+            handler.Refresh();
+            lec.Layer.Comments = "Bing Maps for Enterprise (" + source.MapStyle + ")";
             this.toolTip1.SetToolTip(lec.LabelLayerText, lec.Layer.Comments);
         }
 
@@ -452,20 +452,20 @@ namespace Gaia
         {
             var lec = ((sender as ToolStripMenuItem).Owner as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null) return;
-            var hvve = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
-            if (hvve == null) return;
-            var svve = hvve.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
-            if (svve == null) return;
-            if (svve.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshade) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Microsoft.VirtualEarth.HandlerVirtualEarth;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Microsoft.VirtualEarth.SourceVirtualEarth;
+            if (source == null) return;
+            if (source.MapStyle == DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshade) return;
 
             this.showAsRoadsToolStripMenuItem.Checked = false;
             this.showAsAerialToolStripMenuItem.Checked = false;
             this.showAsHybridToolStripMenuItem.Checked = false;
             this.showAsHillshadeToolStripMenuItem.Checked = true;
-            svve.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshade;
-            hvve.Data.ClearData();
-            hvve.Refresh();
-            lec.Layer.Comments = "Bing Maps for Enterprise (" + svve.MapStyle + ")";
+            source.MapStyle = DraneVio.Content.Microsoft.VirtualEarth.MapStyles.Hillshade;
+            handler.Data.ClearData();
+            handler.Refresh();
+            lec.Layer.Comments = "Bing Maps for Enterprise (" + source.MapStyle + ")";
             this.toolTip1.SetToolTip(lec.LabelLayerText, lec.Layer.Comments);
         }
 
@@ -477,16 +477,16 @@ namespace Gaia
         {
             var lec = (sender as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null || lec.Layer == null) return;
-            var hydd = lec.Layer.Handler as DraneVio.Content.Yahoo.Maps.HandlerYahooMaps;
-            if (hydd == null) return;
-            var sydd = hydd.Source as DraneVio.Content.Yahoo.Maps.SourceYahooMaps;
-            if (sydd == null) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Yahoo.Maps.HandlerYahooMaps;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Yahoo.Maps.SourceYahooMaps;
+            if (source == null) return;
 
             this.showAsRoadsYahooToolStripMenuItem.Checked = false;
             this.showAsAerialYahooToolStripMenuItem.Checked = false;
             this.showAsTransparentYahooToolStripMenuItem.Checked = false;
 
-            switch (sydd.MapStyle)
+            switch (source.MapStyle)
             {
                 case DraneVio.Content.Yahoo.Maps.MapStyles.Road:
                     this.showAsRoadsYahooToolStripMenuItem.Checked = true;
@@ -504,22 +504,22 @@ namespace Gaia
         {
             var lec = ((sender as ToolStripMenuItem).Owner as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null) return;
-            var hydd = lec.Layer.Handler as DraneVio.Content.Yahoo.Maps.HandlerYahooMaps;
-            if (hydd == null) return;
-            var sydd = hydd.Source as DraneVio.Content.Yahoo.Maps.SourceYahooMaps;
-            if (sydd == null) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Yahoo.Maps.HandlerYahooMaps;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Yahoo.Maps.SourceYahooMaps;
+            if (source == null) return;
             // Picking the style already in use does nothing, which avoids throwing away tiles that
             // are still valid.
-            if (sydd.MapStyle == DraneVio.Content.Yahoo.Maps.MapStyles.Road) return;
+            if (source.MapStyle == DraneVio.Content.Yahoo.Maps.MapStyles.Road) return;
 
             this.showAsRoadsYahooToolStripMenuItem.Checked = true;
             this.showAsAerialYahooToolStripMenuItem.Checked = false;
             this.showAsTransparentYahooToolStripMenuItem.Checked = false;
-            sydd.MapStyle = DraneVio.Content.Yahoo.Maps.MapStyles.Road;
+            source.MapStyle = DraneVio.Content.Yahoo.Maps.MapStyles.Road;
             // Tiles from the old style are cleared before Refresh fetches the new ones.
-            hydd.Data.ClearData();
-            hydd.Refresh();
-            lec.Layer.Comments = "Yahoo! base map (" + sydd.MapStyle + ")";
+            handler.Data.ClearData();
+            handler.Refresh();
+            lec.Layer.Comments = "Yahoo! base map (" + source.MapStyle + ")";
             this.toolTip1.SetToolTip(lec.LabelLayerText, lec.Layer.Comments);
         }
 
@@ -527,19 +527,19 @@ namespace Gaia
         {
             var lec = ((sender as ToolStripMenuItem).Owner as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null) return;
-            var hydd = lec.Layer.Handler as DraneVio.Content.Yahoo.Maps.HandlerYahooMaps;
-            if (hydd == null) return;
-            var sydd = hydd.Source as DraneVio.Content.Yahoo.Maps.SourceYahooMaps;
-            if (sydd == null) return;
-            if (sydd.MapStyle == DraneVio.Content.Yahoo.Maps.MapStyles.Aerial) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Yahoo.Maps.HandlerYahooMaps;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Yahoo.Maps.SourceYahooMaps;
+            if (source == null) return;
+            if (source.MapStyle == DraneVio.Content.Yahoo.Maps.MapStyles.Aerial) return;
 
             this.showAsRoadsYahooToolStripMenuItem.Checked = false;
             this.showAsAerialYahooToolStripMenuItem.Checked = true;
             this.showAsTransparentYahooToolStripMenuItem.Checked = false;
-            sydd.MapStyle = DraneVio.Content.Yahoo.Maps.MapStyles.Aerial;
-            hydd.Data.ClearData();
-            hydd.Refresh();
-            lec.Layer.Comments = "Yahoo! base map (" + sydd.MapStyle + ")";
+            source.MapStyle = DraneVio.Content.Yahoo.Maps.MapStyles.Aerial;
+            handler.Data.ClearData();
+            handler.Refresh();
+            lec.Layer.Comments = "Yahoo! base map (" + source.MapStyle + ")";
             this.toolTip1.SetToolTip(lec.LabelLayerText, lec.Layer.Comments);
         }
 
@@ -547,19 +547,19 @@ namespace Gaia
         {
             var lec = ((sender as ToolStripMenuItem).Owner as ContextMenuStrip).SourceControl as LayerEntityControl;
             if (lec == null) return;
-            var hydd = lec.Layer.Handler as DraneVio.Content.Yahoo.Maps.HandlerYahooMaps;
-            if (hydd == null) return;
-            var sydd = hydd.Source as DraneVio.Content.Yahoo.Maps.SourceYahooMaps;
-            if (sydd == null) return;
-            if (sydd.MapStyle == DraneVio.Content.Yahoo.Maps.MapStyles.Transparent) return;
+            var handler = lec.Layer.Handler as DraneVio.Content.Yahoo.Maps.HandlerYahooMaps;
+            if (handler == null) return;
+            var source = handler.Source as DraneVio.Content.Yahoo.Maps.SourceYahooMaps;
+            if (source == null) return;
+            if (source.MapStyle == DraneVio.Content.Yahoo.Maps.MapStyles.Transparent) return;
 
             this.showAsRoadsYahooToolStripMenuItem.Checked = false;
             this.showAsAerialYahooToolStripMenuItem.Checked = false;
             this.showAsTransparentYahooToolStripMenuItem.Checked = true;
-            sydd.MapStyle = DraneVio.Content.Yahoo.Maps.MapStyles.Transparent;
-            hydd.Data.ClearData();
-            hydd.Refresh();
-            lec.Layer.Comments = "Yahoo! base map (" + sydd.MapStyle + ")";
+            source.MapStyle = DraneVio.Content.Yahoo.Maps.MapStyles.Transparent;
+            handler.Data.ClearData();
+            handler.Refresh();
+            lec.Layer.Comments = "Yahoo! base map (" + source.MapStyle + ")";
             this.toolTip1.SetToolTip(lec.LabelLayerText, lec.Layer.Comments);
         }
         /// <summary>
