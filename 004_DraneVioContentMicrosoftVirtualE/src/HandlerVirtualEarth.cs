@@ -20,7 +20,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 	{
 		private static NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat;
 		[NonSerialized]
-		private static short t = 0;
+		private static short serverNumber = 0;
 		[NonSerialized]
 		private ManualResetEvent _AllDone;
 
@@ -473,11 +473,11 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 
 			// Cycles the shared index 0,1,2,3,0 on each call so requests are spread over the
 			// t0..t3 hosts.
-			if (t >= 3) { t = 0; }
-			else { t++; }
+			if (serverNumber >= 3) { serverNumber = 0; }
+			else { serverNumber++; }
 
 			// A configured Address replaces the default host and no index is used.
-			string serverAddress = _Source.Address == null ? "http://ecn.t" + t + ".tiles.virtualearth.net/tiles/" : _Source.Address.AbsoluteUri;
+			string serverAddress = _Source.Address == null ? "http://ecn.t" + serverNumber + ".tiles.virtualearth.net/tiles/" : _Source.Address.AbsoluteUri;
 			string requestUrl = serverAddress + mapTypeKey + quadtreeKey + fileExt + "?g=1" + shading;
 			Image img = null;
 

@@ -509,11 +509,11 @@ namespace DraneVio.Content.OGC.WCS
                         // FileMode.Create overwrites an existing file. The copy runs in 1024-byte
                         // chunks until ReadBytes returns an empty array at end of stream.
                         System.IO.FileStream fso = new System.IO.FileStream(requestState.filename, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 1024);
-                        System.IO.BinaryWriter biwo = new System.IO.BinaryWriter(fso);
-                        System.IO.BinaryReader bir = new System.IO.BinaryReader(streamResponse);
+                        System.IO.BinaryWriter writer = new System.IO.BinaryWriter(fso);
+                        System.IO.BinaryReader reader = new System.IO.BinaryReader(streamResponse);
                         byte[] data;
-                        while ((data = bir.ReadBytes(1024)) != null && data.Length > 0)
-                            biwo.Write(data);
+                        while ((data = reader.ReadBytes(1024)) != null && data.Length > 0)
+                            writer.Write(data);
                         fso.Close();
                     }
                 }
