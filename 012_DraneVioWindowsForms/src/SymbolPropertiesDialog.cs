@@ -908,7 +908,7 @@ namespace DraneVio.Windows.Forms
             spc.OffsetX = (float)numericUpDownOffsetX.Value;
             spc.OffsetY = (float)numericUpDownOffsetY.Value;
             spc.Rotation = (float)numericUpDownRotation.Value;
-            // The part holds the same Font instance as fontDialog1, not a copy.
+            // The Font setter stores a rescaled copy, not fontDialog1's instance.
             spc.Font = fontDialog1.Font;
 
             // char.Parse accepts only text of exactly one character. A slot that never received a
