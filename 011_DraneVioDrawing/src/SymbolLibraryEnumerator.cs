@@ -180,15 +180,15 @@ namespace DraneVio.Drawing
                 // The counts are fixed per symbol type and do not come from walking the library.
                 if (this.symbolType == typeof(SymbolPoint)) 
                 {
-                    return 78;
+                    return SymbolLibrary.LIBRARY_POINT_SYMBOLS_COUNT;
                 }
                 else if (this.symbolType == typeof(SymbolLine)) 
                 {
-                    return 83;
+                    return SymbolLibrary.LIBRARY_LINES_SYMBOLS_COUNT;
                 }
                 else if (this.symbolType == typeof(SymbolArea)) 
                 {
-                    return 66;
+                    return SymbolLibrary.LIBRARY_POLYGONS_SYMBOLS_COUNT;
                 }
                 else 
                 {
