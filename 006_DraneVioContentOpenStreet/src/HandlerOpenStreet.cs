@@ -64,7 +64,7 @@ namespace DraneVio.Content.OpenStreet
     {
       get
       {
-        return (IData)_Data;
+        return _Data;
       }
     }
 
@@ -72,7 +72,7 @@ namespace DraneVio.Content.OpenStreet
     {
       get
       {
-        return (ISource)_Source;
+        return _Source;
       }
       set
       {
@@ -221,7 +221,7 @@ namespace DraneVio.Content.OpenStreet
         if (disposing)
         {
           _RequestQue = null;
-          ((DataRaster)this._Data).Dispose();
+          this._Data.Dispose();
         }
       }
       this._IsDisposed = true;

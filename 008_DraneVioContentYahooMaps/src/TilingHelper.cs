@@ -298,7 +298,7 @@ namespace DraneVio.Content.Yahoo.Maps
 			L = System.Math.Abs(lat);
 			// Latitude is clamped to 90; at 90, Tan and 1/Cos overflow and Y becomes huge.
 			if (L > 90) 
-				L = (double)90;
+				L = 90;
 			L = L * RADIAN_PER_DEGREE;
 
 			// Mercator Y as a fraction of half the world: ln(tan L + sec L) / pi.

@@ -18,7 +18,7 @@ namespace DraneVio.Data
     /// </summary>
     public sealed class GeoPackage
     {
-        public const short SupportedGsfVersion = (short) 4;
+        public const short SupportedGsfVersion = 4;
 
         private short gsfVersion;
 

@@ -110,7 +110,7 @@ namespace DraneVio.Drawing
       // The exception is thrown for anything that is not DataFeatures, including null data.
       if (!CanRender(data)) throw new DraneVioException("Only DataFeatures type data can be drawn with this renderer");
       DataFeatures features = data as DataFeatures;
-      if (features.Features == null || !((DataObject)features).HasData()) return;
+      if (features.Features == null || !features.HasData()) return;
       int numOfLabels = labelsTextProperties == null ? 0 : labelsTextProperties.Count;
       int i;
       // Dynamic properties

@@ -30,14 +30,12 @@ namespace DraneVio.Drawing
         /// <remarks>Creation Date: 15/12/2007 9:02 PM</remarks>
         private static Point[] getGraphicsPointsCollection(LineString geo,CoordinatesTransform ct)
         {
-            // Assumes geo.Points is a List of points at run time; any other collection type makes
-            // this cast throw InvalidCastException.
-            Point[] arrPoints = new Point[((List<Geometries.Point>)geo.Points).Count];
+            Point[] arrPoints = new Point[geo.Points.Count];
             int i=0;
 
             // Fills the array in source order, so the image points keep the drawing order of the
             // line string.
-            foreach(Geometries.Point p in ((List<Geometries.Point>)geo.Points))
+            foreach(Geometries.Point p in geo.Points)
                 arrPoints[i++] = ct.TransformToImage(p);
 
             return arrPoints;

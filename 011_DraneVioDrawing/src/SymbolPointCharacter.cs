@@ -212,13 +212,13 @@ namespace DraneVio.Drawing
             // below.
             SymbolPointCharacter symbol = this.MemberwiseClone() as SymbolPointCharacter;
 
-            ((SymbolPointCharacter)symbol).serializablePen = serializablePen.Clone() as SerializablePen;
-            ((SymbolPointCharacter)symbol).serializableBrush = serializableBrush.Clone() as SerializableBrush;
+            symbol.serializablePen = serializablePen.Clone() as SerializablePen;
+            symbol.serializableBrush = serializableBrush.Clone() as SerializableBrush;
 
             // Setting Font goes through AdjustFont, so the clone holds a font rebuilt at its own
             // scale and size.
-            if(((SymbolPointCharacter)symbol).Font != null)
-                ((SymbolPointCharacter)symbol).Font = Font.Clone() as Font;
+            if(symbol.Font != null)
+                symbol.Font = Font.Clone() as Font;
 
             return symbol;
         }

@@ -608,7 +608,7 @@ namespace DraneVio.Windows.Forms
 				if (symbolSelectorDialog != null)
 					symbolSelectorDialog.SetView(symbol);
 				else
-					symbolSelectorDialog = new SymbolSelectorDialog(symbol, (string)null, (SymbolLibrary)null);
+					symbolSelectorDialog = new SymbolSelectorDialog(symbol, null, null);
 
 				if (symbolSelectorDialog.ShowDialog() == DialogResult.OK)
 				{

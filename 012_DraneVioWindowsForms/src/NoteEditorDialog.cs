@@ -335,7 +335,7 @@ namespace DraneVio.Windows.Forms
 					pictureBoxImage.Image.Dispose();
 				}
 
-				pictureBoxImage.Image = (Image)image;
+				pictureBoxImage.Image = image;
 
 				pictureBoxImage.Invalidate();
 			}

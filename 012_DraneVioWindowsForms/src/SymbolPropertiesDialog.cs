@@ -936,7 +936,7 @@ namespace DraneVio.Windows.Forms
             else if (sender == numericUpDownOffsetY)
                 symbol.OffsetY = (float)numericUpDownOffsetY.Value;
 
-            RefreshParts(symbol as ISymbol);
+            RefreshParts(symbol);
         }
 
         private void numericUpDownLineWidth_ValueChanged(object sender, EventArgs e)

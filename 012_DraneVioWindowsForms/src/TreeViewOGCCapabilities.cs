@@ -399,7 +399,7 @@ namespace DraneVio.Windows.Forms
 						// A child is attached to its parent's node by the parent's Id. The
 						// parent's node already exists, because every node was created in the loop
 						// above.
-						nodes[((LayerItem)((LayerItem)nodes[i].Tag).Parent).Id].Nodes.Add(nodes[i]);
+						nodes[((LayerItem)nodes[i].Tag).Parent.Id].Nodes.Add(nodes[i]);
 					}
 					else
 					{

@@ -516,7 +516,7 @@ namespace Gaia
 
 			// Layer 0 is the previewed layer. Each branch builds the object to add from the
 			// current selection instead of handing back the preview layer itself.
-			GeoObject rtn = (GeoObject)multiMapPreview.Layers[0];
+			GeoObject rtn = multiMapPreview.Layers[0];
 			if (rtn.Handler is HandlerWMS || rtn.Handler is HandlerWFS || rtn.Handler is HandlerWCS || rtn.Handler is HandlerWMTS)
 			{
 				return GetGeoObjFromOGCSelection();

@@ -39,7 +39,7 @@ namespace Gaia
             DataOGCCapabilities cap = treeViewOGCCapabilities1.Handler.Data as DataOGCCapabilities;
             if (cap == null) return null;
             LayerItem item = node.Tag as LayerItem;
-            if (item.Name == null || item.Name.Length <= 0) return (GeoObject)null;
+            if (item.Name == null || item.Name.Length <= 0) return null;
 
             IRenderer renderer = null;
             HandlerObject h = null;

@@ -107,7 +107,7 @@ namespace Gaia
             container.ClearNotes();
             if (goNotes.Data == null) return;
 
-            ItemList il = ((DataFeatures) goNotes.Data).Features as ItemList;
+            ItemList il = ((DataFeatures) goNotes.Data).Features;
             if (il == null) return;
 
             foreach (ItemNote note in il)
@@ -159,7 +159,7 @@ namespace Gaia
             // The stored note is a clone of the dialog's copy, so later edits in the dialog do not
             // reach the saved note.
             ItemNote newNote = noteEditDialog.NoteData.Clone() as ItemNote;
-            ((ItemList)dfMyNotes.Features)[index] = newNote;
+            dfMyNotes.Features[index] = newNote;
 
             entity.Note.Dispose();
             entity.Note = newNote;

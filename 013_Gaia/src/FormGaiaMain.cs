@@ -749,7 +749,7 @@ namespace Gaia
         private void InitNotesHandling()
         {
             noteEditDialog = new NoteEditorDialog();
-            ((Form)noteEditDialog).StartPosition = FormStartPosition.CenterParent;
+            noteEditDialog.StartPosition = FormStartPosition.CenterParent;
             noteEditDialog.SymbolSelectorDialog = notesSymbolSelectorDialog;
             formNotePictureView = new FormNotePictureView();
             formNotePictureView.StartPosition = FormStartPosition.CenterParent;

@@ -623,7 +623,7 @@ namespace DraneVio.Content.OGC.GML
 					// Closing the outermost geometry returns it; closing a nested one makes its
 					// parent current again.
 					if (geom.Parent == null)
-						return geom as DraneVio.Content.Features.Item;
+						return geom;
 					else
 						geom = geom.Parent as DraneVio.Content.Features.ItemGeometry; //restore current object
 				}

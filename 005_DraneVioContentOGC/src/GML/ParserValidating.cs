@@ -293,7 +293,7 @@ namespace DraneVio.Content.OGC.GML
 						}					
 						else
 						{
-							current = (ItemElement)new ItemElement ();
+							current = new ItemElement ();
 							((ItemElement)current).Value = obj;
 						}
 						

@@ -553,7 +553,7 @@ namespace DraneVio.Content.OGC.WCS
                     // coverages, then the response stream if one was opened.
                     if (requestState != null && requestState.data != null)
                         requestState.data.ClearData();
-                    MessagesLog.Add(e, this as IHandler, 0);
+                    MessagesLog.Add(e, this, 0);
                     string s = "Error during HandlerWCS:AsyncReader";
                     if (source != null)
                     {
@@ -564,9 +564,9 @@ namespace DraneVio.Content.OGC.WCS
                             s += coverage + " ";
                         }
                     }
-                    MessagesLog.Add(s, this as IHandler, 0);
+                    MessagesLog.Add(s, this, 0);
                     if (streamResponse != null)
-                        MessagesLog.Add(streamResponse, this as IHandler, 0);
+                        MessagesLog.Add(streamResponse, this, 0);
                 }
                 finally
                 {

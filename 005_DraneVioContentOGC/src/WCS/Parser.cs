@@ -35,13 +35,13 @@ namespace DraneVio.Content.OGC.WCS
                     }
                     catch (XmlSchemaException unable)
                     {
-                        MessagesLog.Add(unable as Exception);
+                        MessagesLog.Add(unable);
                     }
                 }
             }
             catch (XmlSchemaException err)
             {
-                MessagesLog.Add(err as Exception);
+                MessagesLog.Add(err);
             }
 
             return coverageDescriptions;
@@ -139,7 +139,7 @@ namespace DraneVio.Content.OGC.WCS
             }
             catch (XmlSchemaException err)
             {
-                MessagesLog.Add(err as Exception);
+                MessagesLog.Add(err);
             }
 
             return cd;

@@ -121,7 +121,7 @@ namespace DraneVio.Content.OGC.WMTS
 		public void UpdateData(BoundingBox bbox, int width, int height, object tag)
 		{
 			if (this.BlockDataUpdate) { return; }
-			((SourceObject)this._Source).BBox = bbox.Clone() as BoundingBox;
+			this._Source.BBox = bbox.Clone() as BoundingBox;
 			this._Source.Width = width;
 			this._Source.Height = height;
 			if (this.TilingParameter == null)
@@ -187,7 +187,7 @@ namespace DraneVio.Content.OGC.WMTS
 				if (disposing)
 				{
 					this._RequestQue = null;
-					((DataRaster)this._Data).Dispose();
+					this._Data.Dispose();
 				}
 			}
 			this._IsDisposed = true;
@@ -196,7 +196,7 @@ namespace DraneVio.Content.OGC.WMTS
 		public override void Refresh()
 		{
 			if (this.TilingParameter == null) { this.TilingParameter = new TileHelper(); }
-			if (((SourceObject)this._Source).BBox != null)
+			if (this._Source.BBox != null)
 			{ this.TilingParameter.CalculateTileMetrics(this._Source); }
 			if (this.TilingParameter.Ready) { this.GetTiledMap(); }
 		}
@@ -242,8 +242,8 @@ namespace DraneVio.Content.OGC.WMTS
 				long firstCol, firstRow, lastCol, lastRow;
 				// The min corner gives the first column but the last row, and the max corner gives
 				// the first row. Row numbers grow as Y falls.
-				this.TilingParameter.FindTileRowCol(((SourceObject)this._Source).BBox.MinX, ((SourceObject)this._Source).BBox.MinY, this.TilingParameter.Scale, out firstCol, out lastRow);
-				this.TilingParameter.FindTileRowCol(((SourceObject)this._Source).BBox.MaxX, ((SourceObject)this._Source).BBox.MaxY, this.TilingParameter.Scale, out lastCol, out firstRow);
+				this.TilingParameter.FindTileRowCol(this._Source.BBox.MinX, this._Source.BBox.MinY, this.TilingParameter.Scale, out firstCol, out lastRow);
+				this.TilingParameter.FindTileRowCol(this._Source.BBox.MaxX, this._Source.BBox.MaxY, this.TilingParameter.Scale, out lastCol, out firstRow);
 				for (long iRow = firstRow; iRow <= lastRow; iRow++)
 				{
 					for (long iCol = firstCol; iCol <= lastCol; iCol++)

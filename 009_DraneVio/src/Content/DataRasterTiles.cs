@@ -196,7 +196,7 @@ namespace DraneVio.Content
                 {
                     string tileCode = GetTileCode(bbox, scale);
                     if (_TileCatalog.ContainsKey(tileCode))
-                        tileImage = _TileCatalog[tileCode] as Image;
+                        tileImage = _TileCatalog[tileCode];
                 }
 
                 return tileImage;
@@ -392,7 +392,7 @@ namespace DraneVio.Content
                     if (!key.StartsWith(scaleCode))
                         continue;
 
-                    tileImage = _TileCatalog.GetCachedItem(key, false) as Image;
+                    tileImage = _TileCatalog.GetCachedItem(key, false);
                     BoundingBox bbCorrected = GetBBox(key);
 
                     if (tileImage != null)
@@ -492,7 +492,7 @@ namespace DraneVio.Content
                     if (!key.StartsWith(scaleCode))
                         continue;
 
-                    tileImage = _TileCatalog.GetCachedItem(key, false) as Image;
+                    tileImage = _TileCatalog.GetCachedItem(key, false);
                     BoundingBox bbCorrected = GetBBox(key);
 
                     if (tileImage != null)
