@@ -50,7 +50,7 @@ namespace DraneVio.Content.Autodesk.DXF
                         // as there are no corresponding math methods to calc LowerLeft and UpperRight coordinates
                         // given ellipse params.
                        
-                        ellipse = null; ellipse = new Arc();
+                        ellipse = new Arc();
                     }
 
                     double deltaX = majorAxisStart.X;
