@@ -272,8 +272,7 @@ namespace DraneVio.Content.Yahoo.Maps
 
 			if (pp.X != 0 || pp.Y != 0)
 			{
-				int[] tpp = pix_to_tile(pp.X, pp.Y);
-				return tpp;
+				return pix_to_tile(pp.X, pp.Y);
 			}
 			return null;
 

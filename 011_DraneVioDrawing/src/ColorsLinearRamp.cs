@@ -73,8 +73,7 @@ namespace DraneVio.Drawing
         b = fromColor.B;
       // Casting truncates the interpolated channels, so 99.9 becomes 99. Alpha is always opaque
       // here.
-      Color clr = Color.FromArgb((int)r, (int)g, (int)b);
-      return clr;
+      return Color.FromArgb((int)r, (int)g, (int)b);
     }
     #region ICloneable Members
 

@@ -93,8 +93,7 @@ namespace DraneVio.Windows.Forms
         /// <returns><see cref="GeoObject"/> containing the ItemNotes in the <see cref="Notes"/> property of this instance.</returns>
         public virtual GeoObject GetNotesAsGeoObject()
         {
-            GeoObject g = new GeoObject(this.GetNotesAsDataFeatures());
-            return g;
+            return new GeoObject(this.GetNotesAsDataFeatures());
         }
         #endregion
 

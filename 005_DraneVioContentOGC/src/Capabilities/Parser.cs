@@ -2420,8 +2420,7 @@ namespace DraneVio.Content.OGC.Capabilities
 
                         // The envelope is always read as lon/lat in EPSG:4326, with the first
                         // value as X.
-                        BoundingBox bbox = new BoundingBox(minX, minY, maxX, maxY, "EPSG:4326");
-                        return bbox;
+                        return new BoundingBox(minX, minY, maxX, maxY, "EPSG:4326");
                     }
                     element = null;
                 }
