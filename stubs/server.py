@@ -383,7 +383,7 @@ class Handler(BaseHTTPRequestHandler):
             layers = ",".join(reversed([layer.findtext("Name") for layer in doc.iter("MapLayer")]))
             width, height = int(args["setdisplaywidth"]), int(args["setdisplayheight"])
             # Map units are degrees: one pixel is 0.0254 / dpi metres on paper times the scale, on
-            # the ground, and a degree 111319.49 metres, as the map agent client (007) takes it.
+            # the ground, and a degree 111319.49 metres, as the map agent client takes it.
             step = float(args["setviewscale"]) * 0.0254 / float(args.get("setdisplaydpi", 96)) * DEG_PER_M
             cx, cy = float(args["setviewcenterx"]), float(args["setviewcentery"])
             bbox = (cx - width * step / 2, cy - height * step / 2, cx + width * step / 2, cy + height * step / 2)
