@@ -249,11 +249,7 @@ namespace DraneVio.Content
 				lock (LocalTimer)
 				{
 					if (timerOn)
-					{
-						LocalTimer.Interval = timerInterval;
-						LocalTimer.AutoReset = false;
-						LocalTimer.Start();
-					}
+						TimerStart();
 				}
 			}
 		} // timer_Elapsed
