@@ -12,6 +12,11 @@ namespace DraneVio.Content.OGC.GML
         /// </summary>
         private static NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat;
 
+        /// <summary>
+        /// The characters that a space separator stands for: GML text may wrap or indent its values.
+        /// </summary>
+        private static readonly char[] whitespace = { ' ', '\t', '\r', '\n' };
+
         internal static void ParseCoordinates(string coordinates, Char cs, Char ts, IGeometry geometry, bool reverseCoords)
         {
             if (coordinates == null)
@@ -25,7 +30,7 @@ namespace DraneVio.Content.OGC.GML
             // apply.
             if (cs == '\0') cs = ',';
             if (ts == '\0') ts = ' ';
-            String[] tuples = coordinates.Trim().Split(ts == ' ' ? new char[] { ' ', '\t', '\r', '\n' } : new char[] { ts }, StringSplitOptions.RemoveEmptyEntries);
+            String[] tuples = coordinates.Trim().Split(ts == ' ' ? whitespace : new char[] { ts }, StringSplitOptions.RemoveEmptyEntries);
             // With reverseCoords the first two ordinates are swapped, so "10,20" adds (20, 10); a
             // third ordinate always stays in place.
             int idx1 = reverseCoords ? 1 : 0;
@@ -34,7 +39,7 @@ namespace DraneVio.Content.OGC.GML
             {
                 // Tuples with more than three parts use only the first three; empty tuples and
                 // values from doubled spaces are dropped by the split.
-                String[] list = cs == ' ' ? tuples[i].Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries) : tuples[i].Trim().Split(cs);
+                String[] list = cs == ' ' ? tuples[i].Split(whitespace, StringSplitOptions.RemoveEmptyEntries) : tuples[i].Trim().Split(cs);
                 if (list.Length == 2) geometry.AddCoord(Double.Parse(list[idx1], nfi), Double.Parse(list[idx2], nfi));
                 else if (list.Length >= 3) geometry.AddCoord(Double.Parse(list[idx1], nfi), Double.Parse(list[idx2], nfi), Double.Parse(list[2], nfi));
                 else if (list.Length == 1) geometry.AddCoord(Double.Parse(list[0], nfi));
@@ -50,7 +55,7 @@ namespace DraneVio.Content.OGC.GML
             }
             // Tokens are read in groups of dimension; a count that is not a multiple makes
             // Double.Parse or the index throw.
-            String[] tuples = coordinates.Trim().Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            String[] tuples = coordinates.Trim().Split(whitespace, StringSplitOptions.RemoveEmptyEntries);
             double x, y;
             for (int i = 0; i < tuples.Length; )
             {
