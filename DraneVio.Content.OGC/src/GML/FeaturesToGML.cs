@@ -802,21 +802,25 @@ namespace DraneVio.Content.OGC.GML
 		/// <returns></returns>
 		public static XmlNode GetGML3(IGeometryBase geometry, XmlNode node)
 		{
-			Geometry g = geometry as Geometry;
 			// The axis swap is decided once from the outermost geometry's CRS and passed down to
 			// all nested members and rings. A CRS of null means no swap.
 			bool reverseCoords = geometry.CRS != null && CoordinateReferenceSystem.ShouldReverseCoordinates(geometry.CRS);
 
-			// A collection that is not a Geometry takes the dimension of its first member; an
-			// empty one gives 0.
-			int dimensions = 0;
-			if (g != null)
-				dimensions = g.GetDimesions();
-			else if (geometry is IList && ((IList)geometry).Count > 0 && ((IList)geometry)[0] is Geometry)
-				dimensions = ((Geometry)((IList)geometry)[0]).GetDimesions();
-
 			// A dimension count of 0 makes the writers leave out srsDimension and Z.
-			return GetGML3(geometry, node, dimensions, reverseCoords);
+			return GetGML3(geometry, node, GetDimensions(geometry), reverseCoords);
+		}
+
+		/// <summary>
+		/// The dimension of a geometry; a collection that is not a Geometry takes the dimension of
+		/// its first member, and an empty one gives 0.
+		/// </summary>
+		private static int GetDimensions(IGeometryBase geometry)
+		{
+			if (geometry is Geometry)
+				return ((Geometry)geometry).GetDimesions();
+			if (geometry is IList && ((IList)geometry).Count > 0 && ((IList)geometry)[0] is Geometry)
+				return ((Geometry)((IList)geometry)[0]).GetDimesions();
+			return 0;
 		}
 
 		private static XmlNode GetGML3(IGeometryBase geometry, XmlNode node, int dimensions, bool reverseCoords)
@@ -1040,14 +1044,7 @@ namespace DraneVio.Content.OGC.GML
 		{
 			IGeometryBase geom = item.GeometryObject;
 			bool reverseCoords = geom.CRS != null && CoordinateReferenceSystem.ShouldReverseCoordinates(geom.CRS);
-			// A collection that is not a Geometry takes the dimension of its first member; an
-			// empty one gives 0, which suppresses srsDimension and Z output.
-			int dimensions = 0;
-			if (geom is Geometry)
-				dimensions = ((Geometry)geom).GetDimesions();
-			else if (geom is IList && ((IList)geom).Count > 0 && ((IList)geom)[0] is Geometry)
-				dimensions = ((Geometry)((IList)geom)[0]).GetDimesions();
-			return GetGML3(item, node, dimensions, reverseCoords);
+			return GetGML3(item, node, GetDimensions(geom), reverseCoords);
 		}
 
 		private static XmlNode GetGML3(ItemGeometry item, XmlNode node, int dimensions, bool reverseCoords)
