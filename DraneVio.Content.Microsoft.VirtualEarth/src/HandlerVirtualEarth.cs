@@ -487,8 +487,7 @@ namespace DraneVio.Content.Microsoft.VirtualEarth
 				if (resp != null && resp.ContentType.Contains("image"))
 				{
 					using (Stream stream = resp.GetResponseStream())
-					using (Bitmap decoded = new System.Drawing.Bitmap(stream))
-						img = new System.Drawing.Bitmap(decoded);
+						img = DataRaster.ReadImage(stream);
 				}
 			}
 			return img;

@@ -554,9 +554,8 @@ namespace DraneVio.Content.OSGeo.MGOS
                 if (webResponse != null && webResponse.ContentType.Contains("image"))
                 {
                     using ( Stream webStream = webResponse.GetResponseStream())
-                    using ( Bitmap decoded = new Bitmap( webStream ))
                     {
-                        return new Bitmap( decoded );
+                        return DataRaster.ReadImage( webStream );
                     }
                 }
             }
@@ -1249,9 +1248,7 @@ namespace DraneVio.Content.OSGeo.MGOS
                     
                     if (state.httpResponse.ContentType.Contains("image"))
                     {
-                        Image image;
-                        using (Bitmap decoded = new Bitmap(webStream))
-                            image = new Bitmap(decoded);
+                        Image image = DataRaster.ReadImage(webStream);
                         if (image != null)
                         {
                             // Update the progress - each time a tile is returned, the progress bar is updated

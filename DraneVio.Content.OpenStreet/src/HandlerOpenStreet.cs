@@ -381,8 +381,7 @@ namespace DraneVio.Content.OpenStreet
         if ((wRes != null)&& (wRes.ContentType.Contains("image")))
         {
           using (Stream stream = wRes.GetResponseStream())
-          using (Bitmap decoded = new Bitmap(stream))
-            imgOSMTile = new Bitmap(decoded);
+            imgOSMTile = DataRaster.ReadImage(stream);
         }
       }
       return imgOSMTile;

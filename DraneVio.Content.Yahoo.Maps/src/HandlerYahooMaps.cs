@@ -463,7 +463,7 @@ namespace DraneVio.Content.Yahoo.Maps
 				// Non-image content types yield null rather than being decoded.
 				if (webResponse != null && webResponse.ContentType.Contains("image"))
 				{
-					using (Stream response = webResponse.GetResponseStream()) using (Bitmap decoded = new Bitmap(response)) { returnImg = new Bitmap(decoded); }
+					using (Stream response = webResponse.GetResponseStream()) { returnImg = DataRaster.ReadImage(response); }
 				}
 			}
 			return returnImg;

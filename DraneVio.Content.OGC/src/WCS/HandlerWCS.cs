@@ -497,8 +497,7 @@ namespace DraneVio.Content.OGC.WCS
                         }
                         else if (requestState.mode == Mode.GetCoverageAsImage && requestState.data != null)//in the case of reading and getting an exception back we want to preserve the exception
                         {
-                            using (System.Drawing.Bitmap streamImage = new System.Drawing.Bitmap(streamResponse))
-                                ((DataRaster)requestState.data).Map = new System.Drawing.Bitmap(streamImage);
+                            ((DataRaster)requestState.data).Map = DataRaster.ReadImage(streamResponse);
                         }
                     }
                 }

@@ -628,9 +628,7 @@ namespace DraneVio.Content.OGC.WMS
                     // together.
                     lock (request.data)
                     {
-                        Bitmap tmpImg;
-                        using (Bitmap streamImg = new Bitmap(responseStream))
-                            tmpImg = new Bitmap(streamImg);
+                        Bitmap tmpImg = DataRaster.ReadImage(responseStream);
                         request.data.ClearData();
                         request.data.BBox = request.srcBBox;
                         request.data.Map = tmpImg;

@@ -323,7 +323,7 @@ namespace DraneVio.Content.OGC.WMTS
 				// Only image content becomes a bitmap. Any other reply leaves the tile null.
 				if (response != null && response.ContentType.Contains("image"))
 				{
-					using (Stream resStream = response.GetResponseStream()) using (Bitmap streamBitmap = new Bitmap(resStream)) { img = new Bitmap(streamBitmap); }
+					using (Stream resStream = response.GetResponseStream()) { img = DataRaster.ReadImage(resStream); }
 				}
 			}
 			return img;

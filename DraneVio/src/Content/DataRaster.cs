@@ -23,6 +23,16 @@ namespace DraneVio.Content
             get { return map; }
             set { map = value; }
         }
+
+        /// <summary>
+        /// Decodes an image into a bitmap of its own. GDI+ goes on reading a bitmap built on a
+        /// stream, so one built on a web response could no longer be drawn once the response closed.
+        /// </summary>
+        public static Bitmap ReadImage(System.IO.Stream stream)
+        {
+            using (Bitmap decoded = new Bitmap(stream))
+                return new Bitmap(decoded);
+        }
        
         /// <summary>
         /// 255 is fully opaque; values outside 0..255 are rejected.
