@@ -128,6 +128,14 @@ namespace DraneVio.Tests.OGC
         }
 
         [Fact]
+        public void ChildLayerWithAStyleOfItsOwnKeepsTheParentStyles()
+        {
+            DataOGCCapabilities data = FromFile(Wms111.Replace("<SRS>EPSG:32633</SRS>", "<SRS>EPSG:32633</SRS><Style><Name>blue</Name></Style>"));
+            LayerItemWMS rivers = Layer<LayerItemWMS>(data, "rivers");
+            Assert.Equal(new[] { "default", "blue" }, rivers.GetStyles().ConvertAll(s => s.Name));
+        }
+
+        [Fact]
         public void WfsFeatureTypeHasNamespaceBoxOperationsAndPostAddress()
         {
             DataOGCCapabilities data = FromFile(Wfs110);

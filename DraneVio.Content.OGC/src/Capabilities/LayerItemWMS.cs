@@ -31,8 +31,8 @@ namespace DraneVio.Content.OGC.Capabilities
             // The first added style copies the inherited styles, then appends the new one.
             if (styles == null)
             {
-                this.styles = new List<MapStyle>();
                 List<MapStyle> parentStyles = this.GetStyles();
+                this.styles = new List<MapStyle>();
                 if (parentStyles != null)
                     this.styles.AddRange(parentStyles);
             }
