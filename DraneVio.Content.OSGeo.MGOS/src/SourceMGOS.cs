@@ -899,7 +899,7 @@ namespace DraneVio.Content.OSGeo.MGOS
 		
         private void SetReferencePointAndUnit(double scale)
         {
-            if (_IsReferencePointAndUnitSet)
+            if (_IsReferencePointAndUnitSet && _Scale == scale)
             {
                 return;
             }
@@ -999,7 +999,7 @@ namespace DraneVio.Content.OSGeo.MGOS
 
             // This must run before the tile math below, because it fills _UnitPerTileX/Y,
             // _PixelPerUnit and _Tile_0_0_GridX/Y. It returns early while the cached values are
-            // still marked valid.
+            // still marked valid and the scale is unchanged.
             SetReferencePointAndUnit(currentScale);
 
             _DistanceMinXInUnit = Math.Abs(_ImageMinX - minX);

@@ -104,6 +104,17 @@ namespace DraneVio.Tests.Tiles
         }
 
         [Fact]
+        public void MapGuideCalculateAtANewScaleUsesThatScale()
+        {
+            MapGuideTiles helper = new MapGuideTiles(10000, 0, 0, 0.01, 0.01);
+            helper.Calculate(0.001, 0.001, 0.009, 0.009);
+            double unit = helper.UnitPerPixel;
+            helper.Calculate(20000, 0.001, 0.001, 0.009, 0.009);
+            Assert.Equal(20000, helper.Scale);
+            Assert.Equal(2 * unit, helper.UnitPerPixel, 12);
+        }
+
+        [Fact]
         public void MapGuideVisibleTilesCoverAViewReachingPastTheMap()
         {
             MapGuideTiles helper = new MapGuideTiles(10000, 0, 0, 0.01, 0.01);
