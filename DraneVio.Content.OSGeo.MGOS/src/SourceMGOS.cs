@@ -974,10 +974,10 @@ namespace DraneVio.Content.OSGeo.MGOS
                 double oldHeight = Math.Abs(_PreviousMinY - _PreviousMaxY);
                 double newHeight = Math.Abs(minY - maxY);
 
-                // The smaller width or height ratio is used so the new extent fits both
-                // dimensions. Example: width halves and height stays the same, so the scale is
-                // multiplied by 0.5.
-                newScale = _Scale * Math.Min(newWidth / oldWidth, newHeight / oldHeight);
+                // The larger width or height ratio is used so the new extent fits both
+                // dimensions. Example: width halves and height stays the same, so the scale stays
+                // the same.
+                newScale = _Scale * Math.Max(newWidth / oldWidth, newHeight / oldHeight);
                 Scale = newScale;
             }
         }

@@ -115,6 +115,15 @@ namespace DraneVio.Tests.Tiles
         }
 
         [Fact]
+        public void MapGuideReScaleFitsBothSidesOfTheNewView()
+        {
+            MapGuideTiles helper = new MapGuideTiles(10000, 0, 0, 0.01, 0.01);
+            helper.Calculate(0.001, 0.001, 0.009, 0.009);
+            helper.ReScale(0.001, 0.001, 0.005, 0.009);
+            Assert.Equal(10000, helper.Scale, 6);
+        }
+
+        [Fact]
         public void MapGuideVisibleTilesCoverAViewReachingPastTheMap()
         {
             MapGuideTiles helper = new MapGuideTiles(10000, 0, 0, 0.01, 0.01);
