@@ -169,10 +169,10 @@ namespace DraneVio.Content.Yahoo.Maps
 		{
 			if (_SourceBBox != bbox) 
 				_SourceBBox = bbox.Clone() as BoundingBox;
-			// This overload takes the latitude from the X bounds and the longitude from the Y
-			// bounds, the reverse of the two-argument overload.
-			_CentroidLatitude = (bbox.MaxX + bbox.MinX)/2;
-			_CentroidLongitude = (bbox.MaxY + bbox.MinY)/2;
+			// As in the two-argument overload, the latitude comes from the Y bounds and the
+			// longitude from the X bounds.
+			_CentroidLatitude = (bbox.MaxY + bbox.MinY)/2;
+			_CentroidLongitude = (bbox.MaxX + bbox.MinX)/2;
 			CalculateTileMetrics();
 		}
 

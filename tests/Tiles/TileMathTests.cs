@@ -81,6 +81,17 @@ namespace DraneVio.Tests.Tiles
         }
 
         [Fact]
+        public void YahooBoxAloneGivesTheSameCentreTileAsWithAZoom()
+        {
+            YahooTiles helper = new YahooTiles();
+            helper.ViewSize = new Size(256, 256);
+            helper.CalculateTileMetrics(9, View);
+            Point centre = new Point(helper.CentroidColumn, helper.CentroidRow);
+            helper.CalculateTileMetrics(View);
+            Assert.Equal(centre, new Point(helper.CentroidColumn, helper.CentroidRow));
+        }
+
+        [Fact]
         public void YahooGridCoversACoarseView()
         {
             BoundingBox view = new BoundingBox(-15, -29, 25, 31);
