@@ -549,11 +549,12 @@ namespace DraneVio.Drawing
 					FeatureAnalysis.FindElementsByNames(penItems, new string[] {"Pattern", "PatternMif", "Width", "Color", "Transparency"}, out elements); 
 
 
+					// A line pattern gives only its pen to the outline: the area symbol keeps its fill.
 					if(elements[0] != null)
 					{
 						try
 						{
-							symbol = SymbolLibrary.GetSymbolLine(Convert.ToInt32(elements[0].Value), ref i).Symbol;
+							((IDrawPen)symbol).DrawPen = ((IDrawPen)SymbolLibrary.GetSymbolLine(Convert.ToInt32(elements[0].Value), ref i).Symbol).DrawPen;
 						}
 						catch(DraneVioException)
 						{
@@ -567,7 +568,7 @@ namespace DraneVio.Drawing
 							int ptType = Convert.ToInt32(elements[1].Value);
 							if(PatternConverter.MifLineConvertionTable.ContainsKey(ptType))
 							{						
-								symbol = SymbolLibrary.GetSymbolLine(PatternConverter.MifLineConvertionTable[ptType], ref i).Symbol;
+								((IDrawPen)symbol).DrawPen = ((IDrawPen)SymbolLibrary.GetSymbolLine(PatternConverter.MifLineConvertionTable[ptType], ref i).Symbol).DrawPen;
 							}
 						}
 						catch(DraneVioException)

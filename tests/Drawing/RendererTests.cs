@@ -159,6 +159,17 @@ namespace DraneVio.Tests.Drawing
             AssertColour(Color.White, image, 45, 70);
         }
 
+        [Fact]
+        public void AreaWithAPatternedOutlineKeepsItsFill()
+        {
+            ItemMember style = Member("Style", Member("Brush", Element("Pattern", 20000), Element("Forecolor", Color.Lime.ToArgb()), Element("Outline", 1)),
+                Member("Pen", Element("Pattern", 10000), Element("Color", Color.Blue.ToArgb()), Element("Width", 3)));
+            Bitmap image = Draw(new RendererStyledFeatures(), Layer(Feature(Square(), style)));
+
+            AssertColour(Color.Lime, image, 70, 70);
+            AssertColour(Color.Blue, image, 50, 70);
+        }
+
         private static int BluePixels(Bitmap image, int x0, int y0, int x1, int y1)
         {
             int count = 0;
