@@ -822,7 +822,7 @@ namespace DraneVio.Drawing
                     myreq.ReadWriteTimeout = 200;
                     response = myreq.GetResponse();
 					stream = response.GetResponseStream();
-					image = Image.FromStream(stream);
+					image = DataRaster.ReadImage(stream);
 				}
 				else if (File.Exists(url1))
 				{

@@ -1214,7 +1214,7 @@ namespace DraneVio.Windows.Forms
                 myRequest.ReadWriteTimeout = 6000;
                 response = myRequest.GetResponse();
                 stream = response.GetResponseStream();
-                image = Image.FromStream(stream);
+                image = DraneVio.Content.DataRaster.ReadImage(stream);
             }
             catch (Exception er)
             {
