@@ -68,9 +68,9 @@ namespace DraneVio.Drawing
 
           int ix = ct.TransformToImageX( ((Point)point).X );
 		  int iy = ct.TransformToImageY( ((Point)point).Y );
-          // The extent is relative to the anchor moved by OffsetX and OffsetY, so with offsets 0
-          // the click is tested relative to the anchor pixel itself.
-          return Extent.Contains(x - (int)OffsetX - ix, y - (iy - (int)OffsetY));
+          // The extent is relative to the anchor pixel and already holds OffsetX and OffsetY, as
+          // the symbol is drawn, so the click is tested relative to the anchor pixel itself.
+          return Extent.Contains(x - ix, y - iy);
        }
 
         /// <summary>

@@ -225,6 +225,18 @@ namespace DraneVio.Tests.Drawing
         }
 
         [Fact]
+        public void ClickOnAPointSymbolMovedByItsOffsetsHitsIt()
+        {
+            SymbolPointSimple symbol = Dot(Color.Red);
+            symbol.OffsetX = 20;
+            symbol.OffsetY = 20;
+
+            // (50, 50) is pixel (100, 100): the 10-pixel dot is drawn around (120, 120).
+            Assert.True(symbol.IsPointInSymbol(new Point(50, 50), Ct, 120, 120));
+            Assert.False(symbol.IsPointInSymbol(new Point(50, 50), Ct, 100, 100));
+        }
+
+        [Fact]
         public void TransformMapsRegionToImageAndBack()
         {
             CoordinatesTransform ct = new CoordinatesTransform(new BoundingBox(100, 200, 300, 400, "EPSG:4326"), 200, 100);
