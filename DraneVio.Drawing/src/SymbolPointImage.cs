@@ -175,19 +175,18 @@ namespace DraneVio.Drawing {
             var clone = MemberwiseClone() as SymbolPointImage;
             clone.serializablePen = serializablePen.Clone() as SerializablePen;
             clone.serializableBrush = serializableBrush.Clone() as SerializableBrush;
-            // The image is copied so that disposing the clone does not dispose the original's
-            // image.
+            // The image is copied, so the clone draws on after the original's image is disposed
+            // by its owner.
             if(clone.Image != null) clone.Image = Image.Clone() as Image;
             return clone;
         }
 
         /// <summary>
-        /// Disposes the owned image. Clones hold their own copies, so each instance must be
-        /// disposed separately.
+        /// Lets go of the image without disposing it: symbols share an image through
+        /// <see cref="SourceRect"/>, so it stays with whoever made it.
         /// </summary>
         public override void Dispose() {
             base.Dispose();
-            if (image != null) image.Dispose();
             image = null;
         }
         #endregion // Methods

@@ -314,6 +314,27 @@ namespace DraneVio.Tests.Drawing
         }
 
         [Fact]
+        public void ImageSymbolsSharingAnImageDrawOnWhenOneIsDisposed()
+        {
+            Bitmap sheet = new Bitmap(64, 32);
+            using (Graphics g = Graphics.FromImage(sheet))
+                g.Clear(Color.Blue);
+            SymbolPointImage left = new SymbolPointImage(), right = new SymbolPointImage();
+            left.Image = right.Image = sheet;
+            left.SourceRect = new Rectangle(0, 0, 32, 32);
+            right.SourceRect = new Rectangle(32, 0, 32, 32);
+            left.Dispose();
+            Bitmap image = new Bitmap(200, 200);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                right.Draw(g, new Point(50, 50), Ct);
+            }
+
+            Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(100, 100).ToArgb());
+        }
+
+        [Fact]
         public void ImageSymbolDrawsPartOfItsImageInThatPartsShape()
         {
             Bitmap sheet = new Bitmap(64, 32);
