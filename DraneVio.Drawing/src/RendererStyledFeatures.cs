@@ -121,23 +121,26 @@ namespace DraneVio.Drawing
 
 				if(members != null)
 				{
+					// The feature's own symbol is not made the default, so the renderer's
+					// symbols stay for the features that have no style.
+					ISymbol symbol;
 					switch(igeom.GeometryObject.Dimension)
 					{
 						case 0:
-							DefaultSymbol = GetPointSymbol(item, members);
+							symbol = GetPointSymbol(item, members);
 							break;
 
 						case 1:
-							DefaultSymbol = GetLineSymbol(item, members);
+							symbol = GetLineSymbol(item, members);
 							break;
 
 						default:
-							DefaultSymbol = GetAreaSymbol(item, members);
+							symbol = GetAreaSymbol(item, members);
 							break;
 
 					}
 
-					return DefaultSymbol;
+					return symbol;
 				}
 			}
 

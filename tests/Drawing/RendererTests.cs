@@ -160,6 +160,16 @@ namespace DraneVio.Tests.Drawing
         }
 
         [Fact]
+        public void AskingForAStyledFeaturesSymbolLeavesTheLayersOwnSymbols()
+        {
+            RendererStyledFeatures renderer = new RendererStyledFeatures();
+            renderer.SymbolPoints.DrawBrush = new SolidBrush(Color.Red);
+            renderer.GetSymbolFromFeature(Feature(new Point(20, 40), Member("Style", Member("Symbol", Element("Shape", 4)))));
+
+            AssertColour(Color.Red, Draw(renderer, Layer(Feature(new Point(80, 20), null))), 80, 20);
+        }
+
+        [Fact]
         public void AreaWithAPatternedOutlineKeepsItsFill()
         {
             ItemMember style = Member("Style", Member("Brush", Element("Pattern", 20000), Element("Forecolor", Color.Lime.ToArgb()), Element("Outline", 1)),
