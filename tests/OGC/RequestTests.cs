@@ -230,6 +230,54 @@ namespace DraneVio.Tests.OGC
             }
         }
 
+        private static SourceWCS Wcs111(System.Uri address)
+        {
+            SourceWCS source = new SourceWCS();
+            source.Address = address;
+            source.Version = "1.1.1";
+            source.Coverages.Add("elevation");
+            source.Format = "image/tiff";
+            source.CoverageDescription = new CoverageDescription();
+            return source;
+        }
+
+        private static byte[] WcsMultipart()
+        {
+            MemoryStream tiff = new MemoryStream();
+            new Bitmap(4, 2).Save(tiff, ImageFormat.Tiff);
+            byte[] head = System.Text.Encoding.ASCII.GetBytes("\r\n--wcs\r\nContent-Type: text/xml\r\n\r\n<Coverages/>\r\n\r\n--wcs\r\nContent-Type: image/tiff\r\n\r\n");
+            return head.Concat(tiff.ToArray()).ToArray();
+        }
+
+        [Fact]
+        public void WcsRequestStillRunningIsAbortedByTheNextOne()
+        {
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            using (LocalServer server = new LocalServer())
+            {
+                SourceWCS source = Wcs111(new System.Uri("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/ows"));
+                HandlerWCS handler = new HandlerWCS(source);
+                handler.Synchronous = false;
+                int done = 0;
+                handler.OperationDone += delegate { done++; };
+                BoundingBox box = new BoundingBox(0, 0, 40, 20, "EPSG:4326");
+                handler.UpdateData(box, 4, 2, null);
+                Socket first = silent.AcceptSocket();
+                source.Address = server.Address;
+                server.Reply("multipart/mixed; boundary=wcs", WcsMultipart());
+                handler.UpdateData(box, 4, 2, null);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => done > 0, 5000));
+                // An answer that never came ends when the server drops the connection.
+                first.Close();
+                System.Threading.SpinWait.SpinUntil(() => done > 1, 1000);
+                silent.Stop();
+
+                Assert.Equal(1, done);
+                Assert.True(handler.Data.HasData());
+            }
+        }
+
         [Fact]
         public void ServiceExceptionReportsEndInTheHandlersErrorPath()
         {

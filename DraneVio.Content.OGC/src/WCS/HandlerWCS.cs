@@ -184,7 +184,7 @@ namespace DraneVio.Content.OGC.WCS
         /// </summary>
         public void GetCoverage()
         {
-            requestState = new RequestState();
+            RequestState requestState = new RequestState();
             requestState.mode = Mode.GetCoverage;
             // For version 1.0.0, each call clears and replaces data with a new DataBuffer. For
             // later versions, an existing data object is reused. A DataWCS is only overwritten
@@ -210,7 +210,7 @@ namespace DraneVio.Content.OGC.WCS
         /// </summary>
         public void GetCoverageAsImage()
         {
-            requestState = new RequestState();
+            RequestState requestState = new RequestState();
             requestState.mode = Mode.GetCoverageAsImage;
             // Version 1.0.0 decodes into a DataRaster, and later versions into a DataWCS that
             // carries the map.
@@ -232,7 +232,7 @@ namespace DraneVio.Content.OGC.WCS
         /// </summary>
         public void GetCoverage(string filename)
         {
-            requestState = new RequestState();
+            RequestState requestState = new RequestState();
             requestState.mode = Mode.GetCoverageToFile;
             // No data object is used; the response bytes are written straight to filename.
             requestState.data = null;
@@ -246,7 +246,7 @@ namespace DraneVio.Content.OGC.WCS
         /// </summary>
         public void DescribeCoverage(string filename)
         {
-            requestState = new RequestState();
+            RequestState requestState = new RequestState();
             requestState.mode = Mode.DescribeCoverageToFile;
             requestState.filename = filename;
             GetByMode(requestState);
@@ -258,7 +258,7 @@ namespace DraneVio.Content.OGC.WCS
         /// <param name="targetXml">The returned xml document</param>
         public void DescribeCoverageXml(out XmlDocument targetXml)
         {
-            requestState = new RequestState();
+            RequestState requestState = new RequestState();
             requestState.mode = Mode.DescribeCoverageXml;
             // Whitespace is preserved because the flag is set before the response is loaded.
             targetXml = new XmlDocument();
@@ -279,7 +279,7 @@ namespace DraneVio.Content.OGC.WCS
             if (source.Version == "1.0.0")
                 throw new DraneVioException("Must be a WCS version 1.1.0 or higher.");
 
-            requestState = new RequestState();
+            RequestState requestState = new RequestState();
             requestState.mode = Mode.DescribeCoverageData;
             targetCds = new List<CoverageDescription>();
             requestState.targetCd = targetCds;
@@ -315,10 +315,12 @@ namespace DraneVio.Content.OGC.WCS
                 if (Source == null)
                     throw new DraneVioException("WCS Source is not set");
 
-                // A request still running is aborted before a new one starts.
+                // A request still running is aborted before a new one starts; only then does the
+                // new request become the tracked one.
                 if (TestState.IsWorking(this.State))
                     Abort();
                 state = ThreadStates.WORKING;
+                this.requestState = requestState;
 
                 // Created lazily because it is not serialized and no constructor creates it. It is
                 // reset so the wait below covers only this request.
