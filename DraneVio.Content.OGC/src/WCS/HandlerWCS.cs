@@ -381,8 +381,11 @@ namespace DraneVio.Content.OGC.WCS
                     requestState.state = ThreadStates.READING;
                     Progress++;
                     // The callback runs on a pool thread, and a synchronous call blocks until it
-                    // sets allDone.
-                    httpRequest.BeginGetResponse(AsyncReader, requestState);
+                    // sets allDone. Timeout does not hold for BeginGetResponse, so the request is
+                    // aborted when no response has come within it, which ends in the callback; the
+                    // body is then read under ReadWriteTimeout, so a large coverage still finishes.
+                    IAsyncResult result = httpRequest.BeginGetResponse(AsyncReader, requestState);
+                    ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle, delegate(object request, bool timedOut) { if (timedOut) ((HttpWebRequest)request).Abort(); }, httpRequest, Timeout, true);
                     if (Synchronous)
                         allDone.WaitOne();
                 }
