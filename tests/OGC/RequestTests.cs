@@ -250,6 +250,26 @@ namespace DraneVio.Tests.OGC
         }
 
         [Fact]
+        public void Wcs111CoverageForATimeWithoutABoxIsRead()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                SourceWCS source = Wcs111(server.Address);
+                source.BBox = null;
+                source.CRS = new CoordinateReferenceSystem("EPSG:4326");
+                source.Time = "2020-01-01";
+                HandlerWCS handler = new HandlerWCS(source);
+                handler.Synchronous = true;
+                server.Reply("multipart/mixed; boundary=wcs", WcsMultipart());
+                handler.GetCoverage();
+
+                Assert.Contains("&TimeSequence=2020-01-01&", server.LastUrl);
+                Assert.False(handler.IsError);
+                Assert.True(handler.Data.HasData());
+            }
+        }
+
+        [Fact]
         public void WcsRequestStillRunningIsAbortedByTheNextOne()
         {
             TcpListener silent = new TcpListener(IPAddress.Loopback, 0);

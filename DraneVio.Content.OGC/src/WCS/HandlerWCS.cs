@@ -488,7 +488,7 @@ namespace DraneVio.Content.OGC.WCS
                             {
                                 DataWCS dataWCS = requestState.data as DataWCS;
                                 dataWCS.ClearData();
-                                dataWCS.BBox = source.BBox.Clone() as BoundingBox;
+                                dataWCS.BBox = source.BBox != null ? source.BBox.Clone() as BoundingBox : new BoundingBox();
                                 dataWCS.ImagePartHeader = dataTempWCS.ImagePartHeader;
                                 dataWCS.XmlPart = dataTempWCS.XmlPart;
                                 dataWCS.XmlPartHeader = dataTempWCS.XmlPartHeader;

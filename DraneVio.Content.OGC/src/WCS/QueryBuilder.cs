@@ -123,8 +123,9 @@ namespace DraneVio.Content.OGC.WCS
                 request.AppendFormat("REQUEST=GetCoverage&SERVICE=WCS&VERSION={0}&identifier={1}", source.Version, source.Coverages[0]);
 
                 // This is the size of one pixel. A box 10 units wide over 100 pixels gives 0.1.
-                double offsetX = source.BBox.Width / source.Width;
-                double offsetY = source.BBox.Height / source.Height;
+                // With no box there is none.
+                double offsetX = source.BBox != null ? source.BBox.Width / source.Width : double.NaN;
+                double offsetY = source.BBox != null ? source.BBox.Height / source.Height : double.NaN;
 
                 if (source.BBox == null)
                 {
@@ -201,8 +202,9 @@ namespace DraneVio.Content.OGC.WCS
                 // otherwise the request CRS.
                 bool shouldReverse = source.CoverageDescription.SpatialDomain.GridCRS.GridBaseCRS != null ? CoordinateReferenceSystem.ShouldReverseCoordinates(source.CoverageDescription.SpatialDomain.GridCRS.GridBaseCRS) : CoordinateReferenceSystem.ShouldReverseCoordinates(source.CRS);
                 // The grid starts at the center of the upper-left pixel and rows run down, so the Y
-                // offset is negative. With no Width and Height the server's own grid is asked for.
-                bool sized = source.Width != int.MinValue && source.Height != int.MinValue;
+                // offset is negative. With no Width and Height, or no box, the server's own grid is
+                // asked for.
+                bool sized = source.BBox != null && source.Width != int.MinValue && source.Height != int.MinValue;
                 if (sized && shouldReverse)
                 {
                     request.AppendFormat(formatInfo, "&GridOrigin={1},{0}", source.BBox.MinX + offsetX / 2, source.BBox.MaxY - offsetY / 2);
