@@ -76,14 +76,12 @@ namespace DraneVio.Content.OGC.WCS
                     sw.Flush();
 
                     //make the image from the stream
-                    Bitmap bitmap = new Bitmap(ms);
+                    // The image is copied off the memory stream while it is still open, so it no
+                    // longer depends on it; GDI+ needs the stream alive for a Bitmap built from it,
+                    // and a clone still reads from it.
+                    rdata.Map = DataRaster.ReadImage(ms);
                     sw.Close();
                     ms.Close();
-
-                    // The bitmap is cloned so the image no longer depends on the memory stream,
-                    // which GDI+ needs alive for a Bitmap built from a stream.
-                    rdata.Map = bitmap.Clone() as Bitmap;
-                    bitmap.Dispose();
                 }
                 catch
                 {
