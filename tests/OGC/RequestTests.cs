@@ -109,6 +109,17 @@ namespace DraneVio.Tests.OGC
         }
 
         [Fact]
+        public void ClearingPinnedFeaturesWhenNoneArePinnedDoesNothing()
+        {
+            HandlerWFS handler = new HandlerWFS();
+            handler.ClearPersistentFeatures();
+            handler.AddPersistentFeature(new ItemMember());
+            handler.ClearPersistentFeatures();
+            handler.ClearPersistentFeatures();
+            Assert.Null(handler.GetPersistentFeatures());
+        }
+
+        [Fact]
         public void FeatureWithABoxIsKeptOnceOverRepeatedAnswers()
         {
             using (LocalServer server = new LocalServer())

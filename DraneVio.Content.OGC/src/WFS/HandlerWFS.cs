@@ -198,6 +198,9 @@ namespace DraneVio.Content.OGC.WFS
 
 		public void ClearPersistentFeatures()
 		{
+			if (persistentFeatures == null)
+				return;
+
 			lock (persistentFeatures)
 				persistentFeatures = null;
 		}
