@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
 using DraneVio.Content;
@@ -104,6 +105,18 @@ namespace DraneVio.Tests.OGC
                 Assert.Contains("<Query typeName=\"app:roads\" srsName=\"EPSG:4326\"", body);
                 Assert.Contains("<ogc:Filter><ogc:BBOX><ogc:PropertyName>app:geom</ogc:PropertyName><gml:Envelope", body);
                 Assert.Contains("<gml:lowerCorner>1 2</gml:lowerCorner><gml:upperCorner>3 4</gml:upperCorner>", body);
+                Assert.Equal(3, ((DataFeatures)handler.Data).Features.Count);
+            }
+        }
+
+        [Fact]
+        public void GmlStreamReadWithCachingBeforeAnyRequestBecomesTheData()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                HandlerWFS handler = Wfs(server, "1.1.0");
+                handler.GetFeature(new MemoryStream(Encoding.UTF8.GetBytes(GmlTests.Gml32)));
+
                 Assert.Equal(3, ((DataFeatures)handler.Data).Features.Count);
             }
         }

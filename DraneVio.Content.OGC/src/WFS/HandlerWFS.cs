@@ -466,8 +466,8 @@ namespace DraneVio.Content.OGC.WFS
 			}
 			else
 			{
-				if (requestState.data == null)
-					requestState.data = newData;
+				if (data == null)
+					data = newData;
 				else
 					MergeFeatures(this.data, newData);
 			}
