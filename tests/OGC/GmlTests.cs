@@ -121,6 +121,24 @@ namespace DraneVio.Tests.OGC
         }
 
         [Fact]
+        public void GmlFileThatFailsToParseIsClosedSoItCanBeWrittenAgain()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "drane-ogc-broken.gml");
+            File.WriteAllText(file, Gml2.Replace("</wfs:FeatureCollection>", "</wfs:Features>"));
+            SourceGMLFile source = new SourceGMLFile();
+            source.FileName = file;
+            source.Format = GmlVersions.GML2;
+            HandlerGMLFile handler = new HandlerGMLFile(source);
+            handler.UseSchema = false;
+            handler.Synchronous = true;
+            Assert.Throws<DraneVioException>(() => handler.ReadFile());
+            File.WriteAllText(file, Gml2);
+            handler.ReadFile();
+            File.Delete(file);
+            Assert.Equal(3, ((DataFeatures)handler.Data).Features.Count);
+        }
+
+        [Fact]
         public void Fe2SpatialFilterReadsItsGml32GeometryAndWritesAPropertyName()
         {
             string fes =

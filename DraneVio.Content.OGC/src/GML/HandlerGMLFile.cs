@@ -174,8 +174,6 @@ namespace DraneVio.Content.OGC.GML
                         }
                     }
 
-                    this._GMLFileStream.Close();
-
                     this.data = this.readData;
 
                     this.Progress = this.ProgressMax;
@@ -248,10 +246,13 @@ namespace DraneVio.Content.OGC.GML
             }
             finally
             {
-                // Only synchronous reads finish here; background reads raise OperationDone from
+                // Only synchronous reads finish here, and close the file here, also when the
+                // parser threw; background reads close it and raise OperationDone from
                 // OnReadCompletion. An Error state is kept, and any other state becomes Ready.
                 if (this.Synchronous)
                 {
+                    if (this._GMLFileStream != null)
+                        this._GMLFileStream.Close();
                     base.OnOperationDone(new EventArgs());
                     this.state = (this.state == ThreadStates.FAILED) ? ThreadStates.FAILED : ThreadStates.READY;
                 }
