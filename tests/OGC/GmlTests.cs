@@ -1,8 +1,11 @@
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Xml;
+using DraneVio.Content;
 using DraneVio.Content.Features;
 using DraneVio.Content.OGC.Filters;
 using DraneVio.Content.OGC.GML;
@@ -135,6 +138,60 @@ namespace DraneVio.Tests.OGC
             File.WriteAllText(file, Gml2);
             handler.ReadFile();
             File.Delete(file);
+            Assert.Equal(3, ((DataFeatures)handler.Data).Features.Count);
+        }
+
+        /// <summary>
+        /// A named pipe fed by a process of its own, which has passed on the first 100 characters of
+        /// Gml2 and passes on the rest at End, so a read of the pipe runs as long as the test wants.
+        /// </summary>
+        private static Process Pipe(string file)
+        {
+            File.Delete(file);
+            Process.Start("mkfifo", file).WaitForExit();
+            ProcessStartInfo info = new ProcessStartInfo("sh", "-c \"cat > '" + file + "'\"");
+            info.UseShellExecute = false;
+            info.RedirectStandardInput = true;
+            Process writer = Process.Start(info);
+            writer.StandardInput.Write(Gml2.Substring(0, 100));
+            writer.StandardInput.Flush();
+            return writer;
+        }
+
+        private static void End(Process writer)
+        {
+            writer.StandardInput.Write(Gml2.Substring(100));
+            writer.StandardInput.Close();
+            writer.WaitForExit();
+        }
+
+        [Fact]
+        public void BackgroundReadThatAbortGaveUpOnLeavesDataAndStateToTheNextRead()
+        {
+            string first = Path.Combine(Path.GetTempPath(), "drane-ogc-first.gml"), second = Path.Combine(Path.GetTempPath(), "drane-ogc-second.gml");
+            Process firstWriter = Pipe(first), secondWriter = Pipe(second);
+            SourceGMLFile source = new SourceGMLFile();
+            source.FileName = first;
+            source.Format = GmlVersions.GML2;
+            HandlerGMLFile handler = new HandlerGMLFile(source);
+            handler.UseSchema = false;
+            handler.Synchronous = false;
+            ManualResetEvent done = new ManualResetEvent(false);
+            handler.OperationDone += delegate { done.Set(); };
+            handler.ReadFile();
+            source.FileName = second;
+            handler.ReadFile(); // Abort waits a second for the first read, then gives up on it.
+
+            End(firstWriter);
+            Assert.False(done.WaitOne(500));
+            Assert.True(TestState.IsWorking(handler.State));
+            Assert.Null(handler.Data);
+
+            End(secondWriter);
+            Assert.True(done.WaitOne(5000));
+            File.Delete(first);
+            File.Delete(second);
+            Assert.Equal(ThreadStates.READY, handler.State);
             Assert.Equal(3, ((DataFeatures)handler.Data).Features.Count);
         }
 

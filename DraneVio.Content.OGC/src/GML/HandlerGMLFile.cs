@@ -121,8 +121,10 @@ namespace DraneVio.Content.OGC.GML
             }
 
             // An earlier read still running is told to stop before readData is replaced. Abort
-            // waits at most one second.
+            // waits at most one second; a read still running then is let go, so its completion
+            // leaves data, state and events to this read (see OnReadCompletion).
             Abort();
+            this.readCall = null;
 
             try
             {
@@ -339,6 +341,13 @@ namespace DraneVio.Content.OGC.GML
             // delegate that EndInvoke must be called on.
             AsyncResult ar = asyncResult as AsyncResult;
             ReadOperation d = ar.AsyncDelegate as ReadOperation;
+
+            // A read that a later ReadGMLFile let go only closes its own file.
+            if (!object.ReferenceEquals(d, this.readCall))
+            {
+                (asyncResult.AsyncState as Stream).Close();
+                return;
+            }
 
             try
             {
