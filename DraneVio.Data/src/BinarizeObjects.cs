@@ -7,7 +7,7 @@ namespace DraneVio.Data
 {
 	public class BinarizeObjects
 	{
-        public static SerializationBinder GlobalBinder;        
+        public static SerializationBinder GlobalBinder = new SavedTypesBinder();
 
 		public static byte[] Binarize(Object obj)
 		{

@@ -150,6 +150,7 @@ namespace DraneVio.Data
                 {
                     stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                     BinaryFormatter serializer = new BinaryFormatter();
+                    serializer.Binder = BinarizeObjects.GlobalBinder;
                     try
                     {
                         this.gsfVersion = (short)serializer.Deserialize(stream);
@@ -206,6 +207,7 @@ namespace DraneVio.Data
             lock(locker)
             {
                 BinaryFormatter serializer = new BinaryFormatter();
+                serializer.Binder = BinarizeObjects.GlobalBinder;
                 try
                 {
                     this.gsfVersion = (short)serializer.Deserialize(stream);

@@ -16,6 +16,7 @@ namespace DraneVio.Drawing
 		[NonSerialized]
 		private System.Drawing.PointF[] points;
 		
+		[NonSerialized]
 		private SymbolPointSimple.PointRotateTransformXYDelegate PointRotateTransformXY;
 		
 		public SymbolPointSimple()

@@ -71,6 +71,23 @@ namespace DraneVio.Tests.Data
         }
 
         [Fact]
+        public void LoadRefusesATypeThatNoSavedLayerHolds()
+        {
+            MemoryStream package = new MemoryStream();
+            BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Serialize(package, GeoPackage.SupportedGsfVersion);
+            formatter.Serialize(package, new Version(1, 0));
+            formatter.Serialize(package, new BoundingBox());
+            formatter.Serialize(package, true);
+            formatter.Serialize(package, new System.Collections.Hashtable());
+            package.Position = 0;
+            Assert.Throws<DraneVioException>(() => new GeoPackage().Load(package));
+            // a layer's handler and data are stored as bytes of their own
+            byte[] handler = BinarizeObjects.Binarize(new System.Collections.Hashtable());
+            Assert.Throws<DraneVioException>(() => BinarizeObjects.Debinarize(handler));
+        }
+
+        [Fact]
         public void LoadRefusesNewerAndForeignFiles()
         {
             MemoryStream newer = new MemoryStream();
