@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 
 using DraneVio.Content.OGC;
@@ -495,7 +497,8 @@ namespace DraneVio.Windows.Forms {
                             xAttribute.Value = item.username;
                             element.Attributes.Append(xAttribute);
                             xAttribute = doc.CreateAttribute("Password");
-                            xAttribute.Value = item.password;
+                            xAttribute.Value = String.IsNullOrEmpty(item.password) ? item.password
+                                : Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(item.password), null, DataProtectionScope.CurrentUser));
                             element.Attributes.Append(xAttribute);
                         } else {
                             xAttribute = doc.CreateAttribute("AlwaysRequest");
@@ -587,7 +590,7 @@ namespace DraneVio.Windows.Forms {
                                 XmlNode xnPass = xnTemp.Attributes.GetNamedItem("Password");
                                 if (xnUser != null && xnPass != null) {
                                     item.username = xnUser.Value;
-                                    item.password = xnPass.Value;
+                                    item.password = UnprotectPassword(xnPass.Value);
                                     item.authenticationNeeded = true;
                                 }
                             }
@@ -601,6 +604,20 @@ namespace DraneVio.Windows.Forms {
             }
             finally {
                 this.listViewServices.EndUpdate();
+            }
+        }
+
+        // A password is saved protected for the current user; one that does not unprotect is the
+        // plain text that lists saved before hold.
+        private static string UnprotectPassword(string saved) {
+            try {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(saved), null, DataProtectionScope.CurrentUser));
+            }
+            catch (FormatException) {
+                return saved;
+            }
+            catch (CryptographicException) {
+                return saved;
             }
         }
 

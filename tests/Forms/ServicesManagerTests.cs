@@ -111,6 +111,30 @@ namespace DraneVio.Tests.Forms
         }
 
         [Fact]
+        public void AServiceSavedWithItsPasswordLogsInWithItAgainButTheFileDoesNotShowIt()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            // a list saved with the password in plain text, as lists were before
+            System.IO.File.WriteAllText(file, "<ServersList><Server><Name>Secured</Name><WMS Version='1.3.0'/><Url>http://127.0.0.1/wms</Url>"
+                + "<Authorization UserName='alice' Password='s3cret'/></Server></ServersList>");
+            using (Form host = new Form())
+            {
+                OGCServicesManager manager = new OGCServicesManager();
+                host.Controls.Add(manager);
+                host.Show();
+                for (int i = 0; i < 2; i++)
+                {
+                    manager.LoadFromFile(file, false);
+                    manager.ListViewControl.Items[0].Selected = true;
+                    Assert.Equal("s3cret", ((System.Net.NetworkCredential)manager.SelectedService.Credentials).Password);
+                    manager.SaveToFile(file);
+                    Assert.DoesNotContain("s3cret", System.IO.File.ReadAllText(file));
+                }
+            }
+            System.IO.File.Delete(file);
+        }
+
+        [Fact]
         public void AServiceThatAlwaysAsksForCredentialsKeepsTheFlagWhenSaved()
         {
             string file = System.IO.Path.GetTempFileName();
