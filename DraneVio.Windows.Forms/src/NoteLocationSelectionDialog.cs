@@ -134,16 +134,20 @@ namespace DraneVio.Windows.Forms
       if (radioButtonCoordinates.Checked)
       {
         // Both values are parsed before the geometry is replaced, so one bad entry leaves the
-        // note's location unchanged. The dialog still closes with OK, because the button carries
-        // that DialogResult.
+        // note's location unchanged; it is reported and the dialog stays open. No thousands
+        // separator is taken, so a decimal comma is refused rather than read as one.
         try
         {
-          double _x = double.Parse(textBoxCoordinateX.Text, nfi);
-          double _y = double.Parse(textBoxCoordinateY.Text, nfi);
+          double _x = double.Parse(textBoxCoordinateX.Text, NumberStyles.Float, nfi);
+          double _y = double.Parse(textBoxCoordinateY.Text, NumberStyles.Float, nfi);
           Point _newLocation = new Point(_x, _y);
           note.Geometry.GeometryObject = _newLocation;
         }
-        catch { }
+        catch
+        {
+          MessageBox.Show(this, "Enter each coordinate as a number with a decimal point, such as 12.5.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+          return;
+        }
       }
       else
       {
@@ -156,6 +160,8 @@ namespace DraneVio.Windows.Forms
         }
         catch { }
       }
+      // OK closes the dialog only here, once the location is taken.
+      this.DialogResult = DialogResult.OK;
     }
 
     #region Windows Form Designer generated code
@@ -313,7 +319,6 @@ namespace DraneVio.Windows.Forms
 			// buttonOk
 			// 
 			this.buttonOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-			this.buttonOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonOk.Location = new System.Drawing.Point(284, 146);
 			this.buttonOk.Name = "buttonOk";
 			this.buttonOk.Size = new System.Drawing.Size(75, 23);

@@ -304,6 +304,52 @@ namespace DraneVio.Tests.Gaia
         }
 
         [Fact]
+        public void ANoteLocationTypedWithADecimalCommaIsReportedAndTheLocationDialogStaysOpen()
+        {
+            NoteEditorDialog editor = Get<NoteEditorDialog>(form, "noteEditDialog");
+            ItemNote note = new ItemNote();
+            note.Geometry = new ItemGeometry(new DraneVio.Geometries.Point(6, 45));
+            editor.NoteData = note;
+            Form location = null;
+            bool reported = false, stayedOpen = false;
+            // the Set Location dialog is answered as a user would, once each window is shown
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                Form top = null;
+                foreach (Form open in Application.OpenForms)
+                    if (open.Modal)
+                        top = open;
+                if (top == null)
+                    return;
+                if (location == null)
+                {
+                    location = top;
+                    Get<TextBox>(location, "textBoxCoordinateX").Text = "7,5";
+                    location.BeginInvoke(new MethodInvoker(Get<Button>(location, "buttonOk").PerformClick));
+                }
+                else if (top != location)
+                {
+                    reported = true;
+                    top.Close();
+                }
+                else if (reported)
+                {
+                    timer.Stop();
+                    stayedOpen = true;
+                    location.DialogResult = DialogResult.Cancel;
+                }
+            };
+            timer.Start();
+            Call(editor, "buttonLocationSet_Click", editor, EventArgs.Empty);
+            timer.Dispose();
+
+            Assert.True(stayedOpen);
+            Assert.Equal(6, ((DraneVio.Geometries.Point)note.Geometry.GeometryObject).X);
+        }
+
+        [Fact]
         public void NotesExportedToGsfOpenAtTheirView()
         {
             AddNote("Bridge", new SymbolNote(), 6, 45);
