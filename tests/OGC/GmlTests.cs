@@ -70,16 +70,22 @@ namespace DraneVio.Tests.OGC
             return geometry.GetType().Name + "{" + string.Join("|", ((IEnumerable)geometry).Cast<IGeometryBase>().Select(Describe)) + "}";
         }
 
-        private static DataFeatures ReadFile(string gml, GmlVersions format)
+        private static HandlerGMLFile FileHandler(string file, GmlVersions format, bool synchronous)
         {
-            string file = Path.Combine(Path.GetTempPath(), "drane-ogc-test.gml");
-            File.WriteAllText(file, gml);
             SourceGMLFile source = new SourceGMLFile();
             source.FileName = file;
             source.Format = format;
             HandlerGMLFile handler = new HandlerGMLFile(source);
             handler.UseSchema = false;
-            handler.Synchronous = true;
+            handler.Synchronous = synchronous;
+            return handler;
+        }
+
+        private static DataFeatures ReadFile(string gml, GmlVersions format)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "drane-ogc-test.gml");
+            File.WriteAllText(file, gml);
+            HandlerGMLFile handler = FileHandler(file, format, true);
             handler.ReadFile();
             File.Delete(file);
             Assert.False(handler.IsError);
@@ -128,12 +134,7 @@ namespace DraneVio.Tests.OGC
         {
             string file = Path.Combine(Path.GetTempPath(), "drane-ogc-broken.gml");
             File.WriteAllText(file, Gml2.Replace("</wfs:FeatureCollection>", "</wfs:Features>"));
-            SourceGMLFile source = new SourceGMLFile();
-            source.FileName = file;
-            source.Format = GmlVersions.GML2;
-            HandlerGMLFile handler = new HandlerGMLFile(source);
-            handler.UseSchema = false;
-            handler.Synchronous = true;
+            HandlerGMLFile handler = FileHandler(file, GmlVersions.GML2, true);
             Assert.Throws<DraneVioException>(() => handler.ReadFile());
             File.WriteAllText(file, Gml2);
             handler.ReadFile();
@@ -170,16 +171,11 @@ namespace DraneVio.Tests.OGC
         {
             string first = Path.Combine(Path.GetTempPath(), "drane-ogc-first.gml"), second = Path.Combine(Path.GetTempPath(), "drane-ogc-second.gml");
             Process firstWriter = Pipe(first), secondWriter = Pipe(second);
-            SourceGMLFile source = new SourceGMLFile();
-            source.FileName = first;
-            source.Format = GmlVersions.GML2;
-            HandlerGMLFile handler = new HandlerGMLFile(source);
-            handler.UseSchema = false;
-            handler.Synchronous = false;
+            HandlerGMLFile handler = FileHandler(first, GmlVersions.GML2, false);
             ManualResetEvent done = new ManualResetEvent(false);
             handler.OperationDone += delegate { done.Set(); };
             handler.ReadFile();
-            source.FileName = second;
+            ((SourceGMLFile)handler.Source).FileName = second;
             handler.ReadFile(); // Abort waits a second for the first read, then gives up on it.
 
             End(firstWriter);
