@@ -1068,8 +1068,8 @@ namespace DraneVio.Content.OSGeo.MGOS
             _GridOffsetX = _XOffsetToFirstVisibleTileInPixel - (TileWidth * _VisibleTileXStart);
             _GridOffsetY = _YOffsetToFirstVisibleTileInPixel - (TileHeight * _VisibleTileYStart);
 
-            _DisplayCanvasOffsetX = (_VisibleTileXStart * TileWidth) + _XOffsetToFirstVisibleTileInPixel;
-            _DisplayCanvasOffsetY = (_VisibleTileYStart * TileHeight) + _YOffsetToFirstVisibleTileInPixel;
+            _DisplayCanvasOffsetX = (_VisibleTileXStart * TileWidth) - _XOffsetToFirstVisibleTileInPixel;
+            _DisplayCanvasOffsetY = (_VisibleTileYStart * TileHeight) - _YOffsetToFirstVisibleTileInPixel;
 
             _OffsetFromLeftMostToFirstVisibleColumn = _VisibleTileXStart - _LeftMost;
             _OffsetFromTopMostToFirstVisibleRow = _VisibleTileYStart - _TopMost;

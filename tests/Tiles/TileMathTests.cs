@@ -152,6 +152,9 @@ namespace DraneVio.Tests.Tiles
                 foreach (double y in new[] { 0.003, 0.0125 })
                     Assert.Contains(Enumerable.Range(helper.VisibleTileXStart, helper.VisibleTileXEnd - helper.VisibleTileXStart + 1),
                         c => Enumerable.Range(helper.VisibleTileYStart, helper.VisibleTileYEnd - helper.VisibleTileYStart + 1).Any(r => tile(c, r).Contains(x, y)));
+            // The canvas origin in grid pixels is the negation of the grid origin on the canvas.
+            Assert.Equal(-helper.GridOffsetX, helper.DisplayCanvasOffsetX);
+            Assert.Equal(-helper.GridOffsetY, helper.DisplayCanvasOffsetY);
         }
     }
 }
