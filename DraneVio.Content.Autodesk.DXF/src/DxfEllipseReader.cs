@@ -49,8 +49,13 @@ namespace DraneVio.Content.Autodesk.DXF
                         // We use the far less elegant, but easier to implement start and sweep angle implementation
                         // as there are no corresponding math methods to calc LowerLeft and UpperRight coordinates
                         // given ellipse params.
-                       
-                        ellipse = new Arc();
+                        // The parameters are in radians and the arc's angles in degrees.
+                        Arc arc = new Arc();
+                        arc.StartAngle = startAngle * 180.0 / Math.PI;
+                        arc.SweepAngle = (endAngle - startAngle) * 180.0 / Math.PI;
+                        if (arc.SweepAngle < 0)
+                            arc.SweepAngle += 360;
+                        ellipse = arc;
                     }
 
                     double deltaX = majorAxisStart.X;

@@ -445,13 +445,17 @@ namespace DraneVio.Tests.Readers
         [Fact]
         public void DxfEllipsesKeepTheirPlaceAndTurn()
         {
-            Write("ovals.dxf", "0|SECTION|2|ENTITIES|0|ELLIPSE|10|5|20|5|11|2|21|0|40|0.5|0|ELLIPSE|10|5|20|5|11|-2|21|2|40|0.5|0|ENDSEC|0|EOF|");
+            Write("ovals.dxf", "0|SECTION|2|ENTITIES|0|ELLIPSE|10|5|20|5|11|2|21|0|40|0.5|0|ELLIPSE|10|5|20|5|11|-2|21|2|40|0.5|" +
+                "0|ELLIPSE|10|5|20|5|11|2|21|0|40|0.5|41|4.71238898038469|42|1.5707963267949|0|ENDSEC|0|EOF|");
             ItemList features = Features("ovals.dxf");
 
             Ellipse flat = (Ellipse)Geometry(features[0], 0);
             AssertPoint(3, 4, flat.LowerLeft);
             AssertPoint(7, 6, flat.UpperRight);
             Assert.Equal(45, ((Ellipse)Geometry(features[1], 0)).Rotation, 6);
+            Arc rightHalf = (Arc)Geometry(features[2], 0);
+            Assert.Equal(270, rightHalf.StartAngle, 6);
+            Assert.Equal(180, rightHalf.SweepAngle, 6);
         }
 
         [Fact]
