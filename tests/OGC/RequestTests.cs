@@ -89,6 +89,22 @@ namespace DraneVio.Tests.OGC
         }
 
         [Fact]
+        public void WmsXmlQueryWithAnAccentedLayerNameIsSentAsWritten()
+        {
+            using (LocalServer server = new LocalServer())
+            {
+                HandlerWMS handler = WmsFromCapabilities(server, "1.3.0");
+                server.Reply("image/png", Png());
+                XmlDocument query = new XmlDocument();
+                query.LoadXml("<GetMap><Layer>Straße</Layer></GetMap>");
+                handler.SendXml(query);
+
+                Assert.False(handler.IsError);
+                Assert.Equal("<GetMap><Layer>Straße</Layer></GetMap>", server.LastBody);
+            }
+        }
+
+        [Fact]
         public void GetFeatureSendsTheBoundingBoxFilterAndReadsTheGml32Answer()
         {
             using (LocalServer server = new LocalServer())

@@ -414,8 +414,8 @@ namespace DraneVio.Content.OGC.WMS
                     string queryText = xml.OuterXml;
                     httpRequest.ContentType = "text/xml;charset=utf-8";
                     // ContentLength must equal the byte count AsyncWriter writes, and AsyncWriter
-                    // encodes the query as ASCII, one byte per character.
-                    httpRequest.ContentLength = queryText.Length;
+                    // encodes the query as UTF-8, as the content type declares.
+                    httpRequest.ContentLength = Encoding.UTF8.GetByteCount(queryText);
                     httpRequest.Method = "POST";
                     requestState = new RequestState();
                     // A null filename keeps the image in data; otherwise the reply is written to
@@ -509,7 +509,7 @@ namespace DraneVio.Content.OGC.WMS
                 WebRequest webRequest = request.request;
                 // WebExceptions from EndGetRequestStream go to the outer catch.
                 strWriter = webRequest.EndGetRequestStream(result);
-                Byte[] byteQuery = Encoding.ASCII.GetBytes(request.query);
+                Byte[] byteQuery = Encoding.UTF8.GetBytes(request.query);
                 strWriter.Write(byteQuery, 0, byteQuery.Length);
                 strWriter.Close();
                 httpRequest.BeginGetResponse(new AsyncCallback(AsyncReader), request);
