@@ -555,11 +555,11 @@ namespace DraneVio.Drawing
             {
                 // Each unlocked child gets its own clone, because every child disposes its pen
                 // when that pen is replaced or when the child is disposed. The passed-in pen stays
-                // with the caller.
+                // with the caller; null takes each unlocked child's pen away.
                 foreach (SymbolArea symb in this.symbols)
                 {
                     if (!symb.Locked)
-                        symb.DrawPen = value.Clone() as Pen;
+                        symb.DrawPen = value == null ? null : value.Clone() as Pen;
                 }
             }
         }
@@ -626,10 +626,10 @@ namespace DraneVio.Drawing
             set
             {
                 // Each unlocked child gets its own clone of the brush, for the same ownership
-                // reason as with DrawPen.
+                // reason as with DrawPen, or null.
                 foreach (SymbolArea symb in this.symbols)
                     if (!symb.Locked)
-                        symb.DrawBrush = value.Clone() as Brush;
+                        symb.DrawBrush = value == null ? null : value.Clone() as Brush;
             }
         }
         /// <summary>

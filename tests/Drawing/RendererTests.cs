@@ -180,6 +180,23 @@ namespace DraneVio.Tests.Drawing
             AssertColour(Color.Blue, image, 50, 70);
         }
 
+        [Fact]
+        public void AreaStackGivenNoPenDrawsItsPartsWithoutOutline()
+        {
+            SymbolAreaSimple part = new SymbolAreaSimple();
+            part.DrawBrush = new SolidBrush(Color.Lime);
+            part.DrawPen = new Pen(Color.Blue, 3);
+            SymbolAreaStack stack = new SymbolAreaStack();
+            stack.Symbols.Add(part);
+            stack.DrawPen = null;
+            RendererSimple renderer = new RendererSimple();
+            renderer.SymbolPolygons = stack;
+            Bitmap image = Draw(renderer, Layer(Feature(Square(), null)));
+
+            AssertColour(Color.Lime, image, 70, 70);
+            Assert.Equal(0, BluePixels(image, 0, 0, 200, 200));
+        }
+
         private static int BluePixels(Bitmap image, int x0, int y0, int x1, int y1)
         {
             int count = 0;
