@@ -287,7 +287,7 @@ namespace DraneVio.Content.OGC.WMTS
 				if (!this._Data.IsTileCached(tileBBox, scale))
 				{
 					Image tileImage = null;
-					tileImage = this.GetMapImage(col, row);
+					tileImage = this.GetMapImage(col, row, scale);
 					if (tileImage != null)
 					{
 						// Locked on _Data, as in DoesTileExists, because several worker threads
@@ -314,9 +314,11 @@ namespace DraneVio.Content.OGC.WMTS
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal Image GetMapImage(int col, int row)
+		internal Image GetMapImage(int col, int row, int scale)
 		{
-			string url = QueryBuilder.BuildGetTile(this._Source, this.TilingParameter.TileMatrix.ScaleDenominator, row, col);
+			// The tile is asked at the matrix of the request's scale, which is the one it is
+			// cached under, even when the view has moved to another matrix since it was queued.
+			string url = QueryBuilder.BuildGetTile(this._Source, this.TilingParameter.ScaleDenominatorTable.Keys[scale], row, col);
 			Image img = null;
 			using (WebResponse response = this.GetWebResponse(url, this.Timeout))
 			{

@@ -145,17 +145,18 @@ namespace DraneVio.Content.OGC.WMTS
         public BoundingBox FindTileBBox(long col, long row, int scale)
         {
             // Same tile-span arithmetic as FindTileRowCol, so a box here matches the indices
-            // computed there.
+            // computed there; the sizes and corner are those of the matrix of the given scale.
+            TileMatrix matrix = ScaleDenominatorTable.Values[scale];
             double pixelSizeInMeters = ScaleDenominatorTable.Keys[scale] * 0.00028 * _WGS84DegPerMeter;
-            double deltaX = pixelSizeInMeters * TileMatrix.TileWidth;
-            double deltaY = pixelSizeInMeters * TileMatrix.TileHeight;
+            double deltaX = pixelSizeInMeters * matrix.TileWidth;
+            double deltaY = pixelSizeInMeters * matrix.TileHeight;
 
             BoundingBox bbox = new BoundingBox()
             {
-                MinX = TileMatrix.TopLeftCorner.X + deltaX * col,
-                MaxY = TileMatrix.TopLeftCorner.Y - deltaY * row,
-                MaxX = TileMatrix.TopLeftCorner.X + deltaX * (col + 1) + pixelSizeInMeters,
-                MinY = TileMatrix.TopLeftCorner.Y - deltaY * (row + 1) - pixelSizeInMeters,
+                MinX = matrix.TopLeftCorner.X + deltaX * col,
+                MaxY = matrix.TopLeftCorner.Y - deltaY * row,
+                MaxX = matrix.TopLeftCorner.X + deltaX * (col + 1) + pixelSizeInMeters,
+                MinY = matrix.TopLeftCorner.Y - deltaY * (row + 1) - pixelSizeInMeters,
             };
             return bbox;
         }
