@@ -909,7 +909,7 @@ namespace DraneVio.Content.OSGeo.MGOS
         #endregion
 
         private delegate void GetTiledMapDelegate();
-        private delegate void GetTileAtSyncDelegate( int col, int row);
+        private delegate void GetTileAtSyncDelegate( int col, int row, RequestState render);
 
         /// <summary>
         /// Requires TilingParameter, which exists only after a map definition has been read. The
@@ -943,6 +943,9 @@ namespace DraneVio.Content.OSGeo.MGOS
                     Abort();
                 }
 
+                // Each render has a state of its own, so tile work of an aborted render still
+                // reads its signalAbort and leaves the counter of this render alone.
+                _RequestState = new RequestState();
                 state = ThreadStates.WORKING;
 
                 // One event is reused for every render. GetTiledMapAsync resets it before counting
@@ -977,6 +980,7 @@ namespace DraneVio.Content.OSGeo.MGOS
         /// </summary>
         private void GetTiledMapAsync()
         {
+            RequestState render = this._RequestState;
             int cols = TilingParameter.VisibleTileXEnd - TilingParameter.VisibleTileXStart + 1;
             int rows = TilingParameter.VisibleTileYEnd - TilingParameter.VisibleTileYStart + 1;
             int gridColumnSize = TilingParameter.TileWidth;
@@ -1019,7 +1023,7 @@ namespace DraneVio.Content.OSGeo.MGOS
                         // Send request to server for missing tile
                         if (this.Synchronous == true)
                         {
-                            GetTileAtSync(col, row);
+                            GetTileAtSync(col, row, render);
                         }
                         else
                         {
@@ -1028,8 +1032,8 @@ namespace DraneVio.Content.OSGeo.MGOS
                             // Post a work request to the global thread pool
                             string workName = string.Format("c{0}_r{1}", col, row);
                             // The work name encodes the tile as "c{col}_r{row}", for example
-                            // "c3_r7". RequestMGOSSync parses it back.
-                            GlobalThreadPool.PostRequest( _RequestMGOSSyncDelegate, workName, out workRequest);
+                            // "c3_r7". RequestMGOSSync parses it back; the render goes with it.
+                            GlobalThreadPool.PostRequest( _RequestMGOSSyncDelegate, Tuple.Create(workName, render), out workRequest);
                         }
                     }
                     else
@@ -1076,9 +1080,11 @@ namespace DraneVio.Content.OSGeo.MGOS
 
         /// <summary>
         /// Fetches one tile and caches it. The outstanding-tile counter is decremented exactly once
-        /// per call, whether the tile was cached, fetched or failed on every attempt.
+        /// per call, whether the tile was cached, fetched or failed on every attempt, unless a
+        /// newer render has replaced the one the tile was asked for. Once that render is aborted,
+        /// no further attempt is made.
         /// </summary>
-        private void GetTileAtSync( int gridColumn, int gridRow)
+        private void GetTileAtSync( int gridColumn, int gridRow, RequestState render)
         {
             double deltaX = gridColumn - TilingParameter.Tile_0_0_GridX;
             double deltaY = gridRow - TilingParameter.Tile_0_0_GridY;
@@ -1101,7 +1107,7 @@ namespace DraneVio.Content.OSGeo.MGOS
             if (!_Data.IsTileCached(cellBounds, (int)(TilingParameter.Scale * 16.0)))
             {
                 // If the Image returned is null, try the request again until retry limit is reached
-                for (int retryTimes = 0; retryTimes < this._RequestTimeoutRetryLimit; retryTimes++)
+                for (int retryTimes = 0; retryTimes < this._RequestTimeoutRetryLimit && !render.signalAbort; retryTimes++)
                 {
                     Image image = this.GetMapImage(this._Source.MapDefinition, this.TilingParameter.TileImageFormat.ToUpper(), tileX, tileY, this.TilingParameter.Scale, this.TilingParameter.ImageDPI, this.TilingParameter.TileWidth, this.TilingParameter.TileHeight, this.Timeout);
 
@@ -1118,29 +1124,30 @@ namespace DraneVio.Content.OSGeo.MGOS
                 }
             }
 
-            if (Interlocked.Decrement(ref this._NumberOfTilesNeeded) == 0)
+            if (render == this._RequestState && Interlocked.Decrement(ref this._NumberOfTilesNeeded) == 0)
             {
                 this._AllDone.Set();
             }
         }
 
         /// <summary>
-        /// Expects reqObj in the form "c{col}_r{row}". "c3_r7" splits into "c3" and "r7", and
-        /// dropping the first character gives column 3 and row 7. Anything that is not a string is
-        /// ignored.
+        /// Expects reqObj to pair the work name "c{col}_r{row}" with the state of its render.
+        /// "c3_r7" splits into "c3" and "r7", and dropping the first character gives column 3 and
+        /// row 7. Anything else is ignored.
         /// </summary>
         private void RequestMGOSSync(object reqObj, DateTime requestEnqueueTime)
         {
 
-            string query = reqObj as string;
-            if (query != null)
+            Tuple<string, RequestState> work = reqObj as Tuple<string, RequestState>;
+            if (work != null)
             {
+                string query = work.Item1;
                 // Parsing the Column and Row number
 
                 string[] parameters = query.Split('_');
                 int col = int.Parse(parameters[0].Substring(1), nfi);
                 int row = int.Parse(parameters[1].Substring(1), nfi);
-                this.GetTileAtSync(col, row);
+                this.GetTileAtSync(col, row, work.Item2);
             }
         }
         private void RequestMGOSAsync(string query, OperationType operation, int col, int row, int retryCount)

@@ -177,6 +177,45 @@ namespace DraneVio.Tests.Tiles
             }
         }
 
+        [Fact]
+        public void MapGuideTilesOfAnAbortedRenderLeaveTheNextRenderToFinishItsOwn()
+        {
+            using (TileServer server = new TileServer())
+            {
+                HandlerObject handler = Create("MapGuide", server);
+                handler.Synchronous = false;
+                handler.Timeout = 30000;
+                server.Holds = query => query.Contains("GETMAPIMAGE");
+                ((ISpatiallyUpdatable)handler).UpdateData(MapView, 256, 256, null);
+                Assert.True(SpinWait.SpinUntil(() => server.Seen("GETMAPIMAGE").Length > 0, 10000));
+
+                // One degree east, so this view's tiles are the ones centred at -86.x.
+                BoundingBox next = new BoundingBox(MapView.MinX + 1, MapView.MinY, MapView.MaxX + 1, MapView.MaxY);
+                ManualResetEvent done = new ManualResetEvent(false);
+                int blankWhenDone = 0;
+                handler.OperationDone += delegate
+                {
+                    using (Bitmap map = new Bitmap(256, 256))
+                    {
+                        using (Graphics g = Graphics.FromImage(map))
+                            ((DataRaster)handler.Data).DrawMapForRegion(g, next, 256, 256);
+                        for (int x = 4; x < 256; x += 16)
+                            for (int y = 4; y < 256; y += 16)
+                                blankWhenDone += map.GetPixel(x, y).ToArgb() == Color.Red.ToArgb() ? 0 : 1;
+                    }
+                    done.Set();
+                };
+                ((ISpatiallyUpdatable)handler).UpdateData(next, 256, 256, null);
+                // The first view's tiles are answered while this view's wait, then these too.
+                Thread.Sleep(1000);
+                server.Holds = query => query.Contains("SETVIEWCENTERX=-86.");
+                Thread.Sleep(2000);
+                server.Holds = query => false;
+                Assert.True(done.WaitOne(30000));
+                Assert.Equal(0, blankWhenDone);
+            }
+        }
+
         [Theory]
         [InlineData("VirtualEarth", "request to Virtual Earth Server failed!")]
         [InlineData("OpenStreet", "request to OpenStreet Server failed!")]

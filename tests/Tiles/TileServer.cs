@@ -21,6 +21,8 @@ namespace DraneVio.Tests.Tiles
         public readonly List<string> Requests = new List<string>();
         public readonly string Root;
         public bool Fail;
+        /// <summary>A request waits while this holds for it.</summary>
+        public Func<string, bool> Holds = query => false;
         public string Xml;
 
         public TileServer()
@@ -55,24 +57,37 @@ namespace DraneVio.Tests.Tiles
                 HttpListenerContext context;
                 try { context = listener.GetContext(); }
                 catch (Exception) { return; }
-                string query = context.Request.Url.PathAndQuery;
-                lock (Requests)
-                    Requests.Add(query);
-                byte[] body = tile;
-                context.Response.ContentType = "image/png";
-                if (query.Contains("GETRESOURCECONTENT"))
-                {
-                    body = Encoding.UTF8.GetBytes(Xml);
-                    context.Response.ContentType = "text/xml";
-                }
-                else if (Fail)
-                {
-                    body = new byte[0];
-                    context.Response.StatusCode = 404;
-                }
+                // Each request is answered on a thread of its own, so a held one keeps no other waiting.
+                new Thread(() => Answer(context)) { IsBackground = true }.Start();
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            string query = context.Request.Url.PathAndQuery;
+            lock (Requests)
+                Requests.Add(query);
+            while (Holds(query))
+                Thread.Sleep(10);
+            byte[] body = tile;
+            context.Response.ContentType = "image/png";
+            if (query.Contains("GETRESOURCECONTENT"))
+            {
+                body = Encoding.UTF8.GetBytes(Xml);
+                context.Response.ContentType = "text/xml";
+            }
+            else if (Fail)
+            {
+                body = new byte[0];
+                context.Response.StatusCode = 404;
+            }
+            // A client that gave up while its request was held has closed the connection.
+            try
+            {
                 context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();
             }
+            catch (Exception) { }
         }
 
         public void Dispose()
